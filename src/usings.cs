@@ -14,9 +14,7 @@ global using System.Text.Encodings.Web;
 global using System.Text.Json;
 global using System.Text.RegularExpressions;
 global using System.Threading;
-global using System.Timers;
 global using Telerik.Windows.Controls;
-global using Telerik.Windows.Controls.Input;
 
 global using BlankApp.Attribute;
 global using BlankApp.Common;
@@ -36,12 +34,9 @@ global using NAudio.Wave;
 global using NLog;
 
 global using Prism.DryIoc;
-global using Prism.DryIoc.Wpf;
 global using Prism.Events;
 global using Prism.Ioc;
 global using Prism.Mvvm;
-global using Prism.Navigation;
-global using Prism.Navigation.Regions;
 
 global using TouchSocket.Core;
 global using TouchSocket.Sockets;

@@ -1218,10 +1218,11 @@ namespace BlankApp.Common
             // (the frequency tables, MachineModel, OutputCopyToEQ, PcDownLoadProgres) and the
             // properties marked JsonIgnore are left out of the file.
             string json = System.Text.Json.JsonSerializer.Serialize(this);
-            // The path is relative to the working directory, with the ".h1dat" extension added.
-            // The Mode folder must exist, or WriteAllText throws DirectoryNotFoundException. An
-            // existing file of the same name is overwritten.
-            File.WriteAllText("Mode//" + fileName + ".h1dat", json);
+            // The file goes to the Mode folder beside the program, where the settings page lists
+            // and loads presets, with the ".h1dat" extension added. The Mode folder must exist, or
+            // WriteAllText throws DirectoryNotFoundException. An existing file of the same name is
+            // overwritten.
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Mode", fileName + ".h1dat"), json);
         }
         public void LoadDataFromJson(string fileName)
         {

@@ -18,10 +18,10 @@ namespace BlankApp.Common
         /// </summary>
         public static void ReverseVolInit()
         {
-            // This writes in place into the SystemVolume buffer, which must already hold at least
+            // This writes in place into the VolumeSettings buffer, which must already hold at least
             // 22 bytes. There are eleven 16-bit fields, each low byte first. Bits above 16 are
             // dropped by the byte casts.
-            var list = GlobalParameter.Instance.ChannelData[AudioChannels.SystemVolume];
+            var list = GlobalParameter.Instance.ChannelData[AudioChannels.VolumeSettings];
             list[0] = (byte)(GlobalParameter.Instance.SysVolumeParameters.MicrophoneVolume & 0xff);
             list[1] = (byte)(GlobalParameter.Instance.SysVolumeParameters.MicrophoneVolume >> 8);
             list[2] = (byte)(GlobalParameter.Instance.SysVolumeParameters.MusicVolume & 0xff);
@@ -220,6 +220,8 @@ namespace BlankApp.Common
             ValData = GlobalParameter.Instance.MusicParameters.MusictoMainOutputHigh_PassCutoffFrequency;
             list[184] = (byte)(ValData & 0xff);
             list[185] = (byte)(ValData >> 8);
+            list[190] = (byte)(GlobalParameter.Instance.MusicParameters.NoiseGateStartLevel & 0xff);
+            list[191] = (byte)(GlobalParameter.Instance.MusicParameters.NoiseGateStartLevel >> 8);
 
         }
 
@@ -314,6 +316,10 @@ namespace BlankApp.Common
             list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].Phase & 0xff);
             list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].Phase >> 8);
 
+            index = 8;
+            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].MicrophoneIntoEffectVolume & 0xff);
+            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].MicrophoneIntoEffectVolume >> 8);
+
             //噪声门阈值电平
             index = 4;
             // The noise gate threshold is shifted up by 90, so -90 → 0 and -40 → 50.
@@ -370,8 +376,7 @@ namespace BlankApp.Common
             for (int i = 0; i < 20; i++)
             {
                 // There are 20 bands of 10 bytes starting at offset 30, so the last band ends at
-                // offset 229 and the microphone buffer must hold at least 230 bytes. Offsets 8–9
-                // are not written by this method.
+                // offset 229 and the microphone buffer must hold at least 230 bytes.
                 index = 30 + 10 * i;
                 list[index] = (byte)(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].PEQ_T & 0xff);
                 list[index + 1] = (byte)(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].PEQ_T >> 8);
@@ -703,7 +708,7 @@ namespace BlankApp.Common
         /// </summary>
         public static void DataDisplayExtensionsInitReverseInit()
         {
-            var list = GlobalParameter.Instance.ChannelData[AudioChannels.DisplayExtensionsInit];
+            var list = GlobalParameter.Instance.ChannelData[AudioChannels.DisplayExtensions];
             // Offsets 0–1 of this buffer are not written by this method.
             int index = 2;
             ushort Aux1Value = (ushort)(GlobalParameter.Instance.DisplayExtensionParameters.Aux1);
@@ -714,6 +719,7 @@ namespace BlankApp.Common
             list[index] = (byte)(Aux2Value & 0xff);
             list[index + 1] = (byte)((Aux2Value >> 8) & 0xff);
             // Switch settings are sent as 0 or 1 with the high byte fixed at 0.
+            index = 8;
             ushort ModeIs = (ushort)(Convert.ToInt16(GlobalParameter.Instance.DisplayExtensionParameters.ModeFollowMusicInput));
             list[index] = (byte)(ModeIs & 0xff);
             list[index + 1] = (byte)(0 & 0xff);
@@ -741,6 +747,7 @@ namespace BlankApp.Common
             ushort m5Value = (ushort)(GlobalParameter.Instance.DisplayExtensionParameters.MusicInputUSB);
             list[index] = (byte)(m5Value & 0xff);
             list[index + 1] = (byte)((m5Value >> 8) & 0xff);
+            index = 22;
             ushort IRisTrue = (ushort)(Convert.ToInt16(GlobalParameter.Instance.DisplayExtensionParameters.IRRemoteEnable));
             list[index] = (byte)(IRisTrue & 0xff);
             list[index + 1] = (byte)(0 & 0xff);
@@ -748,6 +755,7 @@ namespace BlankApp.Common
             ushort MusicPriorityValue = (ushort)(GlobalParameter.Instance.DisplayExtensionParameters.MusicPriority);
             list[index] = (byte)(MusicPriorityValue & 0xff);
             list[index + 1] = (byte)((MusicPriorityValue >> 8) & 0xff);
+            index = 28;
             ushort BluetoothSignalSwitch = (ushort)(Convert.ToInt16(GlobalParameter.Instance.DisplayExtensionParameters.BluetoothSignalSwitch));
             list[index] = (byte)(BluetoothSignalSwitch & 0xff);
             list[index + 1] = (byte)(0 & 0xff);

@@ -184,6 +184,14 @@ public enum AudioChannels : byte
     MicLowMidHighBoost = 0xEE,
 
     /// <summary>
+    /// Other names the pages and encoders use for MusicLeft, MusicRight and DynamicEqualizer.
+    /// </summary>
+    L = MusicLeft,
+    R = MusicRight,
+    DSEE = DynamicEqualizer,
+    MusicDynamicEqualizer = DynamicEqualizer,
+
+    /// <summary>
     /// 0xFE lies outside every other code in this enum.
     /// </summary>
     NoDefine = 0xFE

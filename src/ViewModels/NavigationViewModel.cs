@@ -1,7 +1,6 @@
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
-using Prism.Navigation;
 using Prism.Regions;
 
 
