@@ -15,3 +15,7 @@ global using Prism.Events;
 global using Prism.Mvvm;
 
 global using Xunit;
+global using System.Threading.Tasks;
+global using BlankApp.Events;
+global using BlankApp.Link;
+global using NLog;

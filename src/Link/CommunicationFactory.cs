@@ -1,8 +1,6 @@
 using BlankApp.Enums;
 using System;
 using System.Windows.Automation;
-using BlankApp.Log4;
-using static BlankApp.Link.DataFrame;
 using System.IO.Ports;
 using HidSharp;
 

@@ -492,7 +492,7 @@ namespace BlankApp.Link
                         {
                             // The frame was already removed. The packet stays in flight, so it is
                             // written again after the timeout.
-                            App.logger.Error($"Checksum mismatch Module == {packetData[5]} RegisterAddress == {packetData[6]}");
+                            App.logger.Error($"Checksum mismatch Module == {packetData[4]} RegisterAddress == {packetData[5]}");
                             continue;
                         }
                     }

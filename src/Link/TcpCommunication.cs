@@ -491,7 +491,7 @@ namespace BlankApp.Link
                             }
                             else
                             {
-                                App.logger.Error($"Checksum mismatch Module == {list[5]} RegisterAddress == {list[6]}");
+                                App.logger.Error($"Checksum mismatch Module == {list[4]} RegisterAddress == {list[5]}");
                             }
                         }
                         else

@@ -481,7 +481,7 @@ namespace BlankApp.Link
                             }
                             else
                             {
-                                App.logger.Error($"Checksum mismatch Module == {packets[5]} RegisterAddress == {packets[6]}");
+                                App.logger.Error($"Checksum mismatch Module == {packets[4]} RegisterAddress == {packets[5]}");
                             }
                         }
                         else
