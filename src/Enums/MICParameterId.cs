@@ -47,4 +47,24 @@ public enum MICParameterId : byte
     MICA_EQ_Band1_PEQQ = 0x12,
 
     MICA_EQ_Band1_SEQ_S = 0x13,
+
+    /// <summary>
+    /// The names the mic page uses for the same registers.
+    /// </summary>
+    MicInputGain = MICAInputGain,
+    NoiseGateThresholdLevel = MICANoiseGateStartupLevel,
+    STARTUP_LEVEL = MICALimiterStartupLevel,
+    START_ATTACK_TIME = MICALimiterStartupTime,
+    RELEAS_TIME = MICALimiterReleaseTime,
+    COMPRESSION_RATIO = MICALimiterCompressionRatio,
+    LowFilterType = HighPassType,
+    LowFilterFrequency = HighPassFrequencyPoint,
+    HighSlopeMode = LowPassType,
+    HighSlopeFrequency = LowPassFrequencyPoint,
+    BypassEnable = MICAByPass,
+    PEQ1_PET = MICA_EQ_Band1_Type,
+    PEQ1_Freq = MICA_EQ_Band1_Freq,
+    PEQ1_Gain = MICA_EQ_Band1_Gain,
+    PEQ1_Q = MICA_EQ_Band1_PEQQ,
+    PEQ1_S = MICA_EQ_Band1_SEQ_S,
 }

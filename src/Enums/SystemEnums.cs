@@ -44,6 +44,16 @@ public enum SystemEnums : byte
     FactoryReset = 0x0031,
 
     /// <summary>
+    /// The hidden page's names: a hidden channel's bypass register, the EqualizerReset id of the
+    /// hidden music channel (mic A and B follow it), and the store of a hidden mode's name.
+    /// </summary>
+    ByPass = 0x00,
+
+    EqualizerReset = 0x0F,
+
+    RenameDeviceMode = HideSaveDeviceMode,
+
+    /// <summary>
     /// 0xFF is the largest byte value, above every other code here.
     /// </summary>
     None = 0xFF,

@@ -1,8 +1,12 @@
+using System.Text.Json.Serialization;
+using BlankApp.Common;
+
 namespace BlankApp.Models
 {
     /// <summary>
     /// One EQ band: number (from 1), filter type, frequency, gain in dB, Q and S. HideHeight and
-    /// TopHideHeight are the cut and boost bar heights the settings page draws.
+    /// TopHideHeight are the cut and boost bar heights the settings page draws; PEQColor marks
+    /// the selected band (GQFTColor).
     /// </summary>
     public class GFQModel : BaseModel
     {
@@ -14,6 +18,7 @@ namespace BlankApp.Models
         private float sValue;
         private double hideHeight;
         private double topHideHeight;
+        private string pEQColor = GQFTColor.Plain;
 
         public int Num
         {
@@ -92,6 +97,17 @@ namespace BlankApp.Models
             {
                 topHideHeight = value;
                 OnPropertyChanged(nameof(TopHideHeight));
+            }
+        }
+
+        [JsonIgnore]
+        public string PEQColor
+        {
+            get { return pEQColor; }
+            set
+            {
+                pEQColor = value;
+                OnPropertyChanged(nameof(PEQColor));
             }
         }
     }

@@ -343,7 +343,7 @@ namespace BlankApp.ViewModels
                 // Each band takes five consecutive parameter ids starting at the PEQ1 ones, so
                 // band index 2 uses PEQ1_Gain + 10. Q, S, frequency and type follow the same
                 // layout.
-                byte subId = (byte)(MICParameterId.PEQ1_Gain + (byte)(PEQ_N) * 5);
+                byte subId = (byte)((byte)MICParameterId.PEQ1_Gain + PEQ_N * 5);
                 CommunicationFactory.communication.SendCommand(mId, subId, new ushort[] { gainValue }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
@@ -371,7 +371,7 @@ namespace BlankApp.ViewModels
                     GlobalParameter.Instance.AllEQParam[AudioChannels.MIC1].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                     GlobalParameter.Instance.AllEQParam[AudioChannels.MIC2].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                 }
-                subIndex = (byte)(MICParameterId.PEQ1_Q + PEQ_N * 5);
+                subIndex = (byte)((byte)MICParameterId.PEQ1_Q + PEQ_N * 5);
             }
             else
             {
@@ -390,7 +390,7 @@ namespace BlankApp.ViewModels
                     GlobalParameter.Instance.AllEQParam[AudioChannels.MIC1].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                     GlobalParameter.Instance.AllEQParam[AudioChannels.MIC2].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                 }
-                subIndex = (byte)(MICParameterId.PEQ1_S + PEQ_N * 5);
+                subIndex = (byte)((byte)MICParameterId.PEQ1_S + PEQ_N * 5);
             }
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
@@ -419,7 +419,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
                 AudioChannels mId = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                byte suId = (byte)(MICParameterId.PEQ1_Freq + (byte)(PEQ_N)*5);
+                byte suId = (byte)((byte)MICParameterId.PEQ1_Freq + PEQ_N * 5);
                 // The frequency is sent as its integer part, with no scaling.
                 CommunicationFactory.communication.SendCommand(mId, suId, new ushort[] { (ushort)EQParam.GFQT[PEQ_N].Freq }, ReadWriteEnums.WriteCtl);
             }
@@ -469,7 +469,7 @@ namespace BlankApp.ViewModels
             }
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte subIndex = (byte)(MICParameterId.PEQ1_PET + (byte)(PEQ_N) * 5);
+                byte subIndex = (byte)((byte)MICParameterId.PEQ1_PET + PEQ_N * 5);
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { (ushort)EQParam.GFQT[PEQ_N].PEQ_T }, ReadWriteEnums.WriteCtl);
             }
 

@@ -287,7 +287,7 @@ namespace BlankApp.ViewModels
 
         /// <summary>
         /// Re-sends channel data after a copy between channels, and does nothing while offline.
-        /// Channels below 20 are rebuilt as outputs and sent in up to 3 UDP chunks.
+        /// Channels below 20 are rebuilt as outputs and sent in up to 3 USB chunks.
         /// RecordingScoring (20) uses its own rebuild and 2 chunks. Any other channel is skipped,
         /// as is a channel with no cached bytes.
         /// </summary>
@@ -1167,7 +1167,7 @@ namespace BlankApp.ViewModels
         /// <summary>
         /// Pushes the whole preset currently in GlobalParameter to the device. Routing goes first.
         /// Then each channel's cached bytes follow, with the chunk count that channel needs over
-        /// UDP. A read request ends the sequence.
+        /// USB. A read request ends the sequence.
         /// </summary>
         private void CreateDownLoadPacket()
         {
@@ -1238,15 +1238,15 @@ namespace BlankApp.ViewModels
         }
 
         /// <summary>
-        /// Writes one channel's cached bytes to the device. On any link other than UDP, the whole
-        /// list goes in one DownPCDataToDevice packet with offset 0. Over UDP it is split into
-        /// chunks of 50 values, and num caps the number of chunks, so bytes past num * 50 are not
-        /// sent.
+        /// Writes one channel's cached bytes to the device. On any link other than USB, the whole
+        /// list goes in one DownPCDataToDevice packet with offset 0. Over USB, whose 64-byte
+        /// reports hold 50 values, it is split into chunks of 50 values, and num caps the number
+        /// of chunks, so bytes past num * 50 are not sent.
         /// </summary>
         private void SendMessage(List<byte> bytes, int num, AudioChannels moduleEnums)
         {
 
-            if (CommunicationFactory.communication.Type != Enums.CommunicationType.UDP)
+            if (CommunicationFactory.communication.Type != Enums.CommunicationType.Usb)
             {
                 // Every value takes one ushort slot, header or data byte alike. The first two
                 // slots hold the channel number and the offset.
@@ -1260,7 +1260,7 @@ namespace BlankApp.ViewModels
                 CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, SystemEnums.DownPCDataToDevice, dartaRegion, ReadWriteEnums.WriteCtl);
                 return;
             }
-            // Example over UDP with 120 bytes and num 3: values 0 to 49 go with offset 0, values
+            // Example over USB with 120 bytes and num 3: values 0 to 49 go with offset 0, values
             // 50 to 99 with offset 25, and the last 20 with offset 50 in a 22-slot packet. The
             // offset is always half the start index.
             int dataSize = 50;

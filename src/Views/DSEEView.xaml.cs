@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Input.Calculator;
 using Telerik.Windows.DragDrop;
 
 namespace BlankApp.Views

@@ -1,4 +1,3 @@
-using Alarm;
 using BespokeFusion;
 using BlankApp.CustomControl;
 using BlankApp.Enums;
@@ -11,7 +10,6 @@ using NLog;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;
-using QHHID;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +24,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Docking;
 
 namespace BlankApp.Views
 {

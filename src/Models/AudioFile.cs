@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+namespace BlankApp.Models
+{
+    /// <summary>
+    /// An EQ export of another program, read from the clipboard as JSON: delay, gain, polarity
+    /// and its filters. Fields at -100 or below are unset.
+    /// </summary>
+    public class AudioFile
+    {
+        public double delay { get; set; }
+        public double gain { get; set; }
+        public bool polar { get; set; }
+        public List<AudioFileFilter> iir { get; set; } = new List<AudioFileFilter>();
+    }
+
+    /// <summary>
+    /// One filter of an AudioFile: order -1 is an EQ band ("peak", "lowShelf", "hishelf", "by"),
+    /// any other order a cut filter ("hpf..." or "lpf..." with its slope type).
+    /// </summary>
+    public class AudioFileFilter
+    {
+        public int order { get; set; }
+        public string type { get; set; }
+        public double freq { get; set; }
+        public double gain { get; set; }
+        public double q { get; set; }
+    }
+}
