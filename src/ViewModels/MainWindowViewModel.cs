@@ -192,7 +192,7 @@ namespace BlankApp.ViewModels
         public MainWindowViewModel(IEventAggregator eventAggregator, ISoundCaptureSerive soundCaptureSerive, IDialogService dialogAware)
         {
 
-            // One slot per view Num, 0 to 7. No menu entry uses Num 5, so slot 5 is never shown.
+            // One slot per view Num, 0 to 7; slot 5 is the recording/scoring page.
             MenuModelsVisibility = new ObservableCollection<Visibility>()
             {
                  Visibility.Hidden,
@@ -296,6 +296,7 @@ namespace BlankApp.ViewModels
                     MenuModels[10].Title = Application.Current.TryFindResource("Lighting") as string;
                     MenuModels[11].Title = Application.Current.TryFindResource("Setting") as string;
                     MenuModels[12].Title = Application.Current.TryFindResource("HINT") as string;
+                    MenuModels[13].Title = Application.Current.TryFindResource("RecordingScoring") as string;
                 }
             };
 
@@ -749,8 +750,9 @@ namespace BlankApp.ViewModels
         }
 
         /// <summary>
-        /// Score and Lighting (indices 9 and 10) are shown only when AuxInterface is set. This runs
-        /// on every init, so a later init can hide them again.
+        /// Score and Lighting (indices 9 and 10) are shown only when AuxInterface is set, and
+        /// recording/scoring (13) only when the device reports that page. This runs on every init,
+        /// so a later init can hide them again.
         /// </summary>
         private void DataHandler_FinishInitEvent(object sender, EventArgs e)
         {
@@ -764,6 +766,7 @@ namespace BlankApp.ViewModels
                 MenuModels[9].Visibility = Visibility.Hidden;
                 MenuModels[10].Visibility = Visibility.Hidden;
             }
+            MenuModels[13].Visibility = GlobalParameter.Instance.IsShowRecordingScoringView == 1 ? Visibility.Visible : Visibility.Hidden;
 
             Aggregator.GetEvent<UpdateParametersEvent>().Publish(MenuModel);
         }
@@ -825,6 +828,7 @@ namespace BlankApp.ViewModels
             MenuModels.Add(new MenuModel() { Num = 4, Title = Application.Current.TryFindResource("Lighting") as string, NameSpace = "MainView", ModedulName = "OUTPUT6", Visibility = Visibility.Hidden });
             MenuModels.Add(new MenuModel() { Num = 6, Title = Application.Current.TryFindResource("Setting") as string, NameSpace = "SettingView", ModedulName = "Setting" });
             MenuModels.Add(new MenuModel() { Num = 7, Title = Application.Current.TryFindResource("HINT") as string, NameSpace = "HideView", ModedulName = "Hidden", Visibility = Visibility.Hidden });
+            MenuModels.Add(new MenuModel() { Num = 5, Title = Application.Current.TryFindResource("RecordingScoring") as string, NameSpace = "RecordingScoringView", ModedulName = "RecordingScoring", Visibility = Visibility.Hidden });
 
             MenuModel = MenuModels[0];
 
