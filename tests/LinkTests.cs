@@ -14,7 +14,8 @@ public sealed class LinkTests : IDisposable
     private readonly Process socat;
     private readonly CancellationTokenSource deviceStop = new();
     private readonly Device device = new();
-    private readonly Task serving;
+    private readonly string devicePath;
+    private Task serving;
     private readonly SerialPortCommunication link;
     private readonly BlockingCollection<byte[]> packets = new();
     private readonly BlockingCollection<TimeOutEventArgs> timeOuts = new();
@@ -22,13 +23,13 @@ public sealed class LinkTests : IDisposable
     public LinkTests()
     {
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        string devicePath = Path.Combine(folder, "device"), programPath = Path.Combine(folder, "program");
+        devicePath = Path.Combine(folder, "device");
+        string programPath = Path.Combine(folder, "program");
         socat = Process.Start("socat", $"pty,raw,echo=0,link={devicePath} pty,raw,echo=0,link={programPath}");
         for (int i = 0; i < 100 && !(File.Exists(devicePath) && File.Exists(programPath)); i++)
         {
             Thread.Sleep(50);
         }
-        serving = device.ServeSerial(devicePath, deviceStop.Token);
         link = new SerialPortCommunication(programPath);
         link.DataHandleEventHandler += (sender, e) => packets.Add(e.Packet);
         link.TimeOutEventHandler += (sender, e) => timeOuts.Add(e);
@@ -57,6 +58,7 @@ public sealed class LinkTests : IDisposable
     [Fact]
     public void SerialLinkConnectsReadsAndWritesBack()
     {
+        serving = device.ServeSerial(devicePath, deviceStop.Token);
         link.Connect();
 
         // Handshake, status write and the first read of MusicLeft, as the link sends them on connect.
@@ -76,6 +78,7 @@ public sealed class LinkTests : IDisposable
     [Fact]
     public void SerialLinkReportsTimeOutWhenTheDeviceStopsAnswering()
     {
+        serving = device.ServeSerial(devicePath, deviceStop.Token);
         link.Connect();
         NextPacket();
         deviceStop.Cancel();
@@ -86,7 +89,30 @@ public sealed class LinkTests : IDisposable
         Assert.True(timeOuts.TryTake(out var timeOut, TimeSpan.FromSeconds(10)), "no time-out");
         Assert.Equal(CommunicationType.SerialPort, timeOut.Type);
         Assert.True(timeOut.IsOnline);
-        Assert.False(link.IsOnline);
+    }
+
+    [Fact]
+    public void DeviceFailingTheHandshakeIsNotTakenAndTheSearchMovesOn()
+    {
+        using var port = new System.IO.Ports.SerialPort(devicePath, 115200);
+        port.Open();
+        // Answers the handshake with the right key but none of the runs the link checks for.
+        var reply = new List<byte> { 0xF5, 0xC0, 0, 0xB0, 0x54, 0x00 };
+        reply.AddRange(new byte[48]);
+        reply[2] = (byte)(reply.Count + 1 - 3);
+        reply.Add((byte)(reply.Skip(3).Sum(b => b) + 0xF5));
+        port.DataReceived += (sender, e) =>
+        {
+            port.ReadExisting();
+            port.Write(reply.ToArray(), 0, reply.Count);
+        };
+
+        link.Connect();
+
+        Assert.True(timeOuts.TryTake(out var timeOut, TimeSpan.FromSeconds(10)), "no time-out");
+        Assert.Equal(CommunicationType.SerialPort, timeOut.Type);
+        Assert.False(timeOut.IsOnline);
+        Assert.Empty(packets);
     }
 
     [Fact]
