@@ -76,13 +76,13 @@ public sealed class LinkTests : IDisposable
     }
 
     [Fact]
-    public void SerialLinkReportsTimeOutWhenTheDeviceStopsAnswering()
+    public async Task SerialLinkReportsTimeOutWhenTheDeviceStopsAnswering()
     {
         serving = device.ServeSerial(devicePath, deviceStop.Token);
         link.Connect();
         NextPacket();
         deviceStop.Cancel();
-        serving.Wait();
+        await serving;
 
         link.SendCommand(AudioChannels.DeviceSettings, SystemEnums.LoadDeviceDataToPC, new ushort[] { 0, 0 }, ReadWriteEnums.ReadCtl);
 
