@@ -225,11 +225,13 @@ namespace BlankApp.ViewModels
             IsCapture = Properties.Settings.Default.CaptureSpectrum;
             // The link mode is stored only on MicrophoneParameters[0]. When the microphones are
             // separate, opening a page switches the mode to that page's channel, so it becomes 1
-            // or 2 to match the menu entry. Linked mode stays 0 on either page.
+            // or 2 to match the menu entry, and is stored back for copy and paste. Linked mode
+            // stays 0 on either page.
             MicrophoneParameters.MicStereoSync = GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync;
             if (MicrophoneParameters.MicStereoSync != 0)
             {
                 MicrophoneParameters.MicStereoSync = index_m;
+                GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync = index_m;
             }
             UpdateData();
             // The phase control is shown only when IsShowPhase equals 1.

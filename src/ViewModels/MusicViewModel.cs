@@ -479,6 +479,8 @@ namespace BlankApp.ViewModels
             IsChanged = false;
             // Band numbers arrive 1-based from the view; PEQ_N is the 0-based index.
             PEQ_N = Convert.ToInt32(num.ToString()) - 1;
+            // Band gain is kept in 0.2 steps, for display, the store and the value sent below.
+            EQParam.GFQT[PEQ_N].Gain = (float)(Math.Round(EQParam.GFQT[PEQ_N].Gain / 0.2) * 0.2);
             // 1. 设置增益值给全局的PEQ
             if (MusicParameters.MusicStereoSync != 0)
             {
@@ -492,8 +494,6 @@ namespace BlankApp.ViewModels
                 GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[PEQ_N].Gain = EQParam.GFQT[PEQ_N].Gain;
                 GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[PEQ_N].Gain = EQParam.GFQT[PEQ_N].Gain;
             }
-            // Band gain is kept in 0.2 steps, both for display and for the value sent below.
-            EQParam.GFQT[PEQ_N].Gain = (float)(Math.Round(EQParam.GFQT[PEQ_N].Gain / 0.2) * 0.2);
             // 2. 设置增益值给板卡
             if (CommunicationFactory.communication.IsOnline == true)
             {
