@@ -4,12 +4,12 @@ namespace BlankApp.Models
 {
     /// <summary>
     /// An EQ export of another program, read from the clipboard as JSON: delay, gain, polarity
-    /// and its filters. Fields at -100 or below are unset.
+    /// and its filters. Fields at -100 or below are unset, as are fields the export leaves out.
     /// </summary>
     public class AudioFile
     {
-        public double delay { get; set; }
-        public double gain { get; set; }
+        public double delay { get; set; } = -100;
+        public double gain { get; set; } = -100;
         public bool polar { get; set; }
         public List<AudioFileFilter> iir { get; set; } = new List<AudioFileFilter>();
     }
@@ -22,8 +22,8 @@ namespace BlankApp.Models
     {
         public int order { get; set; }
         public string type { get; set; }
-        public double freq { get; set; }
-        public double gain { get; set; }
-        public double q { get; set; }
+        public double freq { get; set; } = -100;
+        public double gain { get; set; } = -100;
+        public double q { get; set; } = -100;
     }
 }

@@ -71,7 +71,7 @@ namespace BlankApp.ViewModels
             set
             {
                 musicLevel = value;
-                RaisePropertyChanged("musicLevel");
+                RaisePropertyChanged("MusicLevel");
             }
         }
         int micLevel = -80;
@@ -393,9 +393,9 @@ namespace BlankApp.ViewModels
             {
                 using JsonDocument doc = JsonDocument.Parse(clipboardText);
                 bool IsHasPolar = false;
-                // Polar is checked once on the root and used for every applied entry. Without it,
-                // phases are left as they are.
-                if (doc.RootElement.TryGetProperty("polar", out _))
+                // Polar is checked once on an object root and used for its entry. Without it, and
+                // for an array root, phases are left as they are.
+                if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("polar", out _))
                 {
                     IsHasPolar = true;
                 }
@@ -414,7 +414,7 @@ namespace BlankApp.ViewModels
                 }
                 else
                 {
-                    App.logger.Error("JSON格式不正确", clipboardText);
+                    App.logger.Error("JSON格式不正确: " + clipboardText);
                 }
             }
             catch (JsonException ex)
@@ -622,7 +622,7 @@ namespace BlankApp.ViewModels
 
         private void PasteEQ()
         {
-            if (!GlobalParameter.Instance.OutputCopyToEQ.Equals(-1))
+            if (GlobalParameter.Instance.OutputCopyToEQ != AudioChannels.NoDefine)
             {
                 List<AudioChannels> list = new List<AudioChannels>();
                 int amountOfRequiredCopiedEQ = 0;//所需复制的EQ数量

@@ -91,6 +91,9 @@ namespace BlankApp.Views
                 }
             };
             HideModel = App.DefaultContainer.Resolve<HideViewModel>();
+            // The master volume sliders edit the settings page's volumes and run its
+            // VolumeChangedCommand.
+            Volumes.DataContext = App.DefaultContainer.Resolve<SettingViewModel>();
             Properties.Settings.Default.PropertyChanged += (sender, e) =>
             {
                 // Only a language change rewrites the connection label, in the wording for the
@@ -242,13 +245,13 @@ namespace BlankApp.Views
                     else if (Common.GlobalParameter.Instance.IsLoadHideMode)
                     {
                         double count = 0;
-                        // Only channels 22 to 24 count here, toward 75 items. For example, 30
-                        // items gives 40.
+                        // Only channels 22 to 24 count here, 52 bytes each, toward 156 items. For
+                        // example, 78 items gives 50.
                         for (byte i = 22; i <= 24; i++)
                         {
                             count += Common.GlobalParameter.Instance.ChannelData[(AudioChannels)i].Count;
                         }
-                        double progress = count / 75 * 100;
+                        double progress = count / 156 * 100;
                         Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             if (DialogHost.DialogContent != default)
@@ -276,7 +279,9 @@ namespace BlankApp.Views
                     }
                     else if (Common.GlobalParameter.Instance.IsLoadHidePC)
                     {
-                        var pro = (Common.GlobalParameter.Instance.PcDownLoadProgres + (Common.GlobalParameter.Instance.CurrentLoadPcNumber - 1) * (Common.GlobalParameter.Instance.PcDownLoadProgres - 21d));
+                        // Each file is worth 3 steps: the counter is reset to 21 per file and then
+                        // takes the channel byte of each hidden block sent, 22 to 24.
+                        var pro = (Common.GlobalParameter.Instance.PcDownLoadProgres - 21d + (Common.GlobalParameter.Instance.CurrentLoadPcNumber - 1) * 3d);
                         double progress = pro / (3f * Common.GlobalParameter.Instance.LoadPCNum) * 100;
 
                         Application.Current.Dispatcher.BeginInvoke(() =>
@@ -292,7 +297,7 @@ namespace BlankApp.Views
             }
             catch (Exception ex)
             {
-                App.logger.Error("更新进度出错", ex);
+                App.logger.Error(ex, "更新进度出错");
             }
 
         }
@@ -351,6 +356,7 @@ namespace BlankApp.Views
         #region--Window_loaded---
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            LoadImage();
             PortNames = new List<string>();
             string[] ports = SerialPort.GetPortNames();
             foreach (string port in ports)
