@@ -160,7 +160,7 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
         {
             // Events for other modules are ignored. A module matches when its name is contained in
             // EQParam.Name.
-            if (EQParam != null &&!EQParam.Name.Contains(freqOrGainModel.ModuleName))
+            if (EQParam == null || !EQParam.Name.Contains(freqOrGainModel.ModuleName))
             {
                 return;
             }
@@ -169,8 +169,8 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
             {
                 return;
             }
-            // setKeyBehavior changes this control's PEQ_N band. target_PEQ_N is only range-checked
-            // here.
+            // The row's band becomes the selected one, which setKeyBehavior then changes.
+            PEQ_N = target_PEQ_N;
             KeyEventArgs e = freqOrGainModel.EventArgs;
             setKeyBehavior(e);
 

@@ -552,7 +552,7 @@ namespace BlankApp.ViewModels
             }
             if (EQParam.GFQT[PEQ_N].PEQ_T == 3 || EQParam.GFQT[PEQ_N].PEQ_T == 2)
             {
-                EQParam.GFQT[PEQ_N].QValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)((byte)item[0] + 8)].GFQT[PEQ_N].SValue;
+                EQParam.GFQT[PEQ_N].QValue = GlobalParameter.Instance.AllEQParam[item[0]].GFQT[PEQ_N].SValue;
             }
             else
             {

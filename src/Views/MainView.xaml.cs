@@ -3,8 +3,10 @@ using BlankApp.Events;
 using BlankApp.Models;
 using Prism.Events;
 using Prism.Ioc;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
 
@@ -110,6 +112,49 @@ namespace BlankApp.Views
                 ModuleName = moduleName
             };
             Aggregator.GetEvent<UpdataFreqOrGainEvent>().Publish(eventModel);
+        }
+    }
+
+    /// <summary>
+    /// True (or Visible, for a Visibility target) when the bound value's text equals the
+    /// ConverterParameter, e.g. a radio button checked while OutPutStereoSync is 1. Back, a checked
+    /// button gives the parameter in the source's type; an unchecked one leaves the source.
+    /// </summary>
+    public class ValueEqualsConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            bool equal = string.Equals(value?.ToString(), parameter?.ToString(), StringComparison.OrdinalIgnoreCase);
+            if (targetType == typeof(Visibility))
+            {
+                return equal ? Visibility.Visible : Visibility.Collapsed;
+            }
+            return equal;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is true ? System.Convert.ChangeType(parameter, targetType, CultureInfo.InvariantCulture) : Binding.DoNothing;
+        }
+    }
+
+    /// <summary>
+    /// Shows a raw delay (0.1 ms steps, as the device and the EQ import count it) in the delay
+    /// unit of NLogConfig: ms, or the distance sound travels in that time, m (0.34 m per ms) or
+    /// ft (1.1152 ft per ms).
+    /// </summary>
+    public class DelayConverter : IValueConverter
+    {
+        private static double PerMillisecond => NLogConfig.DelayUnit switch { "m" => 0.34, "ft" => 1.1152, _ => 1 };
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return System.Convert.ToDouble(value) / 10 * PerMillisecond;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return (ushort)Math.Round((double)value / PerMillisecond * 10);
         }
     }
 }
