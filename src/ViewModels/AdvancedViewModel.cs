@@ -88,7 +88,7 @@ namespace BlankApp.ViewModels
         public bool ShowChangeBluetoothName
         {
             get { return showChangeBluetoothName; }	
-            set { showChangeBluetoothName = value; RaisePropertyChanged("MusicInputAnalog1"); }
+            set { showChangeBluetoothName = value; RaisePropertyChanged("ShowChangeBluetoothName"); }
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace BlankApp.ViewModels
         public ushort MusicAutomaticPriority
         {
             get { return musicAutomaticPriority; }
-            set { musicAutomaticPriority = value; RaisePropertyChanged("Sensitivity"); }
+            set { musicAutomaticPriority = value; RaisePropertyChanged("MusicAutomaticPriority"); }
         }
         // 是否展示自动播放优先级
         public bool ShowMusicAutomaticPriority { get; set; }

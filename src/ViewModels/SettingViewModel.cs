@@ -287,9 +287,10 @@ namespace BlankApp.ViewModels
 
         /// <summary>
         /// Re-sends channel data after a copy between channels, and does nothing while offline.
-        /// Channels below 20 are rebuilt as outputs and sent in up to 3 USB chunks.
-        /// RecordingScoring (20) uses its own rebuild and 2 chunks. Any other channel is skipped,
-        /// as is a channel with no cached bytes.
+        /// Each channel is rebuilt by its own encoder: music left and right, MIC1/MIC2, the outputs
+        /// (8 to 19 and 32 to 35) and RecordingScoring (20). The whole block is sent, in as many
+        /// 50-value USB chunks as it needs. Any other channel is skipped, as is a channel with no
+        /// cached bytes.
         /// </summary>
         private void SendCopyData(System.Collections.Generic.List<AudioChannels> list)
         {
@@ -299,29 +300,38 @@ namespace BlankApp.ViewModels
             }
             foreach (var item in list)
             {
-                if ((byte)item < 20)
+                if (!GlobalParameter.Instance.ChannelData.ContainsKey(item))
                 {
-                    var type = item;
-                    if (GlobalParameter.Instance.ChannelData.ContainsKey(type))
-                    {
-                        ReverseData.ReverseDataOutPutInit(type);
-                        SendMessage(GlobalParameter.Instance.ChannelData[type], 3, type);
-                    }
+                    continue;
+                }
+                if (item == AudioChannels.MusicLeft)
+                {
+                    ReverseData.ReverseDataLeftMusicInit();
+                }
+                else if (item == AudioChannels.MusicRight)
+                {
+                    ReverseData.ReverseDDataRightMusicInit();
+                }
+                else if (item == AudioChannels.MIC1 || item == AudioChannels.MIC2)
+                {
+                    ReverseData.ReverseDataMicInit(item);
                 }
                 else if (item == AudioChannels.RecordingScoring)
                 {
-                    var type = (AudioChannels)(byte)20;
-                    if (GlobalParameter.Instance.ChannelData.ContainsKey(type))
-                    {
-                        ReverseData.DataRecordingScoringReverseInit();
-                        SendMessage(GlobalParameter.Instance.ChannelData[type], 2, (AudioChannels)(byte)20);
-                    }
-
+                    ReverseData.DataRecordingScoringReverseInit();
                 }
-
+                else if (((byte)item >= 8 && (byte)item < 20) || ((byte)item >= 32 && (byte)item <= 35))
+                {
+                    ReverseData.ReverseDataOutPutInit(item);
+                }
+                else
+                {
+                    continue;
+                }
+                // Read after the rebuild: the right music encoder replaces the list.
+                var bytes = GlobalParameter.Instance.ChannelData[item];
+                SendMessage(bytes, (bytes.Count + 49) / 50, item);
             }
-
-
         }
 
 
@@ -956,7 +966,7 @@ namespace BlankApp.ViewModels
         {
             if (!DataGridItemSource.Any(t => t.IsSelected))
             {
-                var error = NLogConfig.Lang == 0 ? "请先选中需要加载的数据！！！" : "Please select the data to be loaded first!";
+                var error = NLogConfig.Lang == 0 ? "请先选中需要删除的数据！！！" : "Please select the data to be deleted first!";
                 var Title = NLogConfig.Lang == 0 ? "错误！！！" : "Error";
                 MaterialMessageBox.ShowError(error, Title);
                 return;
@@ -1690,8 +1700,8 @@ namespace BlankApp.ViewModels
 
         /// <summary>
         /// Changing the filter type swaps the number shown in the Q field between the stored Q and
-        /// the slope. Neither value is sent; only the type code goes to the device, as the band's
-        /// id +1.
+        /// the slope. Neither value is sent; only the type code is stored and goes to the device,
+        /// as the band's id +1.
         /// </summary>
         private void MusicPEQ_TChanged(object obj)
         {
@@ -1703,6 +1713,7 @@ namespace BlankApp.ViewModels
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             var type = (byte)(1 + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.LowMidHighBoost;
+            GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MusicEQParam.GFQT[chindex].PEQ_T;
 
             if (MusicEQParam.GFQT[chindex].PEQ_T == 3 || MusicEQParam.GFQT[chindex].PEQ_T == 2)
             {
@@ -1862,7 +1873,7 @@ namespace BlankApp.ViewModels
         }
 
         /// <summary>
-        /// As MusicPEQ_TChanged, only the type code (id 16 plus 5 per band) is sent.
+        /// As MusicPEQ_TChanged, only the type code (id 16 plus 5 per band) is stored and sent.
         /// </summary>
         private void MicPEQ_TChanged(object obj)
         {
@@ -1875,6 +1886,7 @@ namespace BlankApp.ViewModels
             var byteIndexTwo = (byte)(16 + (byte)(chindex * 5));
             var Groupchannel = (AudioChannels)(byte)(238);
             byte commandIdOne = (byte)(21);
+            GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MicEQParam.GFQT[chindex].PEQ_T;
             if (MicEQParam.GFQT[chindex].PEQ_T == 3 || MicEQParam.GFQT[chindex].PEQ_T == 2)
             {
                 MicEQParam.GFQT[chindex].QValue = GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].SValue;
@@ -2158,8 +2170,8 @@ namespace BlankApp.ViewModels
         }
 
         /// <summary>
-        /// Startup volume sub-ids are 7 for music, 6 for mic and 8 for effect. IsChanged is
-        /// restored before each early return, so the editors keep responding.
+        /// Startup volume sub-ids are 7 for music, 6 for mic and 8 for effect. A value at or above
+        /// the maximum is clamped to it, then stored and sent.
         /// </summary>
         private void StartupVolumeChanged(object obj)
         {
@@ -2177,8 +2189,6 @@ namespace BlankApp.ViewModels
                     if (SysVolumeParameters.MusicStartupVolume >= SysVolumeParameters.MusicMaxVolume)
                     {
                         SysVolumeParameters.MusicStartupVolume = SysVolumeParameters.MusicMaxVolume;
-                        IsChanged = true;
-                        return;
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.MusicStartupVolume = SysVolumeParameters.MusicStartupVolume;
@@ -2190,8 +2200,6 @@ namespace BlankApp.ViewModels
                     if (SysVolumeParameters.MicrophoneStartupVolume >= SysVolumeParameters.MicrophoneMaxVolume)
                     {
                         SysVolumeParameters.MicrophoneStartupVolume = SysVolumeParameters.MicrophoneMaxVolume;
-                        IsChanged = true;
-                        return;
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.MicrophoneStartupVolume = SysVolumeParameters.MicrophoneStartupVolume;
@@ -2203,8 +2211,6 @@ namespace BlankApp.ViewModels
                     if (SysVolumeParameters.SoundEffectStartupVolume >= SysVolumeParameters.SoundEffectMaxVolume)
                     {
                         SysVolumeParameters.SoundEffectStartupVolume = SysVolumeParameters.SoundEffectMaxVolume;
-                        IsChanged = true;
-                        return;
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.SoundEffectStartupVolume = SysVolumeParameters.SoundEffectStartupVolume;

@@ -76,9 +76,9 @@ public partial class SettingView : UserControl
                     var temp1 = Path.GetFileNameWithoutExtension(filePath);
                     var temp2 = Path.Combine(dirPath, temp1 + ".h1dat");
                     // A file already in the Mode folder under this name would be copied onto
-                    // itself, so the drop ends here.
+                    // itself, so it is skipped.
                     if (filePath == temp2)
-                        return;
+                        continue;
                     if (sender is ListBox list)
                         foreach (var item in list.ItemsSource)
                             if (item is FileModel model && model.FileName == temp1)
