@@ -121,7 +121,7 @@ namespace BlankApp.ViewModels
         /// <summary>
         /// Default centre frequencies of the seven bands, used when the EQ is created and on reset.
         /// </summary>
-        public int[] frequencies = new int[] { 20, 51, 135, 354, 1470, 2420, 6350 };
+        public int[] frequencies = new int[] { 20, 51, 135, 354, 926, 2420, 6350 };
 
         public EffectViewModel(IEventAggregator Aggregator, ISoundCaptureSerive soundCaptureSerive)
         {

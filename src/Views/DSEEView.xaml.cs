@@ -29,7 +29,7 @@ namespace BlankApp.Views
         public IEventAggregator Aggregator { get; }
 
         /// <summary>
-        /// Wired on the Grid and on both Borders, but only a call with the Grid as sender acts.
+        /// Wired on each band's Grid; only a call with a Grid as sender acts.
         /// Keys from anything but a RadNumericUpDown whose unit contains "dB" or "Hz" pass through
         /// untouched.
         /// </summary>

@@ -29,8 +29,9 @@ namespace BlankApp.Views
         private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListBox listBox = (ListBox)sender;
-            // Keeps the newly selected item in view.
-            listBox.ScrollIntoView(e.AddedItems[0]);
+            // Keeps the newly selected item in view; a cleared selection adds none.
+            if (e.AddedItems.Count > 0)
+                listBox.ScrollIntoView(e.AddedItems[0]);
         }
         /// <summary>
         /// Acts only for a RadNumericUpDown whose unit contains "dB" or "Hz" and only when the
