@@ -120,7 +120,7 @@ namespace BlankApp.ViewModels
         /// </summary>
         int hideMode;
         /// <summary>
-        /// Index of the mode last renamed. SaveMode reselects it afterwards.
+        /// Index of the mode last given to SendHideMode. SaveMode reselects it afterwards.
         /// </summary>
         int beforeIndex;
         public List<FileModel> LoadPcLists { get; set; } = new();
@@ -461,8 +461,13 @@ namespace BlankApp.ViewModels
                 var oldName = Path.GetFileNameWithoutExtension(e.OldName);
                 var newName = Path.GetFileNameWithoutExtension(e.Name);
 
-               // The row is matched by its old name and keeps its number and selection.
-               DataGridItemSource.FirstOrDefault(x => x.FileName == oldName).FileName = newName;
+               // The row is matched by its old name and keeps its number and selection. A file
+               // with no row (another extension before the rename) changes nothing.
+               var row = DataGridItemSource.FirstOrDefault(x => x.FileName == oldName);
+               if (row != null)
+               {
+                   row.FileName = newName;
+               }
                 
             });
 
@@ -607,7 +612,7 @@ namespace BlankApp.ViewModels
                 string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HintMode");
                 ushort[] data = { (ushort)item.FileMode };
                 GlobalParameter.Instance.CurrentHideMode = item.FileMode;
-                CommunicationFactory.communication!.SendCommand(AudioChannels.DeviceSettings, (byte)SystemEnums.LoadDeviceMode, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication!.SendCommand(AudioChannels.DeviceSettings, (byte)SystemEnums.HideLoadDeviceMode, data, ReadWriteEnums.WriteCtl);
                 // Gives the device time to switch mode before the data for it arrives.
                 await Task.Delay(500);
                 string fullPath = Path.Combine(path, item.FileName + ".h1EQdat");
@@ -618,6 +623,9 @@ namespace BlankApp.ViewModels
 
                 CreateDownLoadPacket();
                 SendHideMode(GlobalParameter.Instance.HideModeItemSource[data[0]], data[0]);
+                // Replacing the entry can clear the mode list's selection; it shows the mode the
+                // device is now in.
+                ModeIndex = item.FileMode;
             }
 
             return 0;
@@ -625,16 +633,16 @@ namespace BlankApp.ViewModels
 
         /// <summary>
         /// ReverseDataHideInit runs for all three channels before any send, and each send reads
-        /// ChannelData for its channel.
+        /// ChannelData for its channel: 52 bytes, in two passes of SendMessage (50 and 2).
         /// </summary>
         private void CreateDownLoadPacket()
         {
             ReverseData.ReverseDataHideInit(AudioChannels.MusicHidden);
             ReverseData.ReverseDataHideInit(AudioChannels.MICAHidden);
             ReverseData.ReverseDataHideInit(AudioChannels.MICBHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MusicHidden], 1, AudioChannels.MusicHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MICAHidden], 1, AudioChannels.MICAHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MICBHidden], 1, AudioChannels.MICBHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MusicHidden], 2, AudioChannels.MusicHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MICAHidden], 2, AudioChannels.MICAHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MICBHidden], 2, AudioChannels.MICBHidden);
         }
 
         /// <summary>
@@ -785,29 +793,30 @@ namespace BlankApp.ViewModels
         /// </summary>
         private void SendHideMode(string ModeName, int ModeIndex)
         {
+            // Remembered so SaveMode can reselect the entry, since replacing the selected item
+            // of a bound list can reset the selection.
+            beforeIndex = ModeIndex;
             if (!string.IsNullOrEmpty(ModeName))
             {
-                // Remembered so SaveMode can reselect the entry, since replacing the selected item
-                // of a bound list can reset the selection.
-                beforeIndex = ModeIndex;
                 HideModeItemSource[beforeIndex] = $"{ModeIndex + 1}-" + ModeName;
                 GlobalParameter.Instance.HideModeItemSource[ModeIndex] = ModeName;
 
                 if (CommunicationFactory.communication!.IsOnline)
                 {
                     // The packet is 22 words: the mode index, a zero word, then the name's UTF-8
-                    // bytes one per word, padded with spaces to 20. "Live" is 4 bytes followed by
-                    // 16 spaces. NUL characters become spaces before encoding.
+                    // bytes one per word, cut at 20 bytes and padded with spaces to 20. "Live" is
+                    // 4 bytes followed by 16 spaces. NUL characters become spaces before encoding.
                     byte[] dataBytes = Encoding.UTF8.GetBytes(ModeName.Replace('\0', ' '));
+                    int length = dataBytes.Length >= 20 ? 20 : dataBytes.Length;
                     ushort[] data = new ushort[22];
                     data[0] = (byte)ModeIndex;
                     data[1] = 0;
-                    for (int i = 0; i < dataBytes.Count(); i++)
+                    for (int i = 0; i < length; i++)
                     {
                         data[i + 2] = dataBytes[i];
                     }
 
-                    for (int i = dataBytes.Count(); i < 20; i++)
+                    for (int i = length; i < 20; i++)
                     {
                         data[i + 2] = (byte)' ';
                     }
