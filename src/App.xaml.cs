@@ -26,6 +26,9 @@ namespace BlankApp
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             NLogConfig.ReadUserConfig();
             UpdateLanguage();
+            // The pages' view models read communication.IsOnline as soon as their bindings load,
+            // before MainWindow's device search creates the link: until then, an offline USB link.
+            CommunicationFactory.CreateCommunication(CommunicationType.Usb, null);
             base.OnStartup(e);
         }
 
