@@ -208,9 +208,9 @@ namespace BlankApp.Views
                     {
                         count += item.Value.Count;
                     }
-                    // Before the link is up, every channel counts toward 3200 items. For example,
-                    // 1600 items gives 50.
-                    double progress = count / 3200 * 100;
+                    // Before the link is up, every channel counts toward the 3814 bytes of a full
+                    // load. For example, 1907 items gives 50.
+                    double progress = count / 3814 * 100;
                     Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         // The dialog may have closed before this queued update runs.
@@ -226,13 +226,13 @@ namespace BlankApp.Views
                     if (Common.GlobalParameter.Instance.IsLoadMode)
                     {
                         double count = 0;
-                        // Channels 0 to 25 (26 in all) count toward 2918 items. For example, 1459
-                        // items gives 50.
+                        // Channels 0 to 25 (26 in all) count toward the 3208 bytes they hold. For
+                        // example, 1604 items gives 50.
                         for (byte i = 0; i <= 25; i++)
                         {
                             count += Common.GlobalParameter.Instance.ChannelData[(AudioChannels)i].Count;
                         }
-                        double progress = count / 2918 * 100;
+                        double progress = count / 3208 * 100;
                         Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             if (DialogHost.DialogContent != default)
