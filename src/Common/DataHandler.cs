@@ -241,13 +241,13 @@ namespace BlankApp.Common
             switch ((SystemEnums)RegisterAddress)
             {
                 case SystemEnums.DeviceModeName:
-                    // Names are the first 20 payload bytes as ASCII. A shorter payload throws.
+                    // Names are the first 20 payload bytes as UTF-8, as they are written. A shorter payload throws.
                     // Trim removes spaces but not NUL characters, so NUL padding stays in the
                     // name.
-                    HandleDeviceModeName(Encoding.ASCII.GetString(packetSource, 0, 20).Trim());
+                    HandleDeviceModeName(Encoding.UTF8.GetString(packetSource, 0, 20).Trim());
                     break;
                 case SystemEnums.HideDeviceModeName:
-                    HandleHideDeviceModeName(Encoding.ASCII.GetString(packetSource, 0, 20).Trim());
+                    HandleHideDeviceModeName(Encoding.UTF8.GetString(packetSource, 0, 20).Trim());
                     break;
                 case SystemEnums.LoadDeviceMode:
                     HandleLoadDeviceMode(packetSource);

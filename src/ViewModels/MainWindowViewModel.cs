@@ -352,7 +352,7 @@ namespace BlankApp.ViewModels
         /// Only the source channel is recorded. PasteEQ reads its current values at paste time, so
         /// edits made between copy and paste are carried over. OUTPUT takes the first channel from
         /// GetListIndex and keeps the previous source if that list is empty. Music uses the right
-        /// channel when MusicStereoSync is 1 and the left one otherwise. Mic uses MIC2 when
+        /// channel when MusicStereoSync is 2 and the left one otherwise. Mic uses MIC2 when
         /// MicStereoSync is 2 and MIC1 otherwise. A section that matches none of these leaves the
         /// source unchanged.
         /// </summary>
@@ -372,7 +372,7 @@ namespace BlankApp.ViewModels
             }
             else if (MenuModel.ModedulName.Contains("Music"))
             {
-                GlobalParameter.Instance.OutputCopyToEQ = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 1 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
+                GlobalParameter.Instance.OutputCopyToEQ = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
             }
             else if (MenuModel.ModedulName.Contains("Mic"))
             {
@@ -424,7 +424,7 @@ namespace BlankApp.ViewModels
         }
         /// <summary>
         /// Target channels follow the sync mode. Music writes both left and right when
-        /// MusicStereoSync is 0, the right one when it is 1, and the left one otherwise. Mic writes
+        /// MusicStereoSync is 0, the right one when it is 2, and the left one otherwise. Mic writes
         /// both when MicStereoSync is 0, MIC2 when it is 2, and MIC1 otherwise. The views are
         /// refreshed before the channel list is published for sending.
         /// </summary>
@@ -458,7 +458,7 @@ namespace BlankApp.ViewModels
                 }
                 else
                 {
-                    var i = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 1 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
+                    var i = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
                     list.Add(i);
                 }
                 for (int i = 0; i < list.Count; i++)
@@ -647,7 +647,7 @@ namespace BlankApp.ViewModels
                 {
                     // The paste is skipped when the copied source's numeric value equals the value
                     // picked here from the sync mode.
-                    if ((byte)(GlobalParameter.Instance.MusicParameters.MusicStereoSync == 1 ? 1 : 0) != (byte)GlobalParameter.Instance.OutputCopyToEQ)
+                    if ((byte)(GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? 1 : 0) != (byte)GlobalParameter.Instance.OutputCopyToEQ)
                     {
                         if (GlobalParameter.Instance.MusicParameters.MusicStereoSync == 0)
                         {
@@ -656,7 +656,7 @@ namespace BlankApp.ViewModels
                         }
                         else
                         {
-                            var i = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 1 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
+                            var i = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
                             list.Add(i);
                         }
                         amountOfRequiredCopiedEQ = 8 * 3 - 9;
