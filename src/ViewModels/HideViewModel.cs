@@ -789,14 +789,14 @@ namespace BlankApp.ViewModels
 
         /// <summary>
         /// Renames device mode ModeIndex (0..15) in the local combo list, shown as "n-name", and in
-        /// the global list, which keeps the bare name. An empty name is ignored.
+        /// the global list, which keeps the bare name. An empty or blank name is ignored.
         /// </summary>
         private void SendHideMode(string ModeName, int ModeIndex)
         {
             // Remembered so SaveMode can reselect the entry, since replacing the selected item
             // of a bound list can reset the selection.
             beforeIndex = ModeIndex;
-            if (!string.IsNullOrEmpty(ModeName))
+            if (!string.IsNullOrWhiteSpace(ModeName))
             {
                 HideModeItemSource[beforeIndex] = $"{ModeIndex + 1}-" + ModeName;
                 GlobalParameter.Instance.HideModeItemSource[ModeIndex] = ModeName;

@@ -1360,7 +1360,7 @@ namespace BlankApp.ViewModels
         /// </summary>
         private void SendMode(string ModeName, int ModeIndex)
         {
-            if (!string.IsNullOrEmpty(ModeName))
+            if (!string.IsNullOrWhiteSpace(ModeName))
             {
                 // beforeIndex lets callers restore the combo box selection after the entry at that
                 // index is replaced.
