@@ -123,6 +123,7 @@ namespace BlankApp.ViewModels
         /// Index of the mode last given to SendHideMode. SaveMode reselects it afterwards.
         /// </summary>
         int beforeIndex;
+        FileSystemWatcher? watcher;
         public List<FileModel> LoadPcLists { get; set; } = new();
 
         public EQModel EQParam
@@ -429,8 +430,9 @@ namespace BlankApp.ViewModels
         private void NotificationFiles(string currentDirectory)
         {
             // Watches the folder so the grid follows files added, removed or renamed outside the
-            // app. Paste and SaveDataToPC add no rows themselves; OnCreated adds them.
-            var watcher = new FileSystemWatcher(currentDirectory ?? "")
+            // app. Paste and SaveDataToPC add no rows themselves; OnCreated adds them. The field
+            // holds the watcher, so it is not collected and keeps raising events.
+            watcher = new FileSystemWatcher(currentDirectory ?? "")
             {
                 NotifyFilter = NotifyFilters.FileName
                        | NotifyFilters.DirectoryName
@@ -578,14 +580,16 @@ namespace BlankApp.ViewModels
         }
 
         /// <summary>
-        /// Takes the first entry of LoadPcLists, removes it and sends it, returning -1 when the
-        /// list is empty and 0 otherwise. The file's contents replace the three hidden channels in
+        /// Takes the first entry of LoadPcLists, removes it and sends it, returning 0. When the list
+        /// is empty the upload has ended: the page is refreshed from the stored values and -1 is
+        /// returned. The file's contents replace the three hidden channels in
         /// AllEQParam before sending.
         /// </summary>
         public async Task<int> UpAlldataFromPC()
         {
             if (LoadPcLists.Count == 0)
             {
+                UpdateControlRegion(null);
                 return -1;
             }
             GlobalParameter.Instance.CurrentLoadPcNumber++;

@@ -1205,9 +1205,9 @@ namespace BlankApp.ViewModels
             SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)19], 3, AudioChannels.SubwooferDance);
             SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)20], 2, AudioChannels.RecordingScoring);
             SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)21], 2, AudioChannels.LowMidHighBoost);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)22], 1, AudioChannels.MusicHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)23], 1, AudioChannels.MICAHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)24], 1, AudioChannels.MICBHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)22], 2, AudioChannels.MusicHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)23], 2, AudioChannels.MICAHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)24], 2, AudioChannels.MICBHidden);
 
             // Indices 25 to 31 and 36 to 48 are not part of this run. Entries 25 and 49 follow
             // separately below.
