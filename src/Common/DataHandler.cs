@@ -241,9 +241,9 @@ namespace BlankApp.Common
             switch ((SystemEnums)RegisterAddress)
             {
                 case SystemEnums.DeviceModeName:
-                    // Names are the first 20 payload bytes as UTF-8, as they are written. A shorter payload throws.
-                    // Trim removes spaces but not NUL characters, so NUL padding stays in the
-                    // name.
+                    // Names are the first 20 payload bytes as UTF-8, as they are written. A
+                    // shorter payload throws. Trim removes spaces but not NUL characters, so NUL
+                    // padding stays in the name.
                     HandleDeviceModeName(Encoding.UTF8.GetString(packetSource, 0, 20).Trim());
                     break;
                 case SystemEnums.HideDeviceModeName:
