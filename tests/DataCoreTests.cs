@@ -140,5 +140,7 @@ public class DataCoreTests
         Assert.Equal(0, parameter.FindClosestIndex(0.2, table));
         Assert.Equal(table.Length - 1, parameter.FindClosestIndex(99.0, table));
         Assert.Equal(1, parameter.FindClosestIndex((double)1.2f, table));
+        // The scaled-by-ten table of the float overload, with entries that are not whole tens.
+        Assert.Equal(0, parameter.FindClosestIndex(1.9f, new[] { 15, 25 }));
     }
 }

@@ -1283,8 +1283,8 @@ namespace BlankApp.Common
                 int higherIndex = ~index;
                 if (lowerIndex >= 0 && higherIndex < Table.Length)
                 {
-                    double lowerValue = (Table[lowerIndex] / 10);
-                    double higherValue = (Table[higherIndex] / 10);
+                    double lowerValue = (Table[lowerIndex] / 10.0);
+                    double higherValue = (Table[higherIndex] / 10.0);
                     if (Math.Abs(lowerValue - uiValue) < Math.Abs(higherValue - uiValue))
                     {
                         result = lowerIndex;
