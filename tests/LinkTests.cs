@@ -127,5 +127,7 @@ public sealed class LinkTests : IDisposable
         var timeOut = Assert.Single(usbTimeOuts);
         Assert.Equal(CommunicationType.Usb, timeOut.Type);
         Assert.False(timeOut.IsOnline);
+        // A link that never opened closes without error.
+        usb.Close();
     }
 }

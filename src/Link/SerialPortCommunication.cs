@@ -165,6 +165,9 @@ namespace BlankApp.Link
                     {
                         if (InfoWriteBuffer.TryPeek(out packet))
                         {
+                            // A reply that came in just after the last wait timed out has set the
+                            // event already; cleared so it does not count for this write.
+                            responseEvent.Reset();
                             serialPort.Write(packet, 0, packet.Length);
                             if (responseEvent.WaitOne(1500))
                             {
@@ -288,7 +291,7 @@ namespace BlankApp.Link
             sendBuffer.Clear();
             receiveBuffer.Clear();
         }
-        private async void ProcessPacket(byte[] packet)
+        private void ProcessPacket(byte[] packet)
         {
             receiveBuffer.AddRange(packet);
             // Fewer than two bytes can hold neither a start pair nor a short answer.
@@ -457,10 +460,10 @@ namespace BlankApp.Link
                                     //下载成功
                                     if (!IsOnline)
                                     {
-                                        // The await hands control back to the DataReceived
-                                        // handler, so the dequeue and Set below happen about 100
-                                        // ms later.
-                                        await Task.Delay(100);//解决串口接口首包固定是长包，导致对应错误串口连接状态不正常
+                                        // The dequeue and Set below happen about 100 ms later.
+                                        // The wait holds this DataReceived handler, so no other
+                                        // bytes are parsed meanwhile.
+                                        Thread.Sleep(100);//解决串口接口首包固定是长包，导致对应错误串口连接状态不正常
                                     }
                                     InfoWriteBuffer.TryDequeue(out byte[] outPacket1);
                                     responseEvent.Set();

@@ -171,6 +171,9 @@ namespace BlankApp.Link
                         // arrives, so after a timeout the same frame is sent again.
                         if (InfoWriteBuffer.TryPeek(out byte[] item))
                         {
+                            // A reply that came in just after the last wait timed out has set the
+                            // event already; cleared so it does not count for this send.
+                            responseEvent.Reset();
                             clientSocket.Send(item);
                             if (responseEvent.WaitOne(1500))
                             {
@@ -296,7 +299,7 @@ namespace BlankApp.Link
         /// Parses received bytes against the frame at the head of InfoWriteBuffer. A match dequeues
         /// that frame and releases the send loop.
         /// </summary>
-        private async void ProcessPacket(byte[] packet)
+        private void ProcessPacket(byte[] packet)
         {
             receiveBuffer.AddRange(packet);
             if (receiveBuffer.Count < 2)
@@ -462,9 +465,11 @@ namespace BlankApp.Link
                                         && -1 != listData.IndexOfSequence(funcModelAck) && -1 != listData.IndexOfSequence(modelData))
                                     {
 
+                                        // Waits on the receiving thread, so no other bytes are
+                                        // parsed meanwhile.
                                         if (!IsOnline)
                                         {
-                                            await Task.Delay(100);
+                                            Thread.Sleep(100);
                                         }
                                         InfoWriteBuffer.TryDequeue(out byte[] item);
                                         responseEvent.Set();

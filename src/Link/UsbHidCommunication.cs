@@ -82,6 +82,9 @@ namespace BlankApp.Link
                             {
                                 reportBuffer[i + 1] = data[i];
                             }
+                            // A reply that came in just after the last wait timed out has set the
+                            // event already; cleared so it does not count for this write.
+                            responseEvent.Reset();
                             hidStream.Write(reportBuffer);
                             // Waits up to 1500 ms for ProcessPacket to match a reply. On timeout
                             // the head stays queued and is written again on the next pass.
@@ -293,7 +296,8 @@ namespace BlankApp.Link
         {
             infoW = 0;
             IsOnline = false;
-            hidStream.Close();
+            // No stream when Connect found no device or could not open it.
+            hidStream?.Close();
             shouldStopSending = true;
 
             if (InfoWriteBuffer.IsEmpty == false)
@@ -314,7 +318,7 @@ namespace BlankApp.Link
         /// a F5 C0 frame is cut out by its length byte and checksum-verified, and it completes the
         /// head only if it contains the expected header.
         /// </summary>
-        private async void ProcessPacket(byte[] packet)
+        private void ProcessPacket(byte[] packet)
         {
             receiveBuffer.AddRange(packet);
             if (receiveBuffer.Count < 2)
@@ -449,10 +453,11 @@ namespace BlankApp.Link
                                         {
                                             // The handshake never sets IsOnline itself. While
                                             // offline, releasing the send loop is delayed by 100
-                                            // ms.
+                                            // ms, on this thread, so no other report is parsed
+                                            // meanwhile.
                                             if (IsOnline == false)
                                             {
-                                                await Task.Delay(100);
+                                                Thread.Sleep(100);
                                             }
                                             InfoWriteBuffer.TryDequeue(out data);
                                             responseEvent.Set();
