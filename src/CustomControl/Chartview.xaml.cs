@@ -177,8 +177,8 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
         }
 
         /// <summary>
-        /// Up and Down step the gain by 0.2 dB, rounded to 0.1. Left and Right step the frequency
-        /// by 1 Hz through set_PEQ_F, which clamps to 20..22000.
+        /// Up and Down step the gain by 0.2 dB, rounded to 0.1 and kept within -24..12. Left and
+        /// Right step the frequency by 1 Hz through set_PEQ_F, which clamps to 20..22000.
         /// </summary>
         private void setKeyBehavior(KeyEventArgs e)
         {
@@ -186,14 +186,14 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
             {
                 case Key.Up:
                     if (EQParam.GFQT[PEQ_N].Gain < 12)
-                        EQParam.GFQT[PEQ_N].Gain = (float)Math.Round(EQParam.GFQT[PEQ_N].Gain + 0.2, 1);
+                        EQParam.GFQT[PEQ_N].Gain = (float)Math.Min(12, Math.Round(EQParam.GFQT[PEQ_N].Gain + 0.2, 1));
                     // The key is marked handled even at a limit, so arrow keys never move focus or
                     // scroll away.
                     e.Handled = true;
                     break;
                 case Key.Down:
                     if (EQParam.GFQT[PEQ_N].Gain > -24)
-                        EQParam.GFQT[PEQ_N].Gain = (float)Math.Round(EQParam.GFQT[PEQ_N].Gain - 0.2, 1);
+                        EQParam.GFQT[PEQ_N].Gain = (float)Math.Max(-24, Math.Round(EQParam.GFQT[PEQ_N].Gain - 0.2, 1));
                     e.Handled = true;
                     break;
                 case Key.Left:
@@ -295,9 +295,8 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 return;
             }
             Point[] points = new Point[stripCount];
-            // This is integer division before the result is stored. For example, 1024 bins gives
-            // 21 Hz per bin, not 21.53.
-            double oneF_RDis = 22050 / spectrumData.Length;
+            // Hz per bin: 1024 bins give about 21.53.
+            double oneF_RDis = 22050.0 / spectrumData.Length;
 
             for (int i = 0; i < stripCount; i++)
             {
