@@ -76,7 +76,7 @@ namespace BlankApp.Common
         [JsonIgnore]
         public int IsShowHiddenView = 0;
         [JsonIgnore]
-        public string HideModeString { get; set; } = "manager0419";
+        public string HideModeString { get; set; } = NLogConfig.ManagerCode;
         /// <summary>
         /// Builds every EQ curve and output model the decoders look up. ChannelData stays empty
         /// until it is filled elsewhere. Dictionary.Add throws on a repeated key, so every key

@@ -38,6 +38,14 @@ namespace BlankApp.Common
 
         public static double LowerLimitingdB { get; set; } = -90;
 
+        /// <summary>
+        /// The two manager codes that open the hidden page: ManagerCode also shows its preset
+        /// files, LimitedManagerCode hides them. Each device's UserConfig.ini can set its own.
+        /// </summary>
+        public static string ManagerCode { get; set; } = "manager0419";
+
+        public static string LimitedManagerCode { get; set; } = "MANAGER1984";
+
         public static string Version => "V" + Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
 
         public static void ReadUserConfig()
@@ -49,6 +57,8 @@ namespace BlankApp.Common
             DelayUnit = ini.GetString("System", "DelayUnit", DelayUnit);
             UpperLimitdB = double.Parse(ini.GetString("System", "UpperLimitdB", UpperLimitdB.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
             LowerLimitingdB = double.Parse(ini.GetString("System", "LowerLimitingdB", LowerLimitingdB.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
+            ManagerCode = ini.GetString("System", "ManagerCode", ManagerCode);
+            LimitedManagerCode = ini.GetString("System", "LimitedManagerCode", LimitedManagerCode);
         }
 
         public static void SaveSystemParameter()

@@ -47,9 +47,9 @@ namespace BlankApp.DialogViewModels
         {
             EnterKeyPressedCommand = new DelegateCommand(() =>
             {
-                // Exact, case-sensitive match against either value; null (nothing typed) matches
-                // neither.
-                if (ManagerPasswprd == "manager0419" || "MANAGER1984"==ManagerPasswprd)
+                // Exact, case-sensitive match against either manager code of UserConfig.ini; null
+                // (nothing typed) matches neither.
+                if (ManagerPasswprd == NLogConfig.ManagerCode || NLogConfig.LimitedManagerCode==ManagerPasswprd)
                 {
 
                     // Never reset in this class, so a granted result stays true on this instance.

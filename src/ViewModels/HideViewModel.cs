@@ -930,11 +930,11 @@ namespace BlankApp.ViewModels
         private void UpdateControlRegion(MenuModel? model)
         {
             IsChanged = false;
-            if (GlobalParameter.Instance.HideModeString == "manager0419")
+            if (GlobalParameter.Instance.HideModeString == NLogConfig.ManagerCode)
             {
                 IsVisibility = Visibility.Visible;
             }
-            else if (GlobalParameter.Instance.HideModeString == "MANAGER1984")
+            else if (GlobalParameter.Instance.HideModeString == NLogConfig.LimitedManagerCode)
             {
                 IsVisibility = Visibility.Hidden;
             }
