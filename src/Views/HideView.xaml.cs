@@ -162,6 +162,8 @@ namespace BlankApp.Views
 
             foreach (FileModel fileModel in needUpdataFiles)
             {
+                // The last of its group left on a mode no longer shares it and stays.
+                if (fileModels.Count(t => t.FileMode == fileModel.FileMode) < 2) continue;
                 for (int i = 0; i < 16; i++)
                 {
                     bool condition = fileModels.Any(t => t.FileMode == i);
@@ -185,7 +187,9 @@ namespace BlankApp.Views
             var source = e.Source as RadNumericUpDown;
             if (source is not null && !string.IsNullOrEmpty(source.CustomUnit))
             {
-                if (source.CustomUnit.Contains("dB") || source.CustomUnit.Contains("Hz"))
+                // Only the arrow keys step the band; any other key is left to the field.
+                if ((source.CustomUnit.Contains("dB") || source.CustomUnit.Contains("Hz"))
+                    && (e.Key is Key.Up or Key.Down or Key.Left or Key.Right))
                 {
                     // Unlike the other views, focus returns to the same control rather than to a
                     // neighbouring one.

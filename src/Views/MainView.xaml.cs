@@ -33,7 +33,9 @@ namespace BlankApp.Views
        private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListBox listBox = (ListBox)sender;
-            listBox.ScrollIntoView(e.AddedItems[0]);
+            // A cleared selection adds none.
+            if (e.AddedItems.Count > 0)
+                listBox.ScrollIntoView(e.AddedItems[0]);
         }
         /// <summary>
         /// Acts only for a RadNumericUpDown whose unit contains "dB" or "Hz" inside a row Grid;

@@ -181,6 +181,8 @@ public partial class SettingView : UserControl
 
         foreach (var duplicate in duplicates)
         {
+            // The last of its group left on a slot no longer shares it and stays.
+            if (selectedItems.Count(t => t.FileMode == duplicate.FileMode) < 2) continue;
             // Try slots 0 to 15 in order and move this duplicate to the lowest one no selected
             // item uses. If all 16 are taken, it keeps its slot.
             for (var i = 0; i < 16; i++)
