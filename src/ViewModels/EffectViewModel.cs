@@ -621,6 +621,7 @@ namespace BlankApp.ViewModels
         private void HTypeChanged()
         {
             if (!IsChanged) return;
+            PEQ_N = 200;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
 
             byte cmd = 11;

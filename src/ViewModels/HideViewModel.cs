@@ -567,6 +567,9 @@ namespace BlankApp.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    // The batch ends, so the next load-finish signal sends none of its remaining
+                    // files.
+                    GlobalParameter.Instance.IsLoadHidePC = false;
                     IsChanged = true;
                     var showMsg = NLogConfig.Lang == 0 ? "加载隐藏PC数据失败" : "Failed to load PC data.";
                     Aggregator.GetEvent<UpdataDeviceEvent>().Publish(new PCLoadMode()
@@ -784,7 +787,19 @@ namespace BlankApp.ViewModels
                     MICBHidden = GlobalParameter.Instance.AllEQParam[AudioChannels.MICBHidden]
                 };
                 var strData = JsonSerializer.Serialize(audioChannelsData);
-                File.WriteAllText($"{Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HintMode"), FileSaveName)}.h1EQdat", strData);
+                try
+                {
+                    File.WriteAllText($"{Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HintMode"), FileSaveName)}.h1EQdat", strData);
+                }
+                catch (Exception ex)
+                {
+                    // A name the file system refuses, as the settings page reports it.
+                    var error = NLogConfig.Lang == 0 ? "命名错误，请输入一个正确的名称！" : "Please enter a correct name.";
+                    var title = NLogConfig.Lang == 0 ? "错误" : "Error";
+                    MaterialMessageBox.ShowError(error, title, false);
+                    App.logger.Error(ex, "命名错误");
+                    return;
+                }
                 var showMsg1 = NLogConfig.Lang == 0 ? "成功保存数据到PC！" : "Data saved successfully to your PC!";
                 var warn1 = NLogConfig.Lang == 0 ? "成功" : "success";
                 MaterialMessageBox.Show(showMsg1, warn1, false);
@@ -831,6 +846,8 @@ namespace BlankApp.ViewModels
 
         private void SaveMode()
         {
+            // SendHideMode ignores an empty or blank name: nothing is saved.
+            if (string.IsNullOrWhiteSpace(ModeName)) return;
             // IsChanged stays off while the list entry is replaced. This keeps ModeComboxChanged
             // from overwriting ModeName from the global list in the middle of the rename.
             IsChanged = false;

@@ -588,6 +588,7 @@ namespace BlankApp.ViewModels
         private void HTypeChanged()
         {
             if (!IsChanged) return;
+            PEQ_N = 200;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
             var item = GetListIndex();
             foreach (var audio in item)

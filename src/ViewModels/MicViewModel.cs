@@ -505,6 +505,7 @@ namespace BlankApp.ViewModels
         private void HTypeChanged()
         {
             if (!IsChanged) return;
+            PEQ_N = 200;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
             AudioChannels index = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
 

@@ -842,6 +842,7 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
+            PEQ_N = 200;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
             GlobalParameter.Instance.AllEQParam[AudioChannels.L].HType = EQParam.HType;
             if (CommunicationFactory.communication.IsOnline == true)

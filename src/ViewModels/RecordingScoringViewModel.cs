@@ -481,6 +481,7 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
+            PEQ_N = 200;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
             GlobalParameter.Instance.AllEQParam[AudioChannels.RecordingScoring].HType = EQParam.HType;
             if (CommunicationFactory.communication.IsOnline)

@@ -1091,7 +1091,9 @@ namespace BlankApp.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    // On failure, the progress view is hidden and shows the error text.
+                    // On failure, the progress view is hidden and shows the error text. The batch
+                    // ends, so the next load-finish signal sends none of its remaining files.
+                    GlobalParameter.Instance.IsLoadPC = false;
                     IsChanged = true;
                     var error = NLogConfig.Lang == 0 ? "加载PC数据失败" : "Failed to load PC data.";
                     Aggregator.GetEvent<UpdataDeviceEvent>().Publish(new PCLoadMode() { IsShow = false, Message = error });
@@ -1314,10 +1316,10 @@ namespace BlankApp.ViewModels
         /// </summary>
         private void SaveMode()
         {
+            // SendMode refuses an empty or blank name: nothing is saved and the selection stays.
+            if (string.IsNullOrWhiteSpace(ModeName)) return;
             IsChanged = false;
             SendMode(ModeName, ModeIndex);
-            // If ModeName was empty, beforeIndex still holds the last slot saved (0 before any
-            // save), and the selection moves there.
             ModeIndex = beforeIndex;
             CurrentMode = ModeIndex;
             // Stored in GlobalParameter so the next refresh selects the saved slot.
@@ -1337,6 +1339,7 @@ namespace BlankApp.ViewModels
         {
             if (isSettingPage)
             {
+                if (string.IsNullOrWhiteSpace(ModeName)) return;
                 IsChanged = false;
                 SendMode(ModeName, ModeIndex);
                 ModeIndex = beforeIndex;
