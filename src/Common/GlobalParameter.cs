@@ -139,18 +139,18 @@ namespace BlankApp.Common
             }
 
             //创建动态均衡数据
-            EQModel singer_OpenVolume = CreateEQParam(Convert.ToByte(3), DessOrRecfrequencies, 0, 0);
-            singer_OpenVolume.IsDrawHL = false;
-            AllEQParam.Add((AudioChannels)(byte)(Convert.ToByte(2)), singer_OpenVolume);
+            EQModel DynamicEqualization = CreateEQParam(3, DessOrRecfrequencies, 0, 0);
+            DynamicEqualization.IsDrawHL = false;
+            AllEQParam.Add(AudioChannels.DynamicEqualizer, DynamicEqualization);
 
             // Two twenty-band curves, matching the twenty entries in frequencies.
             for (int i = 0; i < 2; i++)
             {
-                EQModel DynamicEqualization = CreateEQParam(20, frequencies, 8, 8);
-                DynamicEqualization.IsDrawHL = true;
-                DynamicEqualization.L_VAL = 20;
-                DynamicEqualization.H_VAL = 22000;
-                AllEQParam.Add((AudioChannels)(byte)(3 + i), DynamicEqualization);
+                EQModel Mic = CreateEQParam(20, frequencies, 8, 8);
+                Mic.IsDrawHL = true;
+                Mic.L_VAL = 20;
+                Mic.H_VAL = 22000;
+                AllEQParam.Add((AudioChannels)(byte)(3 + i), Mic);
             }
 
             //创建效果器数据
@@ -177,24 +177,24 @@ namespace BlankApp.Common
             }
 
             //创建录音点歌数据
-            EQModel Recordingscoring = CreateEQParam(Convert.ToByte(3), DessOrRecfrequencies, 8, 8);
+            EQModel Recordingscoring = CreateEQParam(3, DessOrRecfrequencies, 8, 8);
             Recordingscoring.IsDrawHL = true;
             Recordingscoring.L_VAL = 20;
             Recordingscoring.H_VAL = 22000;
             // Key 20 also gets both, since DataRecordingScoringInit writes output fields and a
             // three-band curve.
-            AllEQParam.Add((AudioChannels)(byte)(Convert.ToByte(20)), Recordingscoring);
-            OutPutParameters.Add((AudioChannels)(byte)(Convert.ToByte(20)), new OutPutModel());
+            AllEQParam.Add(AudioChannels.RecordingScoring, Recordingscoring);
+            OutPutParameters.Add(AudioChannels.RecordingScoring, new OutPutModel());
 
             //创建低中高
-            EQModel HighBoost = CreateEQParam(Convert.ToByte(3), DessOrRecfrequencies, 8, 8);
+            EQModel HighBoost = CreateEQParam(3, DessOrRecfrequencies, 8, 8);
             HighBoost.IsDrawHL = false;
-            AllEQParam.Add((AudioChannels)(byte)(Convert.ToByte(21)), HighBoost);
+            AllEQParam.Add(AudioChannels.LowMidHighBoost, HighBoost);
 
 
-            EQModel ReverbEQ = CreateEQParam(3, DessOrRecfrequencies, 8, 8);
-            ReverbEQ.IsDrawHL = false;
-            AllEQParam.Add((AudioChannels)(byte)(Convert.ToByte(238)), ReverbEQ);
+            EQModel MicHighBoost = CreateEQParam(3, DessOrRecfrequencies, 8, 8);
+            MicHighBoost.IsDrawHL = false;
+            AllEQParam.Add(AudioChannels.MicLowMidHighBoost, MicHighBoost);
 
             //创建隐藏通道数据
             for (int i = 0; i < 3; i++)
