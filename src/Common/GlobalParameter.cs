@@ -335,7 +335,7 @@ namespace BlankApp.Common
         void DataVolInit()
         {
             // Block 0x19 holds eleven consecutive words, bytes 0 to 21, one per volume field.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x19];
+            List<byte> data = Instance.ChannelData[AudioChannels.VolumeSettings];
             int index = 0;
             ushort value = 0;
 
@@ -493,7 +493,7 @@ namespace BlankApp.Common
         {
             // GainStep is at bytes 0 and 1. Three music bands follow at 2 to 31, then three mic
             // bands at 32 to 61.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x15];
+            List<byte> data = Instance.ChannelData[AudioChannels.LowMidHighBoost];
             AudioChannels MusicChannal = AudioChannels.LowMidHighBoost;
             AudioChannels MicChannal = AudioChannels.MicLowMidHighBoost;
             int index = 0;
@@ -587,7 +587,7 @@ namespace BlankApp.Common
             // Block 0x14 shares its first ten words with an output block. Words 20 and 22 here are
             // separate left and right mutes, and the filter header starts at 24 instead of 32. Its
             // three bands run from byte 34 to byte 63.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x14];
+            List<byte> data = Instance.ChannelData[AudioChannels.RecordingScoring];
             int index = 0;
             AudioChannels channalTemp = AudioChannels.RecordingScoring;
             AudioChannels channalTemp1 = AudioChannels.RecordingScoring;
@@ -775,7 +775,7 @@ namespace BlankApp.Common
         {
             // Block 0x07 holds one reverb only, decoded into Effect2Parameters[0]; slot 1 is not
             // touched here.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x07];
+            List<byte> data = Instance.ChannelData[AudioChannels.REVERB];
             AudioChannels channalTemp = AudioChannels.REVERB;
             int index = 0;
             index = 0;
@@ -997,7 +997,7 @@ namespace BlankApp.Common
             // Three sections of twenty bytes start at byte 2; bytes 0 and 1 are not read here.
             // Each section holds the enable flag, one band's five words, startup level, start
             // time, release time and ratio. The last section ends at byte 61.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x02];
+            List<byte> data = Instance.ChannelData[AudioChannels.DynamicEqualizer];
             for (int i = 0; i < 3; i++)
             {
                 int index = 2 + 20 * i;
@@ -1005,19 +1005,19 @@ namespace BlankApp.Common
                 index = 4 + 20 * i;
                 // Band i of channel 2's curve, which the constructor builds with exactly three
                 // bands.
-                AllEQParam[(AudioChannels)0x02].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 6 + 20 * i;
                 int value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x02].GFQT[i].Freq = value;
+                AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].Freq = value;
                 index = 8 + 20 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x02].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
+                AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
                 index = 10 + 20 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x02].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
+                AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
                 index = 12 + 20 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x02].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
+                AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
                 index = 14 + 20 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
                 // Raw 60 gives 0 and raw 0 gives −60.
@@ -1041,25 +1041,25 @@ namespace BlankApp.Common
         void DataRightMusicInit()
         {
             // This block has no header: bands start at byte 0 and sit ten bytes apart.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x01];
+            List<byte> data = Instance.ChannelData[AudioChannels.MusicRight];
             // The count comes from channel 0. Both music channels are built with fifteen bands in
             // the constructor, so the counts agree only while that holds.
-            for (int i = 0; i < AllEQParam[(AudioChannels)0x00].AmountOfDot; i++)
+            for (int i = 0; i < AllEQParam[AudioChannels.MusicLeft].AmountOfDot; i++)
             {
                 int index = 0 + 10 * i;
-                AllEQParam[(AudioChannels)0x01].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.MusicRight].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 2 + 10 * i;
                 int value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x01].GFQT[i].Freq = value;
+                AllEQParam[AudioChannels.MusicRight].GFQT[i].Freq = value;
                 index = 4 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x01].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
+                AllEQParam[AudioChannels.MusicRight].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
                 index = 6 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x01].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
+                AllEQParam[AudioChannels.MusicRight].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
                 index = 8 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x01].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
+                AllEQParam[AudioChannels.MusicRight].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
             }
         }
         /// <summary>
@@ -1071,7 +1071,7 @@ namespace BlankApp.Common
             // Layout: input volumes at 0, 2 and 4, pitch at 6, filter header at 8 to 19, fifteen
             // bands at 20 to 169, switches at 170 to 184, Bluetooth and USB volumes at 186 and
             // 188, and the noise gate at 190. The block needs at least 192 bytes.
-            List<byte> data = Instance.ChannelData[(AudioChannels)0x00];
+            List<byte> data = Instance.ChannelData[AudioChannels.MusicLeft];
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
             // Input volume is raw × 0.5 − 10, rounded to one decimal. Raw 20 gives 0 and raw 0
@@ -1096,39 +1096,39 @@ namespace BlankApp.Common
             MusicParameters.PitchShift = (int)(value - 7);
             index = 8;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[(AudioChannels)0x00].LType = (int)value;
+            AllEQParam[AudioChannels.MusicLeft].LType = (int)value;
             index = 10;
             int value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[(AudioChannels)0x00].L_VAL = value1;
+            AllEQParam[AudioChannels.MusicLeft].L_VAL = value1;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[(AudioChannels)0x00].HType = (int)value;
+            AllEQParam[AudioChannels.MusicLeft].HType = (int)value;
             index = 14;
             value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[(AudioChannels)0x00].H_VAL = value1;
+            AllEQParam[AudioChannels.MusicLeft].H_VAL = value1;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // The sync flags are stored inverted: raw 0 gives 1, and any nonzero value gives 0.
             MusicParameters.MusicStereoSync = value == 0 ? 1 : 0;
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[(AudioChannels)0x00].ByBass = value == 0 ? false : true;
-            for (int i = 0; i < AllEQParam[(AudioChannels)0x00].AmountOfDot; i++)
+            AllEQParam[AudioChannels.MusicLeft].ByBass = value == 0 ? false : true;
+            for (int i = 0; i < AllEQParam[AudioChannels.MusicLeft].AmountOfDot; i++)
             {
                 index = 20 + 10 * i;
-                AllEQParam[(AudioChannels)0x00].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 22 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x00].GFQT[i].Freq = value1;
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].Freq = value1;
                 index = 24 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x00].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 26 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x00].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 28 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[(AudioChannels)0x00].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
             index = 170;
             MusicParameters.AutoOrManual = (ushort)((data[index + 1] << 8) | data[index]);
