@@ -394,34 +394,33 @@ namespace BlankApp.Common
         {
             // Bytes 0 and 1 hold the bypass flag, and five bands follow from byte 2.
             List<byte> data = Instance.ChannelData[audioChannels];
-            AudioChannels channalTemp = audioChannels;
             int index = 0;
             int value = 0;
             index = 0;
             value = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].ByBass = value == 0 ? false : true;
+            AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
             for (int i = 0; i < 5; i++)
             {
                 // Each band takes five words (ten bytes) in the order type, frequency, gain, Q, S.
                 // Band i starts at 2 + 10·i, so the five bands here fill bytes 2 to 51.
                 index = 2 + 10 * i;
-                AllEQParam[channalTemp].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 4 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Freq = value;
+                AllEQParam[audioChannels].GFQT[i].Freq = value;
                 index = 6 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
                 // Gains are stored offset and scaled: dB = raw × 0.2 − 24, rounded to one decimal.
                 // Raw 120 gives 0 dB, raw 0 gives −24 dB and raw 240 gives +24 dB. The same
                 // formula is used for every band gain and boost limit in this class.
-                AllEQParam[channalTemp].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
                 index = 8 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
                 // Q and S are stored in tenths, so raw 10 gives 1.0 and raw 25 gives 2.5.
-                AllEQParam[channalTemp].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
                 index = 10 + 10 * i;
                 value = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
             }
 
         }
@@ -589,75 +588,74 @@ namespace BlankApp.Common
             // three bands run from byte 34 to byte 63.
             List<byte> data = Instance.ChannelData[AudioChannels.RecordingScoring];
             int index = 0;
-            AudioChannels channalTemp = AudioChannels.RecordingScoring;
-            AudioChannels channalTemp1 = AudioChannels.RecordingScoring;
+            AudioChannels channel = AudioChannels.RecordingScoring;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].MusicVolume = value;
+            OutPutParameters[channel].MusicVolume = value;
             index = 2;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].MusicPhase = value;
+            OutPutParameters[channel].MusicPhase = value;
             index = 4;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].DirectSoundVolume = value;
+            OutPutParameters[channel].DirectSoundVolume = value;
             index = 6;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].DirectSoundPhase = value;
+            OutPutParameters[channel].DirectSoundPhase = value;
             index = 8;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoAVolume = value;
+            OutPutParameters[channel].EchoAVolume = value;
             index = 10;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoAPhase = value;
+            OutPutParameters[channel].EchoAPhase = value;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoBVolume = value;
+            OutPutParameters[channel].EchoBVolume = value;
             index = 14;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoBPhase = value;
+            OutPutParameters[channel].EchoBPhase = value;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].ReverbVolume = value;
+            OutPutParameters[channel].ReverbVolume = value;
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].ReverbPhase = value;
+            OutPutParameters[channel].ReverbPhase = value;
             index = 20;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].LMute = value;
+            OutPutParameters[channel].LMute = value;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].RMute = value;
+            OutPutParameters[channel].RMute = value;
             index = 24;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].LType = (int)value;
+            AllEQParam[channel].LType = (int)value;
             index = 26;
             int value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].L_VAL = value1;
+            AllEQParam[channel].L_VAL = value1;
             index = 28;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].HType = (int)value;
+            AllEQParam[channel].HType = (int)value;
             index = 30;
             value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].H_VAL = value1;
+            AllEQParam[channel].H_VAL = value1;
             index = 32;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].ByBass = value == 0 ? false : true;
+            AllEQParam[channel].ByBass = value == 0 ? false : true;
             for (int i = 0; i < 3; i++)
             {
                 index = 34 + 10 * i;
-                AllEQParam[channalTemp1].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 36 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].Freq = value1;
+                AllEQParam[channel].GFQT[i].Freq = value1;
                 index = 38 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 40 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 42 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
 
 
@@ -674,98 +672,96 @@ namespace BlankApp.Common
             // 141, and LimitPower right after them at 142. The block therefore needs at least 144
             // bytes.
             List<byte> data = Instance.ChannelData[audioChannels];
-            AudioChannels channalTemp = audioChannels;
-            AudioChannels channalTemp1 = audioChannels;
             int index = 0;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].MusicVolume = value;
+            OutPutParameters[audioChannels].MusicVolume = value;
             index = 2;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].MusicPhase = value;
+            OutPutParameters[audioChannels].MusicPhase = value;
             index = 4;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].DirectSoundVolume = value;
+            OutPutParameters[audioChannels].DirectSoundVolume = value;
             index = 6;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].DirectSoundPhase = value;
+            OutPutParameters[audioChannels].DirectSoundPhase = value;
             index = 8;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoAVolume = value;
+            OutPutParameters[audioChannels].EchoAVolume = value;
             index = 10;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoAPhase = value;
+            OutPutParameters[audioChannels].EchoAPhase = value;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoBVolume = value;
+            OutPutParameters[audioChannels].EchoBVolume = value;
             index = 14;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].EchoBPhase = value;
+            OutPutParameters[audioChannels].EchoBPhase = value;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].ReverbVolume = value;
+            OutPutParameters[audioChannels].ReverbVolume = value;
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].ReverbPhase = value;
+            OutPutParameters[audioChannels].ReverbPhase = value;
             index = 20;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].Delay = value;
+            OutPutParameters[audioChannels].Delay = value;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].Mute = value;
+            OutPutParameters[audioChannels].Mute = value;
             index = 24;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // A ushort minus an int is computed as int, so the offset does not wrap. Raw 0 gives
             // −36 and raw 36 gives 0.
-            OutPutParameters[channalTemp].LimiterStartupLevel = value - 36;
+            OutPutParameters[audioChannels].LimiterStartupLevel = value - 36;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].LimiterStartTime = value;
+            OutPutParameters[audioChannels].LimiterStartTime = value;
             index = 28;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].LimiterRealseTime = value;
+            OutPutParameters[audioChannels].LimiterRealseTime = value;
             index = 30;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // The raw word is an index into ValuesTab.RadatTab, not a ratio, so it must lie within
             // that table.
-            OutPutParameters[channalTemp].LimiterCompressionRatio = (float)ValuesTab.RadatTab[value];
+            OutPutParameters[audioChannels].LimiterCompressionRatio = (float)ValuesTab.RadatTab[value];
             index = 142;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            OutPutParameters[channalTemp].LimitPower = value;
+            OutPutParameters[audioChannels].LimitPower = value;
 
             index = 32;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].LType = (int)value;
+            AllEQParam[audioChannels].LType = (int)value;
             index = 34;
             int value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].L_VAL = value1;
+            AllEQParam[audioChannels].L_VAL = value1;
             index = 36;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].HType = (int)value;
+            AllEQParam[audioChannels].HType = (int)value;
             index = 38;
             value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].H_VAL = value1;
+            AllEQParam[audioChannels].H_VAL = value1;
             index = 40;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp1].ByBass = value == 0 ? false : true;
+            AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
             // The count is fixed at ten, which matches the ten bands every output curve gets in
             // the constructor.
             for (int i = 0; i < 10; i++)
             {
                 index = 42 + 10 * i;
-                AllEQParam[channalTemp1].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 44 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].Freq = value1;
+                AllEQParam[audioChannels].GFQT[i].Freq = value1;
                 index = 46 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 48 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 50 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp1].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
         /// <summary>
@@ -776,7 +772,7 @@ namespace BlankApp.Common
             // Block 0x07 holds one reverb only, decoded into Effect2Parameters[0]; slot 1 is not
             // touched here.
             List<byte> data = Instance.ChannelData[AudioChannels.REVERB];
-            AudioChannels channalTemp = AudioChannels.REVERB;
+            AudioChannels channel = AudioChannels.REVERB;
             int index = 0;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -800,37 +796,37 @@ namespace BlankApp.Common
             Effect2Parameters[0].ReverbTime = value * 62.5;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].LType = (int)value;
+            AllEQParam[channel].LType = (int)value;
             index = 14;
             int value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].L_VAL = value1;
+            AllEQParam[channel].L_VAL = value1;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].HType = (int)value;
+            AllEQParam[channel].HType = (int)value;
             index = 18;
             value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].H_VAL = value1;
+            AllEQParam[channel].H_VAL = value1;
             index = 20;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].ByBass = value == 0 ? false : true;
+            AllEQParam[channel].ByBass = value == 0 ? false : true;
             // The count is fixed at seven, so the REVERB curve needs at least seven bands. The
             // bands fill bytes 22 to 91.
             for (int i = 0; i < 7; i++)
             {
                 index = 22 + 10 * i;
-                AllEQParam[channalTemp].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 24 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Freq = value1;
+                AllEQParam[channel].GFQT[i].Freq = value1;
                 index = 26 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 28 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 30 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
 
@@ -843,7 +839,6 @@ namespace BlankApp.Common
             List<byte> data = Instance.ChannelData[audioChannels];
             // Only ECHOA maps to slot 0. Any other channel, not only ECHOB, writes slot 1.
             int count = audioChannels == AudioChannels.ECHOA ? 0 : 1;
-            AudioChannels channalTemp = audioChannels;
             int index = 0;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -876,37 +871,37 @@ namespace BlankApp.Common
             Effect1Parameters[count].RightChannelDelay = value - 50;
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].LType = (int)value;
+            AllEQParam[audioChannels].LType = (int)value;
             index = 20;
             int value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].L_VAL = value1;
+            AllEQParam[audioChannels].L_VAL = value1;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].HType = (int)value;
+            AllEQParam[audioChannels].HType = (int)value;
             index = 24;
             value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].H_VAL = value1;
+            AllEQParam[audioChannels].H_VAL = value1;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].ByBass = value == 0 ? false : true;
+            AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
             // The loop bound is this channel's own band count, so the block must cover 28 + 10 ×
             // AmountOfDot bytes.
-            for (int i = 0; i < AllEQParam[channalTemp].AmountOfDot; i++)
+            for (int i = 0; i < AllEQParam[audioChannels].AmountOfDot; i++)
             {
                 index = 28 + 10 * i;
-                AllEQParam[channalTemp].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 30 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Freq = value1;
+                AllEQParam[audioChannels].GFQT[i].Freq = value1;
                 index = 32 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 34 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 36 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
         /// <summary>
@@ -919,7 +914,6 @@ namespace BlankApp.Common
             List<byte> data = Instance.ChannelData[audioChannels];
             // Only MIC1 maps to slot 0; any other channel writes slot 1.
             int count = audioChannels == AudioChannels.MIC1 ? 0 : 1;
-            AudioChannels channalTemp = audioChannels;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
             // Gain is raw × 0.5 − 10 with no rounding, so raw 20 gives 0 and raw 21 gives 0.5.
@@ -953,40 +947,40 @@ namespace BlankApp.Common
             MicrophoneParameters[count].LimiterCompressionRatio = (float)ValuesTab.RadatTab[value];
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].LType = (int)value;
+            AllEQParam[audioChannels].LType = (int)value;
             index = 20;
             int value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].L_VAL = value1;
+            AllEQParam[audioChannels].L_VAL = value1;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].HType = (int)value;
+            AllEQParam[audioChannels].HType = (int)value;
             index = 24;
             value1 = (int)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].H_VAL = value1;
+            AllEQParam[audioChannels].H_VAL = value1;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // Stored inverted: raw 0 gives 1, and any nonzero value gives 0.
             MicrophoneParameters[count].MicStereoSync = value == 0 ? 1 : 0;
             index = 28;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            AllEQParam[channalTemp].ByBass = value == 0 ? false : true;
-            for (int i = 0; i < AllEQParam[channalTemp].AmountOfDot; i++)
+            AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
+            for (int i = 0; i < AllEQParam[audioChannels].AmountOfDot; i++)
             {
                 // Bands start at byte 30 and sit ten bytes apart.
                 index = 30 + 10 * i;
-                AllEQParam[channalTemp].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 32 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Freq = value1;
+                AllEQParam[audioChannels].GFQT[i].Freq = value1;
                 index = 34 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 36 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 38 + 10 * i;
                 value1 = (int)((data[index + 1] << 8) | data[index]);
-                AllEQParam[channalTemp].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
         /// <summary>
