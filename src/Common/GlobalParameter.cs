@@ -397,7 +397,7 @@ namespace BlankApp.Common
             int index = 0;
             int value = 0;
             index = 0;
-            value = (int)((data[index + 1] << 8) | data[index]);
+            value = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
             for (int i = 0; i < 5; i++)
             {
@@ -406,20 +406,20 @@ namespace BlankApp.Common
                 index = 2 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 4 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Freq = value;
                 index = 6 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 // Gains are stored offset and scaled: dB = raw × 0.2 − 24, rounded to one decimal.
                 // Raw 120 gives 0 dB, raw 0 gives −24 dB and raw 240 gives +24 dB. The same
                 // formula is used for every band gain and boost limit in this class.
                 AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
                 index = 8 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 // Q and S are stored in tenths, so raw 10 gives 1.0 and raw 25 gives 2.5.
                 AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
                 index = 10 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
             }
 
@@ -629,13 +629,13 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].LType = (int)value;
             index = 26;
-            int value1 = (int)((data[index + 1] << 8) | data[index]);
+            int value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[channel].L_VAL = value1;
             index = 28;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].HType = (int)value;
             index = 30;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[channel].H_VAL = value1;
             index = 32;
             value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -645,16 +645,16 @@ namespace BlankApp.Common
                 index = 34 + 10 * i;
                 AllEQParam[channel].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 36 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].Freq = value1;
                 index = 38 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 40 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 42 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
 
@@ -733,13 +733,13 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
             index = 34;
-            int value1 = (int)((data[index + 1] << 8) | data[index]);
+            int value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].L_VAL = value1;
             index = 36;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].HType = (int)value;
             index = 38;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].H_VAL = value1;
             index = 40;
             value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -751,16 +751,16 @@ namespace BlankApp.Common
                 index = 42 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 44 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Freq = value1;
                 index = 46 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 48 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 50 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
@@ -798,13 +798,13 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].LType = (int)value;
             index = 14;
-            int value1 = (int)((data[index + 1] << 8) | data[index]);
+            int value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[channel].L_VAL = value1;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].HType = (int)value;
             index = 18;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[channel].H_VAL = value1;
             index = 20;
             value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -816,16 +816,16 @@ namespace BlankApp.Common
                 index = 22 + 10 * i;
                 AllEQParam[channel].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 24 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].Freq = value1;
                 index = 26 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 28 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 30 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
@@ -873,13 +873,13 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
             index = 20;
-            int value1 = (int)((data[index + 1] << 8) | data[index]);
+            int value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].L_VAL = value1;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].HType = (int)value;
             index = 24;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].H_VAL = value1;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -891,16 +891,16 @@ namespace BlankApp.Common
                 index = 28 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 30 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Freq = value1;
                 index = 32 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 34 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 36 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
@@ -949,13 +949,13 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
             index = 20;
-            int value1 = (int)((data[index + 1] << 8) | data[index]);
+            int value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].L_VAL = value1;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].HType = (int)value;
             index = 24;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[audioChannels].H_VAL = value1;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -970,16 +970,16 @@ namespace BlankApp.Common
                 index = 30 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 32 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Freq = value1;
                 index = 34 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 36 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 38 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
         }
@@ -1001,29 +1001,29 @@ namespace BlankApp.Common
                 // bands.
                 AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 6 + 20 * i;
-                int value = (int)((data[index + 1] << 8) | data[index]);
+                int value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].Freq = value;
                 index = 8 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
                 index = 10 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
                 index = 12 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.DynamicEqualizer].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
                 index = 14 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 // Raw 60 gives 0 and raw 0 gives −60.
                 DynamicEqualizationParameters[i].StartupLevel = value - 60;
                 index = 16 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 DynamicEqualizationParameters[i].StartTime = (ushort)value;
                 index = 18 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 DynamicEqualizationParameters[i].RealseTime = (ushort)value;
                 index = 20 + 20 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 // The raw word is an index into ValuesTab.RadatTab, so it must lie within that
                 // table.
                 DynamicEqualizationParameters[i].DynamicRatio = (float)ValuesTab.RadatTab[value];
@@ -1043,16 +1043,16 @@ namespace BlankApp.Common
                 int index = 0 + 10 * i;
                 AllEQParam[AudioChannels.MusicRight].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 2 + 10 * i;
-                int value = (int)((data[index + 1] << 8) | data[index]);
+                int value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicRight].GFQT[i].Freq = value;
                 index = 4 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicRight].GFQT[i].Gain = (float)(Math.Round(value * 0.2, 1) - 24);
                 index = 6 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicRight].GFQT[i].QValue = (float)Math.Round((value * 0.1), 1);
                 index = 8 + 10 * i;
-                value = (int)((data[index + 1] << 8) | data[index]);
+                value = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicRight].GFQT[i].SValue = (float)Math.Round((value * 0.1), 1);
             }
         }
@@ -1092,13 +1092,13 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[AudioChannels.MusicLeft].LType = (int)value;
             index = 10;
-            int value1 = (int)((data[index + 1] << 8) | data[index]);
+            int value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[AudioChannels.MusicLeft].L_VAL = value1;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[AudioChannels.MusicLeft].HType = (int)value;
             index = 14;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             AllEQParam[AudioChannels.MusicLeft].H_VAL = value1;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
@@ -1112,16 +1112,16 @@ namespace BlankApp.Common
                 index = 20 + 10 * i;
                 AllEQParam[AudioChannels.MusicLeft].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 22 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicLeft].GFQT[i].Freq = value1;
                 index = 24 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicLeft].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
                 index = 26 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicLeft].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
                 index = 28 + 10 * i;
-                value1 = (int)((data[index + 1] << 8) | data[index]);
+                value1 = (data[index + 1] << 8) | data[index];
                 AllEQParam[AudioChannels.MusicLeft].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
             }
             index = 170;
@@ -1141,10 +1141,10 @@ namespace BlankApp.Common
             index = 182;
             MusicParameters.MusictoMainOutputHigh_PassType = (ushort)((data[index + 1] << 8) | data[index]);
             index = 184;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             MusicParameters.MusictoMainOutputHigh_PassCutoffFrequency = (ushort)value1;
             index = 190;
-            value1 = (int)((data[index + 1] << 8) | data[index]);
+            value1 = (data[index + 1] << 8) | data[index];
             MusicParameters.NoiseGateStartLevel = (ushort)value1;
         }
 
