@@ -629,14 +629,14 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].LType = (int)value;
             index = 26;
-            int value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[channel].L_VAL = value1;
+            int intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[channel].L_VAL = intValue;
             index = 28;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].HType = (int)value;
             index = 30;
-            value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[channel].H_VAL = value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[channel].H_VAL = intValue;
             index = 32;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].ByBass = value == 0 ? false : true;
@@ -645,17 +645,17 @@ namespace BlankApp.Common
                 index = 34 + 10 * i;
                 AllEQParam[channel].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 36 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].Freq = value1;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].Freq = intValue;
                 index = 38 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 40 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 42 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
 
 
@@ -733,14 +733,14 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
             index = 34;
-            int value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[audioChannels].L_VAL = value1;
+            int intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[audioChannels].L_VAL = intValue;
             index = 36;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].HType = (int)value;
             index = 38;
-            value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[audioChannels].H_VAL = value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[audioChannels].H_VAL = intValue;
             index = 40;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
@@ -751,17 +751,17 @@ namespace BlankApp.Common
                 index = 42 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 44 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].Freq = value1;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].Freq = intValue;
                 index = 46 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 48 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 50 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
         }
         /// <summary>
@@ -798,14 +798,14 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].LType = (int)value;
             index = 14;
-            int value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[channel].L_VAL = value1;
+            int intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[channel].L_VAL = intValue;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].HType = (int)value;
             index = 18;
-            value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[channel].H_VAL = value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[channel].H_VAL = intValue;
             index = 20;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[channel].ByBass = value == 0 ? false : true;
@@ -816,17 +816,17 @@ namespace BlankApp.Common
                 index = 22 + 10 * i;
                 AllEQParam[channel].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 24 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].Freq = value1;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].Freq = intValue;
                 index = 26 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 28 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 30 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[channel].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
         }
 
@@ -873,14 +873,14 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
             index = 20;
-            int value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[audioChannels].L_VAL = value1;
+            int intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[audioChannels].L_VAL = intValue;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].HType = (int)value;
             index = 24;
-            value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[audioChannels].H_VAL = value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[audioChannels].H_VAL = intValue;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].ByBass = value == 0 ? false : true;
@@ -891,17 +891,17 @@ namespace BlankApp.Common
                 index = 28 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 30 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].Freq = value1;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].Freq = intValue;
                 index = 32 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 34 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 36 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
         }
         /// <summary>
@@ -949,14 +949,14 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
             index = 20;
-            int value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[audioChannels].L_VAL = value1;
+            int intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[audioChannels].L_VAL = intValue;
             index = 22;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].HType = (int)value;
             index = 24;
-            value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[audioChannels].H_VAL = value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[audioChannels].H_VAL = intValue;
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // Stored inverted: raw 0 gives 1, and any nonzero value gives 0.
@@ -970,17 +970,17 @@ namespace BlankApp.Common
                 index = 30 + 10 * i;
                 AllEQParam[audioChannels].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 32 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].Freq = value1;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].Freq = intValue;
                 index = 34 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 36 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 38 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[audioChannels].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
         }
         /// <summary>
@@ -1092,14 +1092,14 @@ namespace BlankApp.Common
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[AudioChannels.MusicLeft].LType = (int)value;
             index = 10;
-            int value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[AudioChannels.MusicLeft].L_VAL = value1;
+            int intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[AudioChannels.MusicLeft].L_VAL = intValue;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[AudioChannels.MusicLeft].HType = (int)value;
             index = 14;
-            value1 = (data[index + 1] << 8) | data[index];
-            AllEQParam[AudioChannels.MusicLeft].H_VAL = value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            AllEQParam[AudioChannels.MusicLeft].H_VAL = intValue;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // The sync flags are stored inverted: raw 0 gives 1, and any nonzero value gives 0.
@@ -1112,17 +1112,17 @@ namespace BlankApp.Common
                 index = 20 + 10 * i;
                 AllEQParam[AudioChannels.MusicLeft].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 22 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[AudioChannels.MusicLeft].GFQT[i].Freq = value1;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].Freq = intValue;
                 index = 24 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[AudioChannels.MusicLeft].GFQT[i].Gain = (float)(Math.Round(value1 * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 26 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[AudioChannels.MusicLeft].GFQT[i].QValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 28 + 10 * i;
-                value1 = (data[index + 1] << 8) | data[index];
-                AllEQParam[AudioChannels.MusicLeft].GFQT[i].SValue = (float)Math.Round((value1 * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[AudioChannels.MusicLeft].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
             index = 170;
             MusicParameters.AutoOrManual = (ushort)((data[index + 1] << 8) | data[index]);
@@ -1141,11 +1141,11 @@ namespace BlankApp.Common
             index = 182;
             MusicParameters.MusictoMainOutputHigh_PassType = (ushort)((data[index + 1] << 8) | data[index]);
             index = 184;
-            value1 = (data[index + 1] << 8) | data[index];
-            MusicParameters.MusictoMainOutputHigh_PassCutoffFrequency = (ushort)value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            MusicParameters.MusictoMainOutputHigh_PassCutoffFrequency = (ushort)intValue;
             index = 190;
-            value1 = (data[index + 1] << 8) | data[index];
-            MusicParameters.NoiseGateStartLevel = (ushort)value1;
+            intValue = (data[index + 1] << 8) | data[index];
+            MusicParameters.NoiseGateStartLevel = (ushort)intValue;
         }
 
         public void GetDataInit()
