@@ -878,8 +878,8 @@ namespace BlankApp.Common
             // Everything goes into the LowMidHighBoost buffer, including the bands read from
             // MicLowMidHighBoost. The buffer must hold at least 86 bytes.
             var list = GlobalParameter.Instance.ChannelData[AudioChannels.LowMidHighBoost];
-            var cLeft = AudioChannels.LowMidHighBoost;
-            var cRight = AudioChannels.MicLowMidHighBoost;
+            var musicChannel = AudioChannels.LowMidHighBoost;
+            var micChannel = AudioChannels.MicLowMidHighBoost;
             int index = 0;
             // GainStep is sent as stored, without an offset or scale.
             ushort GainStep = (ushort)(GlobalParameter.Instance.BassMidHighBoostParameters.GainStep);
@@ -891,25 +891,25 @@ namespace BlankApp.Common
             {
                 index = 2 + 10 * (i);
 
-                ushort PEQ_TData = (ushort)(GlobalParameter.Instance.AllEQParam[cLeft].GFQT[i].PEQ_T);
+                ushort PEQ_TData = (ushort)(GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].PEQ_T);
                 list[index] = (byte)(PEQ_TData & 0xff);
                 list[index + 1] = (byte)((PEQ_TData >> 8) & 0xff);
                 index = 4 + 10 * (i);
-                ushort freqData = (ushort)(GlobalParameter.Instance.AllEQParam[cLeft].GFQT[i].Freq);
+                ushort freqData = (ushort)(GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].Freq);
                 list[index] = (byte)(freqData & 0xff);
                 list[index + 1] = (byte)((freqData >> 8) & 0xff);
                 index = 6 + 10 * (i);
-                double Gain = GlobalParameter.Instance.AllEQParam[cLeft].GFQT[i].Gain + 24;
+                double Gain = GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].Gain + 24;
                 ushort Gain1 = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
                 list[index] = (byte)(Gain1 & 0xff);
                 list[index + 1] = (byte)((Gain1 >> 8) & 0xff);
                 index = 8 + 10 * (i);
-                ushort Q = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[cLeft].GFQT[i].QValue, 1) * 10.0F);
+                ushort Q = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].QValue, 1) * 10.0F);
                 list[index] = (byte)(Q & 0xff);
                 list[index] = (byte)(Q & 0xff);
                 list[index + 1] = (byte)((Q >> 8) & 0xff);
                 index = 10 + 10 * (i);
-                ushort S = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[cLeft].GFQT[i].SValue, 1) * 10.0F);
+                ushort S = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].SValue, 1) * 10.0F);
                 list[index] = (byte)(S & 0xff);
                 list[index] = (byte)(S & 0xff);
                 list[index + 1] = (byte)((S >> 8) & 0xff);
@@ -920,25 +920,25 @@ namespace BlankApp.Common
             {
                 index = 32 + 10 * (i);
 
-                ushort PEQ_TData = (ushort)(GlobalParameter.Instance.AllEQParam[cRight].GFQT[i].PEQ_T);
+                ushort PEQ_TData = (ushort)(GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].PEQ_T);
                 list[index] = (byte)(PEQ_TData & 0xff);
                 list[index + 1] = (byte)((PEQ_TData >> 8) & 0xff);
                 index = 34 + 10 * (i);
-                ushort freqData = (ushort)(GlobalParameter.Instance.AllEQParam[cRight].GFQT[i].Freq);
+                ushort freqData = (ushort)(GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].Freq);
                 list[index] = (byte)(freqData & 0xff);
                 list[index + 1] = (byte)((freqData >> 8) & 0xff);
                 index = 36 + 10 * (i);
-                double Gain = GlobalParameter.Instance.AllEQParam[cRight].GFQT[i].Gain + 24;
+                double Gain = GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].Gain + 24;
                 ushort Gain1 = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
                 list[index] = (byte)(Gain1 & 0xff);
                 list[index + 1] = (byte)((Gain1 >> 8) & 0xff);
                 index = 38 + 10 * (i);
-                ushort Q = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[cRight].GFQT[i].QValue, 1) * 10.0F);
+                ushort Q = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].QValue, 1) * 10.0F);
                 list[index] = (byte)(Q & 0xff);
                 list[index] = (byte)(Q & 0xff);
                 list[index + 1] = (byte)((Q >> 8) & 0xff);
                 index = 40 + 10 * (i);
-                ushort S = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[cRight].GFQT[i].SValue, 1) * 10.0F);
+                ushort S = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].SValue, 1) * 10.0F);
                 list[index] = (byte)(S & 0xff);
                 list[index] = (byte)(S & 0xff);
                 list[index + 1] = (byte)((S >> 8) & 0xff);
