@@ -906,11 +906,9 @@ namespace BlankApp.Common
                 index = 8 + 10 * (i);
                 ushort Q = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].QValue, 1) * 10.0F);
                 list[index] = (byte)(Q & 0xff);
-                list[index] = (byte)(Q & 0xff);
                 list[index + 1] = (byte)((Q >> 8) & 0xff);
                 index = 10 + 10 * (i);
                 ushort S = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[musicChannel].GFQT[i].SValue, 1) * 10.0F);
-                list[index] = (byte)(S & 0xff);
                 list[index] = (byte)(S & 0xff);
                 list[index + 1] = (byte)((S >> 8) & 0xff);
             }
@@ -935,11 +933,9 @@ namespace BlankApp.Common
                 index = 38 + 10 * (i);
                 ushort Q = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].QValue, 1) * 10.0F);
                 list[index] = (byte)(Q & 0xff);
-                list[index] = (byte)(Q & 0xff);
                 list[index + 1] = (byte)((Q >> 8) & 0xff);
                 index = 40 + 10 * (i);
                 ushort S = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[micChannel].GFQT[i].SValue, 1) * 10.0F);
-                list[index] = (byte)(S & 0xff);
                 list[index] = (byte)(S & 0xff);
                 list[index + 1] = (byte)((S >> 8) & 0xff);
             }
