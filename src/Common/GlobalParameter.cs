@@ -838,37 +838,37 @@ namespace BlankApp.Common
         {
             List<byte> data = Instance.ChannelData[audioChannels];
             // Only ECHOA maps to slot 0. Any other channel, not only ECHOB, writes slot 1.
-            int count = audioChannels == AudioChannels.ECHOA ? 0 : 1;
+            int slot = audioChannels == AudioChannels.ECHOA ? 0 : 1;
             int index = 0;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].EchoVolume = value;
+            Effect1Parameters[slot].EchoVolume = value;
             index = 2;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].EchoPhase = value;
+            Effect1Parameters[slot].EchoPhase = value;
             index = 4;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].EchoDirectSound = value;
+            Effect1Parameters[slot].EchoDirectSound = value;
             index = 6;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].EchoDirectSoundPhase = value;
+            Effect1Parameters[slot].EchoDirectSoundPhase = value;
             index = 8;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // Pre-delay is raw − 100, so raw 100 gives 0. Delay time is raw × 2, and the
             // right-channel delay below is raw − 50.
-            Effect1Parameters[count].EchoPreDelay = value - 100;
+            Effect1Parameters[slot].EchoPreDelay = value - 100;
             index = 10;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].EchoDelayTime = value * 2;
+            Effect1Parameters[slot].EchoDelayTime = value * 2;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].EchoRepeatRatio = value;
+            Effect1Parameters[slot].EchoRepeatRatio = value;
             index = 14;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].RightChannelPreDelay = value;
+            Effect1Parameters[slot].RightChannelPreDelay = value;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            Effect1Parameters[count].RightChannelDelay = value - 50;
+            Effect1Parameters[slot].RightChannelDelay = value - 50;
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
@@ -913,38 +913,38 @@ namespace BlankApp.Common
             int index = 0;
             List<byte> data = Instance.ChannelData[audioChannels];
             // Only MIC1 maps to slot 0; any other channel writes slot 1.
-            int count = audioChannels == AudioChannels.MIC1 ? 0 : 1;
+            int slot = audioChannels == AudioChannels.MIC1 ? 0 : 1;
             index = 0;
             ushort value = (ushort)((data[index + 1] << 8) | data[index]);
             // Gain is raw × 0.5 − 10 with no rounding, so raw 20 gives 0 and raw 21 gives 0.5.
-            MicrophoneParameters[count].MicInputGain = (value * 0.5) - 10;
+            MicrophoneParameters[slot].MicInputGain = (value * 0.5) - 10;
             index = 2;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].HowlingSuppression = value;
+            MicrophoneParameters[slot].HowlingSuppression = value;
             // The words are read out of offset order, but each read stands alone, so the order has
             // no effect.
             index = 8;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].MicrophoneIntoEffectVolume = value;
+            MicrophoneParameters[slot].MicrophoneIntoEffectVolume = value;
             index = 4;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // The threshold is raw − 90, so raw 90 gives 0. The limiter level below is raw − 50.
-            MicrophoneParameters[count].NoiseGateThresholdLevel = value - 90;
+            MicrophoneParameters[slot].NoiseGateThresholdLevel = value - 90;
             index = 6;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].Phase = value;
+            MicrophoneParameters[slot].Phase = value;
             index = 10;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].LimiterStartupLevel = value - 50;
+            MicrophoneParameters[slot].LimiterStartupLevel = value - 50;
             index = 12;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].LimiterStartTime = value;
+            MicrophoneParameters[slot].LimiterStartTime = value;
             index = 14;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].LimiterRealseTime = value;
+            MicrophoneParameters[slot].LimiterRealseTime = value;
             index = 16;
             value = (ushort)((data[index + 1] << 8) | data[index]);
-            MicrophoneParameters[count].LimiterCompressionRatio = (float)ValuesTab.RadatTab[value];
+            MicrophoneParameters[slot].LimiterCompressionRatio = (float)ValuesTab.RadatTab[value];
             index = 18;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].LType = (int)value;
@@ -960,7 +960,7 @@ namespace BlankApp.Common
             index = 26;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             // Stored inverted: raw 0 gives 1, and any nonzero value gives 0.
-            MicrophoneParameters[count].MicStereoSync = value == 0 ? 1 : 0;
+            MicrophoneParameters[slot].MicStereoSync = value == 0 ? 1 : 0;
             index = 28;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             AllEQParam[audioChannels].ByBass = value == 0 ? false : true;

@@ -297,55 +297,55 @@ namespace BlankApp.Common
             var list = GlobalParameter.Instance.ChannelData[audioChannels];
             // MIC1 reads MicrophoneParameters[0]. Every other channel, not only the second
             // microphone, reads MicrophoneParameters[1].
-            int chachel = audioChannels == AudioChannels.MIC1 ? 0 : 1;//对应的数组索引
+            int slot = audioChannels == AudioChannels.MIC1 ? 0 : 1;//对应的数组索引
             var channels = audioChannels;
             int index = 0;
             //麦克风输入增益
-            UInt16 ADSet1 = (UInt16)((GlobalParameter.Instance.MicrophoneParameters[chachel].MicInputGain + 10d) / 0.5d);
+            UInt16 ADSet1 = (UInt16)((GlobalParameter.Instance.MicrophoneParameters[slot].MicInputGain + 10d) / 0.5d);
             // The input gain computed above uses the same (dB + 10) / 0.5 truncating encoding as
             // the music inputs, so 0 dB → 20.
             list[index] = (byte)(ADSet1 & 0xff);
             list[index + 1] = (byte)(ADSet1 >> 8);
             //麦克风抑制啸叫
             index = 2;
-            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].HowlingSuppression & 0xff);
-            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].HowlingSuppression >> 8);
+            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[slot].HowlingSuppression & 0xff);
+            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[slot].HowlingSuppression >> 8);
 
             //麦克风多路接收反相设置
             index = 6;
-            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].Phase & 0xff);
-            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].Phase >> 8);
+            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[slot].Phase & 0xff);
+            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[slot].Phase >> 8);
 
             index = 8;
-            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].MicrophoneIntoEffectVolume & 0xff);
-            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[chachel].MicrophoneIntoEffectVolume >> 8);
+            list[index] = (byte)(GlobalParameter.Instance.MicrophoneParameters[slot].MicrophoneIntoEffectVolume & 0xff);
+            list[index + 1] = (byte)(GlobalParameter.Instance.MicrophoneParameters[slot].MicrophoneIntoEffectVolume >> 8);
 
             //噪声门阈值电平
             index = 4;
             // The noise gate threshold is shifted up by 90, so -90 → 0 and -40 → 50.
-            ushort NoiseValue = (ushort)(GlobalParameter.Instance.MicrophoneParameters[chachel].NoiseGateThresholdLevel + 90);
+            ushort NoiseValue = (ushort)(GlobalParameter.Instance.MicrophoneParameters[slot].NoiseGateThresholdLevel + 90);
             list[index] = (byte)(NoiseValue & 0xff);
             list[index + 1] = (byte)(NoiseValue >> 8);
 
             //限幅器起启动电平
             index = 10;
             // The limiter startup level is shifted up by 50, so -50 → 0 and -10 → 40.
-            ushort LimitValue = (ushort)(GlobalParameter.Instance.MicrophoneParameters[chachel].LimiterStartupLevel + 50);
+            ushort LimitValue = (ushort)(GlobalParameter.Instance.MicrophoneParameters[slot].LimiterStartupLevel + 50);
             list[index] = (byte)(LimitValue & 0xff);
             list[index + 1] = (byte)(LimitValue >> 8);
 
             //限幅器启动时间
-            int ValData = GlobalParameter.Instance.MicrophoneParameters[chachel].LimiterStartTime;
+            int ValData = GlobalParameter.Instance.MicrophoneParameters[slot].LimiterStartTime;
             index = 12;
             list[index] = (byte)(ValData & 0xff);
             list[index + 1] = (byte)(ValData >> 8);
             //限幅器释放时间
-            ValData = GlobalParameter.Instance.MicrophoneParameters[chachel].LimiterRealseTime;
+            ValData = GlobalParameter.Instance.MicrophoneParameters[slot].LimiterRealseTime;
             index = 14;
             list[index] = (byte)(ValData & 0xff);
             list[index + 1] = (byte)(ValData >> 8);
             //限幅器的压缩比
-            ValData = GlobalParameter.Instance.FindClosestIndex(GlobalParameter.Instance.MicrophoneParameters[chachel].LimiterCompressionRatio, ValuesTab.RadatTab);
+            ValData = GlobalParameter.Instance.FindClosestIndex(GlobalParameter.Instance.MicrophoneParameters[slot].LimiterCompressionRatio, ValuesTab.RadatTab);
             index = 16;
             list[index] = (byte)(ValData & 0xff);
             list[index + 1] = (byte)(ValData >> 8);
@@ -365,7 +365,7 @@ namespace BlankApp.Common
             list[index + 1] = (byte)(ValData >> 8);
             index = 26;
             // This is inverted as well: MicStereoSync 0 sends 1 and any other value sends 0.
-            int PreAmpRef = GlobalParameter.Instance.MicrophoneParameters[chachel].MicStereoSync == 0 ? 1 : 0; ;
+            int PreAmpRef = GlobalParameter.Instance.MicrophoneParameters[slot].MicStereoSync == 0 ? 1 : 0; ;
             list[index] = (byte)(PreAmpRef & 0xff);
             // Because the value is only 0 or 1, the low byte carries all of it.
             list[index + 1] = (byte)0;//长度为2，高字节固定为0
@@ -406,46 +406,46 @@ namespace BlankApp.Common
             // the band block follows.
             var list = GlobalParameter.Instance.ChannelData[audioChannels];
             // ECHOA reads Effect1Parameters[0]. Any other channel reads Effect1Parameters[1].
-            int chachel = audioChannels == AudioChannels.ECHOA ? 0 : 1;//对应的数组索引
+            int slot = audioChannels == AudioChannels.ECHOA ? 0 : 1;//对应的数组索引
             var channels = audioChannels;
             int index;
             index = 0;
-            ushort EchoVolumeValue = (ushort)GlobalParameter.Instance.Effect1Parameters[chachel].EchoVolume;
+            ushort EchoVolumeValue = (ushort)GlobalParameter.Instance.Effect1Parameters[slot].EchoVolume;
             list[index + 0] = (byte)(EchoVolumeValue & 0xff);
             list[index + 1] = (byte)(EchoVolumeValue >> 8);
             index = 2;
-            ushort EchoPhaseValue = (ushort)GlobalParameter.Instance.Effect1Parameters[chachel].EchoPhase;
+            ushort EchoPhaseValue = (ushort)GlobalParameter.Instance.Effect1Parameters[slot].EchoPhase;
             list[index + 0] = (byte)(EchoPhaseValue & 0xff);
             list[index + 1] = (byte)(EchoPhaseValue >> 8);
             index = 4;
-            ushort EchoDirectSoundValue = (ushort)GlobalParameter.Instance.Effect1Parameters[chachel].EchoDirectSound;
+            ushort EchoDirectSoundValue = (ushort)GlobalParameter.Instance.Effect1Parameters[slot].EchoDirectSound;
             list[index + 0] = (byte)(EchoDirectSoundValue & 0xff);
             list[index + 1] = (byte)(EchoDirectSoundValue >> 8);
             index = 6;
-            ushort EchoDirectSoundPhaseValue = (ushort)GlobalParameter.Instance.Effect1Parameters[chachel].EchoDirectSoundPhase;
+            ushort EchoDirectSoundPhaseValue = (ushort)GlobalParameter.Instance.Effect1Parameters[slot].EchoDirectSoundPhase;
             list[index + 0] = (byte)(EchoDirectSoundPhaseValue & 0xff);
             list[index + 1] = (byte)(EchoDirectSoundPhaseValue >> 8);
             index = 8;
             // The pre-delay is shifted up by 100, so -100 → 0 and 0 → 100.
-            ushort EchoPreDelayValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[chachel].EchoPreDelay + 100);
+            ushort EchoPreDelayValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[slot].EchoPreDelay + 100);
             list[index + 0] = (byte)(EchoPreDelayValue & 0xff);
             list[index + 1] = (byte)(EchoPreDelayValue >> 8);
             index = 10;
             // The delay time is sent at half its stored value, for example 300 → 150.
-            ushort EchoDelayTimeValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[chachel].EchoDelayTime / 2);
+            ushort EchoDelayTimeValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[slot].EchoDelayTime / 2);
             list[index + 0] = (byte)(EchoDelayTimeValue & 0xff);
             list[index + 1] = (byte)(EchoDelayTimeValue >> 8);
             index = 12;
-            ushort EchoRepeatRatioValue = (ushort)GlobalParameter.Instance.Effect1Parameters[chachel].EchoRepeatRatio;
+            ushort EchoRepeatRatioValue = (ushort)GlobalParameter.Instance.Effect1Parameters[slot].EchoRepeatRatio;
             list[index + 0] = (byte)(EchoRepeatRatioValue & 0xff);
             list[index + 1] = (byte)(EchoRepeatRatioValue >> 8);
             index = 14;
-            ushort RightChannelPreDelayValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[chachel].RightChannelPreDelay);
+            ushort RightChannelPreDelayValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[slot].RightChannelPreDelay);
             list[index] = (byte)(RightChannelPreDelayValue & 0xff);
             list[index + 1] = (byte)(RightChannelPreDelayValue >> 8);
             index = 16;
             // The right-channel delay is shifted up by 50, so -50 → 0.
-            ushort RightChannelDelayValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[chachel].RightChannelDelay + 50);
+            ushort RightChannelDelayValue = (ushort)(GlobalParameter.Instance.Effect1Parameters[slot].RightChannelDelay + 50);
             list[index] = (byte)(RightChannelDelayValue & 0xff);
             list[index + 1] = (byte)(RightChannelDelayValue >> 8);
             index = 18;
