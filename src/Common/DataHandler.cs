@@ -461,13 +461,13 @@ namespace BlankApp.Common
                         // Cleared before the first name request, because HandleDeviceModeName
                         // counts entries to pick the next offset and to detect the 16th name.
                         GlobalParameter.Instance.ModeItemSource.Clear();
-                        ushort[] registerAddress1 = { 0 };
+                        ushort[] registerAddressOffset = { 0 };
                         // The state is set before the request so that the reply passes the guard
                         // in HandleDeviceModeName. That guard compares against
                         // default(SystemEnums), so this value is accepted only when it equals the
                         // enum's zero value.
                         systemEnums = SystemEnums.DeviceModeName;
-                        CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, SystemEnums.DeviceModeName, registerAddress1, ReadWriteEnums.ReadCtl);
+                        CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, SystemEnums.DeviceModeName, registerAddressOffset, ReadWriteEnums.ReadCtl);
                         return;
                     }
                     else
