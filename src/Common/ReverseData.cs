@@ -365,7 +365,7 @@ namespace BlankApp.Common
             list[index + 1] = (byte)(ValData >> 8);
             index = 26;
             // This is inverted as well: MicStereoSync 0 sends 1 and any other value sends 0.
-            int PreAmpRef = GlobalParameter.Instance.MicrophoneParameters[slot].MicStereoSync == 0 ? 1 : 0; ;
+            int PreAmpRef = GlobalParameter.Instance.MicrophoneParameters[slot].MicStereoSync == 0 ? 1 : 0;
             list[index] = (byte)(PreAmpRef & 0xff);
             // Because the value is only 0 or 1, the low byte carries all of it.
             list[index + 1] = (byte)0;//长度为2，高字节固定为0
