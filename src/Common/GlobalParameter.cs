@@ -497,7 +497,7 @@ namespace BlankApp.Common
             AudioChannels MicChannal = AudioChannels.MicLowMidHighBoost;
             int index = 0;
             ushort value = 0;
-            int temp = 0;
+            int intValue = 0;
             index = 0;
             value = (ushort)((data[index + 1] << 8) | data[index]);
             BassMidHighBoostParameters.GainStep = value;
@@ -506,34 +506,34 @@ namespace BlankApp.Common
                 index = 2 + 10 * i;
                 AllEQParam[MusicChannal].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 4 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MusicChannal].GFQT[i].Freq = temp;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MusicChannal].GFQT[i].Freq = intValue;
                 index = 6 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MusicChannal].GFQT[i].Gain = (float)(Math.Round(temp * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MusicChannal].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 8 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MusicChannal].GFQT[i].QValue = (float)Math.Round((temp * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MusicChannal].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 10 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MusicChannal].GFQT[i].SValue = (float)Math.Round((temp * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MusicChannal].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
             for (int i = 0; i < 3; i++)
             {
                 index = 32 + 10 * i;
                 AllEQParam[MicChannal].GFQT[i].PEQ_T = (data[index + 1] << 8) | data[index];
                 index = 34 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MicChannal].GFQT[i].Freq = temp;
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MicChannal].GFQT[i].Freq = intValue;
                 index = 36 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MicChannal].GFQT[i].Gain = (float)(Math.Round(temp * 0.2, 1) - 24);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MicChannal].GFQT[i].Gain = (float)(Math.Round(intValue * 0.2, 1) - 24);
                 index = 38 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MicChannal].GFQT[i].QValue = (float)Math.Round((temp * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MicChannal].GFQT[i].QValue = (float)Math.Round((intValue * 0.1), 1);
                 index = 40 + 10 * i;
-                temp = (data[index + 1] << 8) | data[index];
-                AllEQParam[MicChannal].GFQT[i].SValue = (float)Math.Round((temp * 0.1), 1);
+                intValue = (data[index + 1] << 8) | data[index];
+                AllEQParam[MicChannal].GFQT[i].SValue = (float)Math.Round((intValue * 0.1), 1);
             }
 
             // Twelve boost limits fill bytes 62 to 85, six for music and then six for the
