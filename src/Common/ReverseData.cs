@@ -63,9 +63,9 @@ namespace BlankApp.Common
             {
                 list.Add((byte)(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].PEQ_T & 0xff));
                 list.Add((byte)(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].PEQ_T >> 8 & 0xff));
-                ushort FreqData = (ushort)GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Freq;
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ushort ValData = (ushort)GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Freq;
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
 
                 double Gain = GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Gain + 24;
                 // The device gets an unsigned gain code with one step per 0.2 dB: (dB + 24) / 0.2,
@@ -73,19 +73,19 @@ namespace BlankApp.Common
                 // needed because 18 / 0.2 comes out as 89.999… in floating point, and a plain cast
                 // would truncate it to 89. Gains below -24 dB give a negative result, which has no
                 // place in the 0–240 range.
-                FreqData = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ValData = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
 
                 // Q is sent as ten times its value rounded to one decimal, so 0.7 → 7 and 1.41 →
                 // 1.4 → 14. The S value below uses the same scale.
-                FreqData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].QValue, 1) * 10.0F);
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ValData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].QValue, 1) * 10.0F);
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
 
-                FreqData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].SValue, 1) * 10.0F);
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ValData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].SValue, 1) * 10.0F);
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
             }
             // This replaces the stored list. Code that kept a reference to the previous list will
             // not see the new bytes.
@@ -105,22 +105,22 @@ namespace BlankApp.Common
             {
                 list.Add((byte)(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].PEQ_T & 0xff));
                 list.Add((byte)(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].PEQ_T >> 8 & 0xff));
-                ushort FreqData = (ushort)GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Freq;
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ushort ValData = (ushort)GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Freq;
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
 
                 double Gain = GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Gain + 24;
-                FreqData = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ValData = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
 
-                FreqData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].QValue, 1) * 10.0F);
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ValData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].QValue, 1) * 10.0F);
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
 
-                FreqData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].SValue, 1) * 10.0F);
-                list.Add((byte)(FreqData & 0xff));
-                list.Add((byte)(FreqData >> 8 & 0xff));
+                ValData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].SValue, 1) * 10.0F);
+                list.Add((byte)(ValData & 0xff));
+                list.Add((byte)(ValData >> 8 & 0xff));
             }
             // This replaces the stored MusicRight list instead of writing into it.
             GlobalParameter.Instance.ChannelData[AudioChannels.MusicRight] = list;
@@ -570,19 +570,19 @@ namespace BlankApp.Common
                 //列表1  增益 数据类型 int 长度2 偏移量 26+10*n
                 index = 26 + 10 * i;
                 double Gain = GlobalParameter.Instance.AllEQParam[channels].GFQT[i].Gain + 24;
-                ushort FreqData1 = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
-                list[index] = (byte)(FreqData1 & 0xff);
-                list[index + 1] = (byte)(FreqData1 >> 8);
+                ushort ValData = (ushort)Math.Round((float)Math.Round(Gain, 1) / 0.2);//[-24,24]-->[0,240]
+                list[index] = (byte)(ValData & 0xff);
+                list[index + 1] = (byte)(ValData >> 8);
 
                 index = 28 + 10 * i;
-                FreqData1 = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].QValue, 1) * 10.0F);
-                list[index] = (byte)(FreqData1 & 0xff);
-                list[index + 1] = (byte)(FreqData1 >> 8);
+                ValData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].QValue, 1) * 10.0F);
+                list[index] = (byte)(ValData & 0xff);
+                list[index + 1] = (byte)(ValData >> 8);
                 //列表1  S值 数据类型 int 长度2 偏移量 30+10*n
                 index = 30 + 10 * i;
-                FreqData1 = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].SValue, 1) * 10.0F);
-                list[index] = (byte)(FreqData1 & 0xff);
-                list[index + 1] = (byte)(FreqData1 >> 8);
+                ValData = (ushort)Math.Round(Math.Round(GlobalParameter.Instance.AllEQParam[channels].GFQT[i].SValue, 1) * 10.0F);
+                list[index] = (byte)(ValData & 0xff);
+                list[index + 1] = (byte)(ValData >> 8);
             }
         }
         /// <summary>
