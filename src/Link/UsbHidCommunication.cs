@@ -128,7 +128,7 @@ namespace BlankApp.Link
                         if (sendBuffer.TryDequeue(out var data))
                         {
                             ConcurrentQueue<byte[]> concurrentQueue = new ConcurrentQueue<byte[]>();
-                            byte[] value1 = data;
+                            byte[] packetToSend = data;
                             while (sendBuffer.TryDequeue(out var buffer))
                             {
                                 // For command 0xB7, frames with the same module and register
@@ -136,21 +136,21 @@ namespace BlankApp.Link
                                 // length is checked, so every queued frame needs at least 7 bytes.
                                 if (data.Length >= 8 && data[3] == 0xB7 && buffer[3] == 0xB7 && data[4] == buffer[4] && data[5] == buffer[5] && data[4] < 26)
                                 {
-                                    value1 = buffer;
+                                    packetToSend = buffer;
                                 }
                                 else if (data.Length >= 8 && data[3] == 0xB0 && buffer[3] == 0xB0 && data[4] == buffer[4] && data[5] == buffer[5] && data[6] == buffer[6] && data[4] == 30 && data[5] == 16 && data[6] == 48)
                                 {
-                                    value1 = buffer;
+                                    packetToSend = buffer;
                                 }
                                 else if (data.Length >= 8 && data[3] == 0xB0 && buffer[3] == 0xB0 && data[4] == buffer[4] && data[5] == buffer[5] && data[4] == 30 && data[5] == 0)
                                 {
                                     // For module 30, registers 0 and 32 merge on module and
                                     // register alone.
-                                    value1 = buffer;
+                                    packetToSend = buffer;
                                 }
                                 else if (data.Length >= 8 && data[3] == 0xB0 && buffer[3] == 0xB0 && data[4] == buffer[4] && data[5] == buffer[5] && data[4] == 30 && data[5] == 32)
                                 {
-                                    value1 = buffer;
+                                    packetToSend = buffer;
                                 }
                                 else
                                 {
@@ -166,17 +166,17 @@ namespace BlankApp.Link
 
                             // Progress is read from the first data byte. Frames starting with
                             // 0x54, the heartbeat's first value, are skipped.
-                            if (value1.Length >= 8 && value1[3] == 0xB7 && value1[4] == 30 && value1[5] == 15 && value1[6] != 0x54)
+                            if (packetToSend.Length >= 8 && packetToSend[3] == 0xB7 && packetToSend[4] == 30 && packetToSend[5] == 15 && packetToSend[6] != 0x54)
                             {
-                                GlobalParameter.Instance.PcDownLoadProgres = value1[6];
+                                GlobalParameter.Instance.PcDownLoadProgres = packetToSend[6];
                             }
                             // Data bytes 24, 0 raise the finish event as soon as the frame is
                             // queued, before it is written.
-                            if (value1.Length >= 8 && value1[3] == 0xB7 && value1[4] == 30 && value1[5] == 15 && value1[6] == 24 && value1[7] == 0)
+                            if (packetToSend.Length >= 8 && packetToSend[3] == 0xB7 && packetToSend[4] == 30 && packetToSend[5] == 15 && packetToSend[6] == 24 && packetToSend[7] == 0)
                             {
                                 FinishDownLoadPCDataToDeviceEvent?.Invoke(this, new EventArgs());
                             }
-                            InfoWriteBuffer.Enqueue(value1);
+                            InfoWriteBuffer.Enqueue(packetToSend);
                         }
                     }
                 }
@@ -481,8 +481,8 @@ namespace BlankApp.Link
                                 InfoWriteBuffer.TryDequeue(out data);
                                 responseEvent.Set();
 
-                                byte[] packet1 = packets.Skip(3).Take(packets.Count - 4).ToArray();
-                                DataHandleEventHandler?.Invoke(this, new DataHandleEventArgs { Packet = packet1 });
+                                byte[] dataPacket = packets.Skip(3).Take(packets.Count - 4).ToArray();
+                                DataHandleEventHandler?.Invoke(this, new DataHandleEventArgs { Packet = dataPacket });
                             }
                             else
                             {
