@@ -211,26 +211,26 @@ namespace BlankApp.Link
                         if (sendBuffer.TryDequeue(out byte[] packet))
                         {
                             ConcurrentQueue<byte[]> others = new ConcurrentQueue<byte[]>();
-                            byte[] first = packet;
+                            byte[] packetToSend = packet;
                             while (sendBuffer.TryDequeue(out byte[] second))
                             {
                                 // Matches are tested against the first dequeued packet, not
                                 // against the frame that replaced it.
                                 if (packet.Length >= 8 && packet[3] == 0xB7 && second[3] == 0xB7 && packet[4] == second[4] && packet[5] == second[5] && packet[4] < 0x1A)
                                 {
-                                    first = second;
+                                    packetToSend = second;
                                 }
                                 else if (packet.Length >= 8 && packet[3] == 0xB0 && second[3] == 0xB0 && packet[4] == second[4] && packet[5] == second[5] && packet[6] == second[6] && packet[4] == 0x1E && packet[5] == 0x10 && packet[6] == 0x30)
                                 {
-                                    first = second;
+                                    packetToSend = second;
                                 }
                                 else if (packet.Length >= 8 && packet[3] == 0xB0 && second[3] == 0xB0 && packet[4] == second[4] && packet[5] == second[5] && packet[4] == 0x1E && packet[5] == 0x00)
                                 {
-                                    first = second;
+                                    packetToSend = second;
                                 }
                                 else if (packet.Length >= 8 && packet[3] == 0xB0 && second[3] == 0xB0 && packet[4] == second[4] && packet[5] == second[5] && packet[4] == 0x1E && packet[5] == 0x20)
                                 {
-                                    first = second;
+                                    packetToSend = second;
                                 }
                                 else
                                 {
@@ -245,17 +245,17 @@ namespace BlankApp.Link
                             }
                             // For a 0xB7 frame to module 0x1E register 0x0F, byte 6 is taken as
                             // download progress. The handshake (0x54) is excluded.
-                            if (first.Length >= 8 && first[3] == 0xB7 && first[4] == 0x1E && first[5] == 0x0F && first[6] != 0x54)
+                            if (packetToSend.Length >= 8 && packetToSend[3] == 0xB7 && packetToSend[4] == 0x1E && packetToSend[5] == 0x0F && packetToSend[6] != 0x54)
                             {
-                                GlobalParameter.Instance.PcDownLoadProgres = first[6];
+                                GlobalParameter.Instance.PcDownLoadProgres = packetToSend[6];
                             }
                             // Raised when the frame is queued for sending, before the controller
                             // has answered it.
-                            if (first.Length >= 8 && first[3] == 0xB7 && first[4] == 0x1E && first[5] == 0x0F && first[6] == 0x18 && first[7] == 0x00)
+                            if (packetToSend.Length >= 8 && packetToSend[3] == 0xB7 && packetToSend[4] == 0x1E && packetToSend[5] == 0x0F && packetToSend[6] == 0x18 && packetToSend[7] == 0x00)
                             {
                                 FinishDownLoadPCDataToDeviceEvent?.Invoke(this, new EventArgs());
                             }
-                            InfoWriteBuffer.Enqueue(first);
+                            InfoWriteBuffer.Enqueue(packetToSend);
                         }
                     }
                 }
@@ -279,13 +279,13 @@ namespace BlankApp.Link
             if (!InfoWriteBuffer.IsEmpty)
             {
                 InfoWriteBuffer.TryPeek(out byte[] peekedItem);
-                string c = BitConverter.ToString(peekedItem).Replace("-", " ");
-                App.logger.Error("TCP PCSendMessage == " + c);
+                string pendingHex = BitConverter.ToString(peekedItem).Replace("-", " ");
+                App.logger.Error("TCP PCSendMessage == " + pendingHex);
             }
             if (receiveBuffer.Count != 0)
             {
-                string d = BitConverter.ToString(receiveBuffer.ToArray()).Replace("-", " ");
-                App.logger.Error("TCP PCReceivedMessage == " + d);
+                string receivedHex = BitConverter.ToString(receiveBuffer.ToArray()).Replace("-", " ");
+                App.logger.Error("TCP PCReceivedMessage == " + receivedHex);
             }
 
 
@@ -306,7 +306,7 @@ namespace BlankApp.Link
                 return;
             do
             {
-                byte[] qmdata;
+                byte[] responseHeader;
                 byte[] peekedItem;
                 // With nothing awaiting a reply, all received bytes are dropped; unrequested data
                 // is never parsed.
@@ -323,31 +323,31 @@ namespace BlankApp.Link
                     // followed by the sent bytes 6–7.
                     if (peekedItem[4] == 0x1E && peekedItem[5] == 0x30 && peekedItem[6] == 0x11)
                     {
-                        qmdata = new byte[2] { 0xEE, 0xCC };
+                        responseHeader = new byte[2] { 0xEE, 0xCC };
                     }
                     else if (peekedItem[4] == 0x1E && peekedItem[5] == 0x0F && peekedItem[6] == 0x54)
                     {
-                        qmdata = new byte[3] { 0xB0, peekedItem[6], peekedItem[7] };
+                        responseHeader = new byte[3] { 0xB0, peekedItem[6], peekedItem[7] };
                     }
                     else if (peekedItem[3] == 0xB7)
                     {
-                        qmdata = new byte[2] { 0xEE, 0xBB };
+                        responseHeader = new byte[2] { 0xEE, 0xBB };
                     }
                     else if (peekedItem[4] == 0x1E && peekedItem[5] == 0x10)
                     {
-                        qmdata = new byte[3] { 0xB0, peekedItem[6], peekedItem[7] };
+                        responseHeader = new byte[3] { 0xB0, peekedItem[6], peekedItem[7] };
                     }
                     else
                     {
                         // Default: the reply must echo the sent command, module and register
                         // bytes.
-                        qmdata = peekedItem.Skip(3).Take(3).ToArray();
+                        responseHeader = peekedItem.Skip(3).Take(3).ToArray();
                     }
                 }
                 
-                int index3 = receiveBuffer.IndexOfSequence(qmdata);
-                int index5 = receiveBuffer.IndexOfSequence(StartByte);
-                if (index3 == -1 && index5 == -1)
+                int responseIndex = receiveBuffer.IndexOfSequence(responseHeader);
+                int startIndex = receiveBuffer.IndexOfSequence(StartByte);
+                if (responseIndex == -1 && startIndex == -1)
                 {
                     if (receiveBuffer.Count != 0)
                     {
@@ -359,7 +359,7 @@ namespace BlankApp.Link
                 }
                 // A two-byte ack is searched for across the whole buffer, not only at frame
                 // starts. Finding one also marks the link online.
-                if (qmdata.Length == 2 && -1 != index3)
+                if (responseHeader.Length == 2 && -1 != responseIndex)
                 {
                     if (!IsOnline)
                     {
@@ -367,39 +367,39 @@ namespace BlankApp.Link
                     }
                     InfoWriteBuffer.TryDequeue(out byte[] item);
                     responseEvent.Set();
-                    receiveBuffer.RemoveRange(index3, 2);
+                    receiveBuffer.RemoveRange(responseIndex, 2);
                 }
                 else
                 {
-                    if (-1 != index5 && receiveBuffer.Count > index5 + 2)
+                    if (-1 != startIndex && receiveBuffer.Count > startIndex + 2)
                     {
                         if (receiveBuffer.Count == 2)
                             break;
                         // Byte 2 holds the frame length minus 3. Example: 0x06 means a 9-byte
                         // frame.
-                        int dt = receiveBuffer[index5 + 2] + 3;
+                        int frameLength = receiveBuffer[startIndex + 2] + 3;
                         // Fewer than 7 bytes cannot hold the header plus checksum, so only the
                         // start bytes are dropped and the buffer is searched again.
-                        if (dt < 7)
+                        if (frameLength < 7)
                         {
-                            receiveBuffer.RemoveRange(index5, 2);
+                            receiveBuffer.RemoveRange(startIndex, 2);
                             continue;
                         }
-                        if (receiveBuffer.Count - index5 >= dt)
+                        if (receiveBuffer.Count - startIndex >= frameLength)
                         {
-                            List<byte> list = receiveBuffer.Skip(index5).Take(dt).ToList();
+                            List<byte> list = receiveBuffer.Skip(startIndex).Take(frameLength).ToList();
                             // The frame leaves the buffer before any check, so a frame that fails
                             // a check is lost and the head frame stays queued.
-                            receiveBuffer.RemoveRange(index5, dt);
-                            index3 = list.IndexOfSequence(qmdata);
-                            if (-1 == index3)
+                            receiveBuffer.RemoveRange(startIndex, frameLength);
+                            responseIndex = list.IndexOfSequence(responseHeader);
+                            if (-1 == responseIndex)
                                 continue;
                             // Sum of bytes 3 through length-2, plus 0xF5, truncated to a byte.
                             // Example: B7 1E 0F gives 0xE4, and 0xE4 + 0xF5 = 0x1D9, so the
                             // checksum is 0xD9.
                             byte sum = (byte)(list.Skip(3).Take(list.Count - 4).Sum(b => b) + StartFlag);
                            
-                            if (sum == list[dt - 1])
+                            if (sum == list[frameLength - 1])
                             {
                                 if (list[4] == 0x54 && list.Count >= 30 && peekedItem[4] == 0x1E && peekedItem[5] == 0x0F && peekedItem[6] == 0x54)
                                 {
@@ -489,8 +489,8 @@ namespace BlankApp.Link
                                     // bytes 3 through length-2, which excludes the checksum.
                                     InfoWriteBuffer.TryDequeue(out byte[] item);
                                     responseEvent.Set();
-                                    byte[] dtData = list.Skip(3).Take(list.Count - 4).ToArray();
-                                    DataHandleEventHandler?.Invoke(this, new DataHandleEventArgs() { Packet = dtData });
+                                    byte[] dataPacket = list.Skip(3).Take(list.Count - 4).ToArray();
+                                    DataHandleEventHandler?.Invoke(this, new DataHandleEventArgs() { Packet = dataPacket });
                                 }
 
                             }
@@ -510,7 +510,7 @@ namespace BlankApp.Link
                     {
                         // A start was found but its length byte has not arrived yet, so the bytes
                         // are kept.
-                        if (-1 != index5)
+                        if (-1 != startIndex)
                             break;
                         if (receiveBuffer.Count != 0)
                         {
@@ -603,14 +603,14 @@ namespace BlankApp.Link
         private void TryToConnect()
         {
             SendHeartPacket();
-            ushort[] Level = new ushort[1];
-            Level[0] = 0x11;
-            SendCommand(AudioChannels.DeviceSettings, SystemEnums.DeviceStatus, Level, ReadWriteEnums.WriteCtl);
+            ushort[] data = new ushort[1];
+            data[0] = 0x11;
+            SendCommand(AudioChannels.DeviceSettings, SystemEnums.DeviceStatus, data, ReadWriteEnums.WriteCtl);
 
-            Level = new ushort[2];
-            Level[0] = 0x00;
-            Level[1] = 0x00;
-            SendCommand(AudioChannels.DeviceSettings, SystemEnums.LoadDeviceDataToPC, Level, ReadWriteEnums.ReadCtl);
+            data = new ushort[2];
+            data[0] = 0x00;
+            data[1] = 0x00;
+            SendCommand(AudioChannels.DeviceSettings, SystemEnums.LoadDeviceDataToPC, data, ReadWriteEnums.ReadCtl);
         }
 
         public void Disconnect()
