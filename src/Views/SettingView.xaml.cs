@@ -73,30 +73,30 @@ public partial class SettingView : UserControl
             {
                 if (filePath.Contains("h1dat"))
                 {
-                    var temp1 = Path.GetFileNameWithoutExtension(filePath);
-                    var temp2 = Path.Combine(dirPath, temp1 + ".h1dat");
+                    var fileName = Path.GetFileNameWithoutExtension(filePath);
+                    var targetPath = Path.Combine(dirPath, fileName + ".h1dat");
                     // A file already in the Mode folder under this name would be copied onto
                     // itself, so it is skipped.
-                    if (filePath == temp2)
+                    if (filePath == targetPath)
                         continue;
                     if (sender is ListBox list)
                         foreach (var item in list.ItemsSource)
-                            if (item is FileModel model && model.FileName == temp1)
+                            if (item is FileModel model && model.FileName == fileName)
                             {
                                 var tip = "警告！！！";
-                                var text2 = "当前存在相同名称，是否覆盖当前数据？";
+                                var message = "当前存在相同名称，是否覆盖当前数据？";
                                 if (BlankApp.Common.NLogConfig.Lang == 0)
                                 {
                                     tip = "警告！！！";
-                                    text2 = "当前存在相同名称，是否覆盖当前数据？";
+                                    message = "当前存在相同名称，是否覆盖当前数据？";
                                 }
                                 else
                                 {
                                     tip = "Warning";
-                                    text2 = "Current data with the same name exists. Do you want to overwrite the current data?";
+                                    message = "Current data with the same name exists. Do you want to overwrite the current data?";
                                 }
 
-                                var result = MessageBox.ShowWithCancel(text2, tip);
+                                var result = MessageBox.ShowWithCancel(message, tip);
                                 // Anything but OK ends the drop before any copy.
                                 if (result != MessageBoxResult.OK) return;
                                 break;
@@ -104,9 +104,9 @@ public partial class SettingView : UserControl
 
                     // Overwrite is allowed because a clash was either confirmed above or the name
                     // is new.
-                    File.Copy(filePath, temp2, true);
+                    File.Copy(filePath, targetPath, true);
                     // 移除只读属性
-                    File.SetAttributes(temp2, File.GetAttributes(temp2) & ~FileAttributes.ReadOnly);
+                    File.SetAttributes(targetPath, File.GetAttributes(targetPath) & ~FileAttributes.ReadOnly);
                 }
             }
         }
