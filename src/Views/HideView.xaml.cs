@@ -117,10 +117,10 @@ namespace BlankApp.Views
         {
             // Copy only, so dragging out never removes the stored preset.
             args.AllowedEffects = DragDropEffects.Copy;
-            var dataContext = DataGrid.SelectedItems;
+            var selectedItems = DataGrid.SelectedItems;
             List<string> fileDropFiles = new List<string>();
             // 遍历拖动的项并添加到文件拖放列表中
-            foreach (var item in dataContext)
+            foreach (var item in selectedItems)
             {
                 if (item is FileModel fileModel)
                 {
@@ -166,8 +166,8 @@ namespace BlankApp.Views
                 if (fileModels.Count(t => t.FileMode == fileModel.FileMode) < 2) continue;
                 for (int i = 0; i < 16; i++)
                 {
-                    bool condition = fileModels.Any(t => t.FileMode == i);
-                    if (condition == false)
+                    bool slotUsed = fileModels.Any(t => t.FileMode == i);
+                    if (slotUsed == false)
                     {
                         fileModel.FileMode = i;
                         break;
