@@ -199,16 +199,16 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 case Key.Left:
                     if (EQParam.GFQT[PEQ_N].Freq > 20)
                     {
-                        int gainlow = EQParam.GFQT[PEQ_N].Freq - 1;
-                        set_PEQ_F(PEQ_N, gainlow);
+                        int lowerFreq = EQParam.GFQT[PEQ_N].Freq - 1;
+                        set_PEQ_F(PEQ_N, lowerFreq);
                     }
                     e.Handled = true;
                     break;
                 case Key.Right:
                     if (EQParam.GFQT[PEQ_N].Freq < 22000)
                     {
-                        int gainhigh = EQParam.GFQT[PEQ_N].Freq + 1;
-                        set_PEQ_F(PEQ_N, gainhigh);
+                        int higherFreq = EQParam.GFQT[PEQ_N].Freq + 1;
+                        set_PEQ_F(PEQ_N, higherFreq);
                     }
                     e.Handled = true;
                     break;
@@ -239,9 +239,9 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
             setKeyBehavior(e);
         }
 
-        private void ShowSpectrum(string obj)
+        private void ShowSpectrum(string moduleName)
         {
-            if (EQParam != null && EQParam.Name.Contains(obj))
+            if (EQParam != null && EQParam.Name.Contains(moduleName))
             {
                 InvalidateVisual();
             }
@@ -339,9 +339,9 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 }
                 points[i] = new Point(startF, dataHeight);
             }
-            var geetryDV = new DrawingVisual();
+            var stripsVisual = new DrawingVisual();
 
-            using (var dc = geetryDV.RenderOpen())
+            using (var dc = stripsVisual.RenderOpen())
             {
                 for (int i = 0; i < stripCount; i++)
                 {
@@ -352,13 +352,13 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                         tempTItem = 0;
                     }
                     // Bars grow up from the bottom of the strip bitmap.
-                    var geetryRect = new Rect(item.X, viewtotalH - tempTItem, spectrumWidth, tempTItem);
-                    dc.DrawRectangle(Brushes.Blue, null, geetryRect);
+                    var stripRect = new Rect(item.X, viewtotalH - tempTItem, spectrumWidth, tempTItem);
+                    dc.DrawRectangle(Brushes.Blue, null, stripRect);
                 }
             }
             // The bitmap is sized to the plot area at 96 DPI and replaces the previous frame.
             TargetBitmap = new RenderTargetBitmap((int)viewtotalW, (int)viewtotalH, 96, 96, PixelFormats.Pbgra32);
-            TargetBitmap.Render(geetryDV);
+            TargetBitmap.Render(stripsVisual);
             strips.Source = TargetBitmap;
         }
 
@@ -458,7 +458,7 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
             temp1 += (((1 - w0 * w0) * w0 * A / Q - (1 - w0 * w0) * w0 / (A * Q)) / tempR) * (((1 - w0 * w0) * w0 * A / Q - (1 - w0 * w0) * w0 / (A * Q)) / tempR);
             temp1 = (float)Math.Pow(temp1, 0.5);
             temp1 = 20.0f * (float)Math.Log10(temp1);
-            return (double)temp1;
+            return temp1;
         }
 
         /// <summary>
@@ -1159,16 +1159,16 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 // Q follows the horizontal distance from the press point at 0.1 per pixel. Moves
                 // of 1 px or less are ignored. For example, pressQ 1.0 dragged 25 px right gives
                 // 3.5. Q is clamped to 0.4..128.
-                double a = (relPoint.X - pressPoint.X);
-                if (Math.Abs(a) > 1)
+                double deltaX = (relPoint.X - pressPoint.X);
+                if (Math.Abs(deltaX) > 1)
                 {
-                    float _Gain = (float)Math.Round((pressQ + a / 10),1);
-                    if (_Gain <= 0.4)
+                    float newQ = (float)Math.Round((pressQ + deltaX / 10),1);
+                    if (newQ <= 0.4)
                         EQParam.GFQT[PEQ_N].QValue = 0.4f;
-                    else if (_Gain > 128)
+                    else if (newQ > 128)
                         EQParam.GFQT[PEQ_N].QValue = 128;
                     else
-                        EQParam.GFQT[PEQ_N].QValue = _Gain;
+                        EQParam.GFQT[PEQ_N].QValue = newQ;
                 }
 
             }
@@ -1593,7 +1593,7 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
             var f = 0.0;
             var n = 0;
             var t = 0;
-            var Speed = 0;
+            var exponent = 0;
             var z = 0;
             // n = 2..31 walks the grid frequencies: 20..100 Hz in steps of 10, then 200..1100 Hz,
             // 2000..11000 Hz, and 20000 Hz.
@@ -1617,16 +1617,16 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 }
                 f = (int)((Math.Log(f) - Math.Log(20)) * signleWith);
                 t = n;
-                Speed = 1;
-                // This rebuilds the same frequency as a digit t times 10^Speed. For example, n =
-                // 11 gives t = 2 and Speed = 2, which is 200 Hz. n = 31 gives t = 2 and Speed = 4,
+                exponent = 1;
+                // This rebuilds the same frequency as a digit t times 10^exponent. For example, n =
+                // 11 gives t = 2 and exponent = 2, which is 200 Hz. n = 31 gives t = 2 and exponent = 4,
                 // which is 20000 Hz.
                 if (t > 10)
                     t += 1;
                 while (t > 10)
                 {
                     t = t - 10;
-                    Speed++;
+                    exponent++;
                 }
                 string argvalue = "";
                 // Labels are only drawn for 2, 5 and 10 times a power of ten: 20Hz, 50Hz, 100Hz,
@@ -1634,25 +1634,25 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 if (t == 2 || t == 5 || t == 10)
                 {
                     z++;
-                    int index_2 = 8;
-                    int index = t * (int)Math.Pow(10, Speed);
-                    if (index >= 1000)
+                    int labelOffset = 8;
+                    int labelFreq = t * (int)Math.Pow(10, exponent);
+                    if (labelFreq >= 1000)
                     {
-                        if (index == 1000 || index == 10000) index_2 = 5;
-                        argvalue = (index / 1000).ToString() + "K";
+                        if (labelFreq == 1000 || labelFreq == 10000) labelOffset = 5;
+                        argvalue = (labelFreq / 1000).ToString() + "K";
                     }
                     else
                     {
-                        argvalue = (index).ToString() + "Hz";
+                        argvalue = (labelFreq).ToString() + "Hz";
                     }
                     FormattedText Font1 = new FormattedText(argvalue, System.Globalization.CultureInfo.GetCultureInfo("en-us"), FlowDirection.LeftToRight, new Typeface("微软雅黑"), textSize, new SolidColorBrush(Color.FromArgb(255, 163, 167, 182)), textSize);
-                    dc.DrawText(Font1, new Point(viewX + f - index_2, viewY + a + 2));
+                    dc.DrawText(Font1, new Point(viewX + f - labelOffset, viewY + a + 2));
                 }
                 // No vertical line is drawn at 20 Hz (n = 2) or 20 kHz. It is also skipped where t
-                // = 1 and Speed ≥ 3, which are n = 20 and n = 30.
-                if (t * Math.Pow(10, (Speed - 3)) != 20 && n != 2)
+                // = 1 and exponent ≥ 3, which are n = 20 and n = 30.
+                if (t * Math.Pow(10, (exponent - 3)) != 20 && n != 2)
                 {
-                    if (!(1 == t && Speed >= 3))
+                    if (!(1 == t && exponent >= 3))
                     {
                         dc.DrawLine(Pen1, new Point(viewX + f, viewY), new Point(viewX + f, (viewY + a)));
                     }
