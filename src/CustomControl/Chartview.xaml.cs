@@ -1313,10 +1313,6 @@ DependencyProperty.Register("PEQ_N", typeof(int), typeof(Chartview), new Propert
                 return;
             }
 
-            Typeface familyTypeface = new Typeface("微软雅黑");
-            var fontWeight = signleHeight;
-            Typeface fontEducation = new Typeface(familyTypeface.FontFamily, FontStyles.Normal, FontWeights.Bold, familyTypeface.Stretch);
-
             if (PEQ_N < 100)
             {
                 // The readout sits at the x of 25 Hz, on the -21 dB line set by InitializePainter.
