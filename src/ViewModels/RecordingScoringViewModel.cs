@@ -352,7 +352,7 @@ namespace BlankApp.ViewModels
                 // Each point uses a block of five addresses spaced 5 apart: type at 17, frequency
                 // at 18 and gain at 19 for point 0. The third point's gain is at 29.
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                                    (byte)(19 + (byte)(PEQ_N * 5)), new ushort[] { value }, ReadWriteEnums.WriteCtl);
+                                    (byte)((byte)RecordingScoringParameterId.EQ_Band1_Gain + (byte)(PEQ_N * 5)), new ushort[] { value }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -378,7 +378,7 @@ namespace BlankApp.ViewModels
             if (EQParam.GFQT[PEQ_N].PEQ_T == 0 || EQParam.GFQT[PEQ_N].PEQ_T == 1)
             {
                 GlobalParameter.Instance.AllEQParam[AudioChannels.RecordingScoring].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
-                value = (byte)((byte)AudioChannels.RecordingScoring + PEQ_N * 5);
+                value = (byte)((byte)RecordingScoringParameterId.EQ_Band1_PEQQ + PEQ_N * 5);
             }
             else
             {
@@ -387,7 +387,7 @@ namespace BlankApp.ViewModels
                     EQParam.GFQT[PEQ_N].QValue = 2;
                 }
                 GlobalParameter.Instance.AllEQParam[AudioChannels.RecordingScoring].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
-                value = (byte)((byte)AudioChannels.RecordingScoring + 1 + PEQ_N * 5);
+                value = (byte)((byte)RecordingScoringParameterId.EQ_Band1_SEQ_S + PEQ_N * 5);
             }
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -415,7 +415,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                 (byte)(18 + (byte)(PEQ_N * 5)), new ushort[] { (ushort)EQParam.GFQT[PEQ_N].Freq }, ReadWriteEnums.WriteCtl);
+                 (byte)((byte)RecordingScoringParameterId.EQ_Band1_Freq + (byte)(PEQ_N * 5)), new ushort[] { (ushort)EQParam.GFQT[PEQ_N].Freq }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -447,7 +447,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                (byte)(17 + (byte)(PEQ_N * 5)), new ushort[] { (ushort)EQParam.GFQT[PEQ_N].PEQ_T }, ReadWriteEnums.WriteCtl);
+                (byte)((byte)RecordingScoringParameterId.EQ_Band1_Type + (byte)(PEQ_N * 5)), new ushort[] { (ushort)EQParam.GFQT[PEQ_N].PEQ_T }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -468,7 +468,7 @@ namespace BlankApp.ViewModels
             {
                 // Low and high filter settings use fixed addresses: low type 12, low value 13,
                 // high type 14, high value 15, bypass 16.
-                CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring, (byte)(15), new ushort[] { (ushort)EQParam.H_VAL }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring, (byte)RecordingScoringParameterId.LowPassFrequencyPoint, new ushort[] { (ushort)EQParam.H_VAL }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -487,7 +487,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                (byte)(14), new ushort[] { (ushort)EQParam.HType }, ReadWriteEnums.WriteCtl);
+                (byte)RecordingScoringParameterId.LowPassType, new ushort[] { (ushort)EQParam.HType }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -507,7 +507,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                (byte)(13), new ushort[] { (ushort)EQParam.L_VAL }, ReadWriteEnums.WriteCtl);
+                (byte)RecordingScoringParameterId.HighPassFrequencyPoint, new ushort[] { (ushort)EQParam.L_VAL }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -526,7 +526,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                (byte)(12), new ushort[] { (ushort)EQParam.LType }, ReadWriteEnums.WriteCtl);
+                (byte)RecordingScoringParameterId.HighPassType, new ushort[] { (ushort)EQParam.LType }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -545,7 +545,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring,
-                (byte)16, new ushort[] { (ushort)(EQParam.ByBass ? 1 : 0) }, ReadWriteEnums.WriteCtl);
+                (byte)RecordingScoringParameterId.EqualizerBypass, new ushort[] { (ushort)(EQParam.ByBass ? 1 : 0) }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -585,7 +585,7 @@ namespace BlankApp.ViewModels
                 // One reset command goes through the EqualizerReset channel at address 14 instead
                 // of a write for each point.
                 CommunicationFactory.communication.SendCommand(AudioChannels.EqualizerReset,
-                (byte)(14), new ushort[] { 1 }, ReadWriteEnums.WriteCtl);
+                (byte)EqualizerResetParameterId.RecordingScoring, new ushort[] { 1 }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -609,13 +609,13 @@ namespace BlankApp.ViewModels
             {
                 case nameof(OutPutModel.LMute):
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].LMute = OutPutParameters.LMute;
-                    cmd = 10;
+                    cmd = (byte)RecordingScoringParameterId.LeftMute;
                     value = OutPutParameters.LMute;
                     break;
 
                 case nameof(OutPutModel.RMute):
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].RMute = OutPutParameters.RMute;
-                    cmd = 11;
+                    cmd = (byte)RecordingScoringParameterId.RightMute;
                     value = OutPutParameters.RMute;
                     break;
             }
@@ -703,31 +703,31 @@ namespace BlankApp.ViewModels
             {
                 case "Music":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].MusicPhase = OutPutParameters.MusicPhase;
-                    cmd = 1;
+                    cmd = (byte)RecordingScoringParameterId.MusicPhase;
                     value = (ushort)OutPutParameters.MusicPhase;
                     break;
 
                 case "Mic":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].DirectSoundPhase = OutPutParameters.DirectSoundPhase;
-                    cmd = 3;
+                    cmd = (byte)RecordingScoringParameterId.DirectSoundPhase;
                     value = (ushort)OutPutParameters.DirectSoundPhase;
                     break;
 
                 case "EchoA":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].EchoAPhase = OutPutParameters.EchoAPhase;
-                    cmd = 5;
+                    cmd = (byte)RecordingScoringParameterId.ECHOAPhase;
                     value = (ushort)OutPutParameters.EchoAPhase;
                     break;
 
                 case "EchoB":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].EchoBPhase = OutPutParameters.EchoBPhase;
-                    cmd = 7;
+                    cmd = (byte)RecordingScoringParameterId.ECHOBPhase;
                     value = (ushort)OutPutParameters.EchoBPhase;
                     break;
 
                 case "Reverb":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].ReverbPhase = OutPutParameters.ReverbPhase;
-                    cmd = 9;
+                    cmd = (byte)RecordingScoringParameterId.REVERBPhase;
                     value = (ushort)OutPutParameters.ReverbPhase;
                     break;
             }
@@ -756,31 +756,31 @@ namespace BlankApp.ViewModels
             {
                 case "Music":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].MusicVolume = OutPutParameters.MusicVolume;
-                    cmd = 0;
+                    cmd = (byte)RecordingScoringParameterId.MusicVolume;
                     value = OutPutParameters.MusicVolume;
                     break;
 
                 case "Mic":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].DirectSoundVolume = OutPutParameters.DirectSoundVolume;
-                    cmd = 2;
+                    cmd = (byte)RecordingScoringParameterId.DirectSoundVolume;
                     value = OutPutParameters.DirectSoundVolume;
                     break;
 
                 case "EchoA":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].EchoAVolume = OutPutParameters.EchoAVolume;
-                    cmd = 4;
+                    cmd = (byte)RecordingScoringParameterId.ECHOAVolume;
                     value = OutPutParameters.EchoAVolume;
                     break;
 
                 case "EchoB":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].EchoBVolume = OutPutParameters.EchoBVolume;
-                    cmd = 6;
+                    cmd = (byte)RecordingScoringParameterId.ECHOBVolume;
                     value = OutPutParameters.EchoBVolume;
                     break;
 
                 case "Reverb":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].ReverbVolume = OutPutParameters.ReverbVolume;
-                    cmd = 8;
+                    cmd = (byte)RecordingScoringParameterId.REVERBVolume;
                     value = OutPutParameters.ReverbVolume;
                     break;
             }
