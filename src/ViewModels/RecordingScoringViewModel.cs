@@ -258,9 +258,9 @@ namespace BlankApp.ViewModels
                 if (!SpectrumOnOff)
                 {
                     IsCapture = false;                  
-                    string message1 = NLogConfig.Lang == 0 ? "未打开频谱" : "Spectrum not opened.";
-                    string title1 = NLogConfig.Lang == 0 ? "错误" : "Error";
-                    BespokeFusion.MaterialMessageBox.ShowError(message1, title1);
+                    string message = NLogConfig.Lang == 0 ? "未打开频谱" : "Spectrum not opened.";
+                    string title = NLogConfig.Lang == 0 ? "错误" : "Error";
+                    BespokeFusion.MaterialMessageBox.ShowError(message, title);
                     return;
                 }
 
@@ -281,9 +281,9 @@ namespace BlankApp.ViewModels
             }
             catch (Exception)
             {  
-                string message2 = NLogConfig.Lang == 0 ? "捕捉频谱出错" : "Error capturing spectrum.";
-                string title2 = NLogConfig.Lang == 0 ? "错误" : "Error";
-                BespokeFusion.MaterialMessageBox.ShowError(message2, title2);
+                string message = NLogConfig.Lang == 0 ? "捕捉频谱出错" : "Error capturing spectrum.";
+                string title = NLogConfig.Lang == 0 ? "错误" : "Error";
+                BespokeFusion.MaterialMessageBox.ShowError(message, title);
             }
         }
 
@@ -320,9 +320,9 @@ namespace BlankApp.ViewModels
                 // and the switch is forced off in the settings too.
                 SpectrumOnOff = false;
                 Properties.Settings.Default.SpectrumOnOff = false;               
-                string message1 = NLogConfig.Lang == 0 ? "找不到录音设备" : "Recording device not found.";
-                string title1 = NLogConfig.Lang == 0 ? "错误" : "Error";
-                BespokeFusion.MaterialMessageBox.ShowError(message1, title1);
+                string message = NLogConfig.Lang == 0 ? "找不到录音设备" : "Recording device not found.";
+                string title = NLogConfig.Lang == 0 ? "错误" : "Error";
+                BespokeFusion.MaterialMessageBox.ShowError(message, title);
             }
         }
 
@@ -336,7 +336,7 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
-            IsChanged = !true;
+            IsChanged = false;
             // The parameter is the 1-based point number from the view, and PEQ_N is 0-based.
             PEQ_N = Convert.ToInt32(num.ToString()) - 1;
             // Snaps gain to 0.2 steps: 3.37 / 0.2 = 16.85, which rounds to 17, giving 3.4.
@@ -367,18 +367,18 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
-            IsChanged = !true;
+            IsChanged = false;
             PEQ_N = Convert.ToInt32(obj.ToString()) - 1;
             // Snaps the width to 0.1 steps.
             EQParam.GFQT[PEQ_N].QValue = (float)(Math.Round(EQParam.GFQT[PEQ_N].QValue / 0.1) * 0.1);
 
-            byte value;
+            byte cmd;
             // Types 0 and 1 store the value as Q. Any other type stores it as S, capped at 2, and
             // uses the next address.
             if (EQParam.GFQT[PEQ_N].PEQ_T == 0 || EQParam.GFQT[PEQ_N].PEQ_T == 1)
             {
                 GlobalParameter.Instance.AllEQParam[AudioChannels.RecordingScoring].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
-                value = (byte)((byte)RecordingScoringParameterId.EQ_Band1_PEQQ + PEQ_N * 5);
+                cmd = (byte)((byte)RecordingScoringParameterId.EQ_Band1_PEQQ + PEQ_N * 5);
             }
             else
             {
@@ -387,13 +387,13 @@ namespace BlankApp.ViewModels
                     EQParam.GFQT[PEQ_N].QValue = 2;
                 }
                 GlobalParameter.Instance.AllEQParam[AudioChannels.RecordingScoring].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
-                value = (byte)((byte)RecordingScoringParameterId.EQ_Band1_SEQ_S + PEQ_N * 5);
+                cmd = (byte)((byte)RecordingScoringParameterId.EQ_Band1_SEQ_S + PEQ_N * 5);
             }
             if (CommunicationFactory.communication.IsOnline)
             {
                 // Sent as tenths: 0.7 sends 7 and 2.0 sends 20.
                 ushort Qvalue = (ushort)Math.Round(Math.Round(EQParam.GFQT[PEQ_N].QValue, 1) * 10);
-                CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring, value, new ushort[] { Qvalue }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand((byte)AudioChannels.RecordingScoring, cmd, new ushort[] { Qvalue }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -557,7 +557,7 @@ namespace BlankApp.ViewModels
         {
             // No guard at entry, so reset runs even during a sync. Clearing the flag stops the
             // point edits below from reaching the handlers as separate sends.
-            IsChanged = !true;
+            IsChanged = false;
 
             GlobalParameter.Instance.AllEQParam[AudioChannels.RecordingScoring].ByBass = EQParam.ByBass;
             for (int i = 0; i < EQParam.AmountOfDot; i++)
@@ -602,10 +602,10 @@ namespace BlankApp.ViewModels
             }
             // The parameter names the changed property, LMute or RMute, which map to addresses 10
             // and 11.
-            var udpCommand = obj.ToString();
+            var property = obj.ToString();
             byte cmd = 0;
             ushort value = 0;
-            switch (udpCommand)
+            switch (property)
             {
                 case nameof(OutPutModel.LMute):
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].LMute = OutPutParameters.LMute;
@@ -694,12 +694,12 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
-            string udpCommand = obj.ToString();
+            string property = obj.ToString();
             byte cmd = 0;
             ushort value = 0;
             // Phase addresses are odd: Music 1, Mic 3, EchoA 5, EchoB 7 and Reverb 9. Each sits
             // one above the volume address of the same source.
-            switch (udpCommand)
+            switch (property)
             {
                 case "Music":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].MusicPhase = OutPutParameters.MusicPhase;
@@ -748,11 +748,11 @@ namespace BlankApp.ViewModels
                 return;
             }
             IsChanged = false;
-            var udpCommand = obj.ToString();
+            var property = obj.ToString();
             byte cmd = 0;
             ushort value = 0;
             // Volume addresses are even: Music 0, Mic 2, EchoA 4, EchoB 6 and Reverb 8.
-            switch (udpCommand)
+            switch (property)
             {
                 case "Music":
                     GlobalParameter.Instance.OutPutParameters[AudioChannels.RecordingScoring].MusicVolume = OutPutParameters.MusicVolume;
