@@ -176,14 +176,14 @@ namespace BlankApp.ViewModels
             int channelIndex = 0;
             // Area 5, 6 and 7 follow modes 0, 1 and 2. Echo B also selects the second
             // Effect1Parameters entry through channelIndex.
-            byte areaIndex = 5;
+            byte areaIndex = (byte)AudioChannels.ECHOA;
             if (EffectMode == 1)
             {
-                areaIndex = 6;
+                areaIndex = (byte)AudioChannels.ECHOB;
                 channelIndex = 1;
             }else if (EffectMode == 2)
             {
-                areaIndex = 7;
+                areaIndex = (byte)AudioChannels.REVERB;
             }
             // Phase ids are shared by both effects: 1 is the effect's own phase and 3 its direct
             // sound. The area tells echo and reverb apart. Reverb phases always go to
@@ -191,20 +191,20 @@ namespace BlankApp.ViewModels
             switch (name)
             {
                 case "Reverb":
-                    paramterId = 1;
+                    paramterId = (byte)ReverbParameterId.ReverbPhase;
                     // Phase is stored and sent as an unsigned 16-bit value.
                     phase= (ushort)ReverbParameters.ReverbPhase; GlobalParameter.Instance.Effect2Parameters[0].ReverbPhase=phase;
                     break;
                 case "ReverbDirectSound":
-                    paramterId = 3;
+                    paramterId = (byte)ReverbParameterId.ReverbDirectSoundPhase;
                     phase= (ushort)ReverbParameters.ReverbDirectSoundPhase;GlobalParameter.Instance.Effect2Parameters[0].ReverbDirectSoundPhase=phase;
                     break;
                 case "EchoDirectSound":
-                    paramterId = 3;
+                    paramterId = (byte)EchoParameterId.EchoADirectSoundPhase;
                     phase= (ushort)EchoParameters.EchoDirectSoundPhase;GlobalParameter.Instance.Effect1Parameters[channelIndex].EchoDirectSoundPhase= phase;
                     break;
                 case "EchoPhase":
-                    paramterId = 1;
+                    paramterId = (byte)EchoParameterId.EchoAPhase;
                     phase= (ushort)EchoParameters.EchoPhase;GlobalParameter.Instance.Effect1Parameters[channelIndex].EchoPhase=phase;
                     break;
                 default: break;
@@ -242,7 +242,7 @@ namespace BlankApp.ViewModels
 
             // Bypass is id 13 for echo and 10 for reverb, sent as 1 or 0. The filter commands
             // below follow the same rule, with reverb ids 3 lower than echo.
-            byte cmd = 13;
+            byte cmd = (byte)EchoParameterId.EchoABypass;
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -252,7 +252,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = 10;
+                cmd = (byte)ReverbParameterId.ReverbBypass;
             }
 
             // Store first, so the setting survives while the device is offline.
@@ -270,19 +270,19 @@ namespace BlankApp.ViewModels
             // Suppress handlers while the band values are rewritten below.
             IsChanged = false;
 
-            byte cmd = 5;
+            byte cmd = (byte)EqualizerResetParameterId.ECHOA;
 
             AudioChannels section = AudioChannels.ECHOA;
 
             if (EffectMode == 1)
             {
                 section = AudioChannels.ECHOB;
-                cmd = 6;
+                cmd = (byte)EqualizerResetParameterId.ECHOB;
             }
             else if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = 7;
+                cmd = (byte)EqualizerResetParameterId.Reverb;
                 GlobalParameter.Instance.CopyPropertiesIgnoringAttribute(GlobalParameter.Instance.Effect2Parameters[0], ReverbParameters);
             }
 
@@ -372,7 +372,7 @@ namespace BlankApp.ViewModels
             if (!IsChanged) return;
             // Area 5 is echo A and 6 is echo B. These echo handlers pick 6 for any mode other than
             // 0.
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].EchoVolume = EchoParameters.EchoVolume;
 
@@ -385,7 +385,7 @@ namespace BlankApp.ViewModels
         private void EchoDirectSoundChanged()
         {
             if (!IsChanged) return;
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].EchoDirectSound = EchoParameters.EchoDirectSound;
 
@@ -398,7 +398,7 @@ namespace BlankApp.ViewModels
         private void EchoPreDelayChanged()
         {
             if (!IsChanged) return;
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].EchoPreDelay = EchoParameters.EchoPreDelay;
 
@@ -417,7 +417,7 @@ namespace BlankApp.ViewModels
             // IsChanged is cleared because the write-back re-fires this command.
             EchoParameters.EchoDelayTime = (EchoParameters.EchoDelayTime / 2) * 2;
 
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].EchoDelayTime = EchoParameters.EchoDelayTime;
 
@@ -431,7 +431,7 @@ namespace BlankApp.ViewModels
         private void EchoRepeatRatioChanged()
         {
             if (!IsChanged) return;
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].EchoRepeatRatio = EchoParameters.EchoRepeatRatio;
 
@@ -444,7 +444,7 @@ namespace BlankApp.ViewModels
         private void RightChannelPreDelayChanged()
         {
             if (!IsChanged) return;
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].RightChannelPreDelay = EchoParameters.RightChannelPreDelay;
 
@@ -457,7 +457,7 @@ namespace BlankApp.ViewModels
         private void RightChannelDelayChanged()
         {
             if (!IsChanged) return;
-            byte areaIndex = EffectMode == 0 ? (byte)5 : (byte)6;
+            byte areaIndex = EffectMode == 0 ? (byte)AudioChannels.ECHOA : (byte)AudioChannels.ECHOB;
 
             GlobalParameter.Instance.Effect1Parameters[EffectMode].RightChannelDelay = EchoParameters.RightChannelDelay;
 
@@ -475,7 +475,7 @@ namespace BlankApp.ViewModels
             GlobalParameter.Instance.Effect2Parameters[0].ReverbVolume = ReverbParameters.ReverbVolume;
             if (CommunicationFactory.communication.IsOnline)
             {
-                CommunicationFactory.communication.SendCommand((byte)7, ReverbParameterId.ReverbVolume, new ushort[] { (ushort)ReverbParameters.ReverbVolume }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand((byte)AudioChannels.REVERB, ReverbParameterId.ReverbVolume, new ushort[] { (ushort)ReverbParameters.ReverbVolume }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -485,7 +485,7 @@ namespace BlankApp.ViewModels
             GlobalParameter.Instance.Effect2Parameters[0].ReverbDirectSound = ReverbParameters.ReverbDirectSound;
             if (CommunicationFactory.communication.IsOnline)
             {
-                CommunicationFactory.communication.SendCommand((byte)7, ReverbParameterId.ReverbDirectSound, new ushort[] { (ushort)ReverbParameters.ReverbDirectSound }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand((byte)AudioChannels.REVERB, ReverbParameterId.ReverbDirectSound, new ushort[] { (ushort)ReverbParameters.ReverbDirectSound }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -502,7 +502,7 @@ namespace BlankApp.ViewModels
 
             if (CommunicationFactory.communication.IsOnline)
             {
-                CommunicationFactory.communication.SendCommand((byte)7, ReverbParameterId.ReverbPreDelay, new ushort[] { (ushort)(ReverbParameters.ReverbPreDelay / 2) }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand((byte)AudioChannels.REVERB, ReverbParameterId.ReverbPreDelay, new ushort[] { (ushort)(ReverbParameters.ReverbPreDelay / 2) }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -519,7 +519,7 @@ namespace BlankApp.ViewModels
 
             if (CommunicationFactory.communication.IsOnline)
             {
-                CommunicationFactory.communication.SendCommand((byte)7, ReverbParameterId.ReverbTime, new ushort[] { (ushort)(ReverbParameters.ReverbTime / 62.5) }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand((byte)AudioChannels.REVERB, ReverbParameterId.ReverbTime, new ushort[] { (ushort)(ReverbParameters.ReverbTime / 62.5) }, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -597,7 +597,7 @@ namespace BlankApp.ViewModels
 
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
 
-            byte cmd = 12;
+            byte cmd = (byte)EchoParameterId.LowPassFrequencyPoint;
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -607,7 +607,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = 9;
+                cmd = (byte)ReverbParameterId.LowPassFrequencyPoint;
             }
 
             GlobalParameter.Instance.AllEQParam[section].H_VAL = EQParam.H_VAL;
@@ -624,7 +624,7 @@ namespace BlankApp.ViewModels
             PEQ_N = 200;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
 
-            byte cmd = 11;
+            byte cmd = (byte)EchoParameterId.LowPassType;
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -634,7 +634,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = 8;
+                cmd = (byte)ReverbParameterId.LowPassType;
             }
 
             GlobalParameter.Instance.AllEQParam[section].HType = EQParam.HType;
@@ -653,7 +653,7 @@ namespace BlankApp.ViewModels
 
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
 
-            byte cmd = 10;
+            byte cmd = (byte)EchoParameterId.HighPassFrequencyPoint;
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -663,7 +663,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = 7;
+                cmd = (byte)ReverbParameterId.HighPassFrequencyPoint;
             }
 
             GlobalParameter.Instance.AllEQParam[section].L_VAL = EQParam.L_VAL;
@@ -682,7 +682,7 @@ namespace BlankApp.ViewModels
 
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
 
-            byte cmd = 9;
+            byte cmd = (byte)EchoParameterId.HighPassType;
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -692,7 +692,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = 6;
+                cmd = (byte)ReverbParameterId.HighPassType;
             }
 
             GlobalParameter.Instance.AllEQParam[section].LType = EQParam.LType;
@@ -722,7 +722,7 @@ namespace BlankApp.ViewModels
             // Each band owns five consecutive command ids. For the echo sections they are type 14,
             // freq 15, gain 16, Q 17 and S 18, plus 5 per zero-based band. Reverb uses the same
             // layout 3 lower. Example: band 3 gain is 16 + 2 * 5 = 26 for echo and 23 for reverb.
-            byte cmd = (byte)(16 + (byte)(PEQ_N * 5));
+            byte cmd = (byte)((byte)EchoParameterId.EQ_Band1_Gain + (byte)(PEQ_N * 5));
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -732,7 +732,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = (byte)(13 + (byte)(PEQ_N * 5));
+                cmd = (byte)((byte)ReverbParameterId.EQ_Band1_Gain + (byte)(PEQ_N * 5));
             }
 
             GlobalParameter.Instance.AllEQParam[section].GFQT[PEQ_N].Gain = EQParam.GFQT[PEQ_N].Gain;
@@ -773,9 +773,9 @@ namespace BlankApp.ViewModels
                 GlobalParameter.Instance.AllEQParam[section].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
 
                 if (EffectMode != 2)
-                    cmd = (byte)(17 + (byte)(PEQ_N * 5));
+                    cmd = (byte)((byte)EchoParameterId.EQ_Band1_PEQQ + (byte)(PEQ_N * 5));
                 else
-                    cmd = (byte)(14 + (byte)(PEQ_N * 5));
+                    cmd = (byte)((byte)ReverbParameterId.EQ_Band1_PEQQ + (byte)(PEQ_N * 5));
             }
             else
             {
@@ -784,9 +784,9 @@ namespace BlankApp.ViewModels
                 GlobalParameter.Instance.AllEQParam[section].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
 
                 if (EffectMode != 2)
-                    cmd = (byte)(18 + (byte)(PEQ_N * 5));
+                    cmd = (byte)((byte)EchoParameterId.EQ_Band1_SEQ_S + (byte)(PEQ_N * 5));
                 else
-                    cmd = (byte)(15 + (byte)(PEQ_N * 5));
+                    cmd = (byte)((byte)ReverbParameterId.EQ_Band1_SEQ_S + (byte)(PEQ_N * 5));
             }
 
 
@@ -807,7 +807,7 @@ namespace BlankApp.ViewModels
 
             PEQ_N = Convert.ToInt32(obj.ToString()) - 1;
 
-            byte cmd = (byte)(15 + (byte)(PEQ_N * 5));
+            byte cmd = (byte)((byte)EchoParameterId.EQ_Band1_Freq + (byte)(PEQ_N * 5));
             AudioChannels section = AudioChannels.ECHOA;
 
             if (EffectMode == 1)
@@ -816,7 +816,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = (byte)(12 + (byte)(PEQ_N * 5));
+                cmd = (byte)((byte)ReverbParameterId.EQ_Band1_Freq + (byte)(PEQ_N * 5));
             }
 
             GlobalParameter.Instance.AllEQParam[section].GFQT[PEQ_N].Freq = EQParam.GFQT[PEQ_N].Freq;
@@ -834,7 +834,7 @@ namespace BlankApp.ViewModels
 
             PEQ_N = Convert.ToInt32(obj.ToString()) - 1;
 
-            byte cmd = (byte)(14 + (byte)(PEQ_N * 5));
+            byte cmd = (byte)((byte)EchoParameterId.EQ_Band1_Type + (byte)(PEQ_N * 5));
 
             AudioChannels section = AudioChannels.ECHOA;
 
@@ -844,7 +844,7 @@ namespace BlankApp.ViewModels
             if (EffectMode == 2)
             {
                 section = AudioChannels.REVERB;
-                cmd = (byte)(11 + (byte)(PEQ_N * 5));
+                cmd = (byte)((byte)ReverbParameterId.EQ_Band1_Type + (byte)(PEQ_N * 5));
             }
 
             // Reload the displayed width from the slot the new type uses (SValue for 2 and 3,
