@@ -549,8 +549,8 @@ namespace BlankApp.ViewModels
                 Settings.Default.SpectrumOnOff = false;
                 // Lang 0 selects the Chinese text, any other value the English one.
                 string text = NLogConfig.Lang == 0 ? "找不到录音设备" : "Recording device not found.";
-                string createText = NLogConfig.Lang == 0 ? "错误" : "Error";
-                BespokeFusion.MaterialMessageBox.ShowError(text, createText, false);
+                string caption = NLogConfig.Lang == 0 ? "错误" : "Error";
+                BespokeFusion.MaterialMessageBox.ShowError(text, caption, false);
             }
         }
 
@@ -564,8 +564,8 @@ namespace BlankApp.ViewModels
                 {
                     IsCapture = false;
                     string text = NLogConfig.Lang == 0 ? "未打开频谱" : "Spectrum not opened.";
-                    string createText = NLogConfig.Lang == 0 ? "错误" : "Error";
-                    BespokeFusion.MaterialMessageBox.ShowError(text, createText, false);
+                    string caption = NLogConfig.Lang == 0 ? "错误" : "Error";
+                    BespokeFusion.MaterialMessageBox.ShowError(text, caption, false);
                     return;
                 }
                 // Pause and restart act only on a service that has been started. The setting is
@@ -582,8 +582,8 @@ namespace BlankApp.ViewModels
             }catch
             {
                 string text = NLogConfig.Lang == 0 ? "捕捉频谱出错" : "Error capturing spectrum.";
-                string createText = NLogConfig.Lang == 0 ? "错误" : "Error";
-                BespokeFusion.MaterialMessageBox.ShowError(text, createText, false);
+                string caption = NLogConfig.Lang == 0 ? "错误" : "Error";
+                BespokeFusion.MaterialMessageBox.ShowError(text, caption, false);
             }
         }
 
