@@ -281,7 +281,7 @@ namespace BlankApp.ViewModels
             }
             // This is the parameter id, not the channel; the channel sent below is always 0x00.
             // Input 1 and any unlisted choice keep id 0x00, and choice 0 stores no gain.
-            byte chanels = 0x00;
+            byte parameterId = (byte)MusicLeftParameterId.AnalogInput1Volume;
             // Snap to 0.5 steps before storing and sending.
             MusicGain = Math.Round(MusicGain / 0.5) * 0.5;
             switch (MusicParameters.MusicInputChoice)
@@ -291,19 +291,19 @@ namespace BlankApp.ViewModels
                     break;
                 case 2:
                     GlobalParameter.Instance.MusicParameters.AnalogInput2Volume = MusicGain;
-                    chanels = 0x01;
+                    parameterId = (byte)MusicLeftParameterId.AnalogInput2Volume;
                     break;
                 case 3:
                     GlobalParameter.Instance.MusicParameters.OpticalFiberVolume = MusicGain;
-                    chanels = 0x02;
+                    parameterId = (byte)MusicLeftParameterId.OpticalFiberVolume;
                     break;
                 case 4:
                     GlobalParameter.Instance.MusicParameters.BluetoothInputVolume = MusicGain;
-                    chanels = 93;
+                    parameterId = (byte)MusicLeftParameterId.BluetoothInputVolume;
                     break;
                 case 5:
                     GlobalParameter.Instance.MusicParameters.USBtoothInputVolume = MusicGain;
-                    chanels = 94;
+                    parameterId = (byte)MusicLeftParameterId.USBInputVolume;
                     break;
                 default:
                     break;
@@ -314,7 +314,7 @@ namespace BlankApp.ViewModels
                 // Input gain is sent in 0.5 steps offset by 10, so -10 maps to 0. Example: -3.5
                 // gives (-3.5 + 10) / 0.5 = 13.
                 ushort gainValue = (ushort)Math.Round((MusicGain + 10) / 0.5);
-                CommunicationFactory.communication.SendCommand(channels, chanels, [gainValue], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channels, parameterId, [gainValue], ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -511,10 +511,10 @@ namespace BlankApp.ViewModels
                 // +3 Q, +4 slope. Left or linked stereo starts at 10 and the right channel starts
                 // at 0. Example: band 4 (PEQ_N 3) gain is 12 + 15 = 27 on the left and 2 + 15 = 17
                 // on the right.
-                byte val = (byte)(12 + (PEQ_N * 5));
+                byte val = (byte)((byte)MusicLeftParameterId.MusicEQBand1Gain + (PEQ_N * 5));
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)(2 + (PEQ_N * 5));
+                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1Gain + (PEQ_N * 5));
                 }
                 CommunicationFactory.communication.SendCommand(channels, val, [amdb], ReadWriteEnums.WriteCtl);
             }
@@ -546,10 +546,10 @@ namespace BlankApp.ViewModels
                     GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                     GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                 }
-                val = (byte)(13 + PEQ_N * 5);
+                val = (byte)((byte)MusicLeftParameterId.MusicEQBand1PEQQ + PEQ_N * 5);
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)(3 + PEQ_N * 5);
+                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1PEQQ + PEQ_N * 5);
                 }
             }
             else
@@ -568,10 +568,10 @@ namespace BlankApp.ViewModels
                     GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                     GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                 }
-                val = (byte)(14 + PEQ_N * 5);
+                val = (byte)((byte)MusicLeftParameterId.MusicEQBand1SEQS + PEQ_N * 5);
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)(4 + PEQ_N * 5);
+                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1SEQS + PEQ_N * 5);
                 }
             }
 
@@ -614,10 +614,10 @@ namespace BlankApp.ViewModels
                 {
                     channels = (byte)(MusicParameters.MusicStereoSync - 1);
                 }
-                byte val = (byte)(11 + (PEQ_N * 5));
+                byte val = (byte)((byte)MusicLeftParameterId.MusicEQBand1Frequency + (PEQ_N * 5));
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)(1 + (PEQ_N * 5));
+                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1Frequency + (PEQ_N * 5));
                 }
 
                 // Frequency is sent unscaled as an integer. Example: 1240 is sent as 1240.
@@ -675,10 +675,10 @@ namespace BlankApp.ViewModels
                 {
                     channels = (byte)(MusicParameters.MusicStereoSync - 1);
                 }
-                byte val = (byte)(10 + (PEQ_N * 5));
+                byte val = (byte)((byte)MusicLeftParameterId.MusicEQBand1Type + (PEQ_N * 5));
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)(PEQ_N * 5);
+                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1Type + PEQ_N * 5);
                 }
                 CommunicationFactory.communication.SendCommand(channels, val, [(ushort)EQParam.GFQT[PEQ_N].PEQ_T], ReadWriteEnums.WriteCtl);
             }
@@ -697,7 +697,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline == true)
             {
                 byte chanels = 0x00;
-                byte val = 0x09;
+                byte val = (byte)MusicLeftParameterId.MusicBypass;
                 CommunicationFactory.communication.SendCommand(chanels, val, [(ushort)(EQParam.ByBass == true ? 1 : 0)], ReadWriteEnums.WriteCtl);
             }
         }
@@ -833,7 +833,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline == true)
             {
                 byte chanels = 0x00;
-                CommunicationFactory.communication.SendCommand(chanels, (byte)7, [(ushort)EQParam.H_VAL], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(chanels, (byte)MusicLeftParameterId.LowPassFrequency, [(ushort)EQParam.H_VAL], ReadWriteEnums.WriteCtl);
             }
         }
         private void HTypeChanged()
@@ -848,7 +848,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline == true)
             {
                 byte chanels = 0x00;
-                CommunicationFactory.communication.SendCommand(chanels, (byte)6, [(ushort)EQParam.HType], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(chanels, (byte)MusicLeftParameterId.LowPassType, [(ushort)EQParam.HType], ReadWriteEnums.WriteCtl);
             }
         }
         private void L_VALChanged()
@@ -864,7 +864,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline == true)
             {
                 byte chanels = 0x00;
-                CommunicationFactory.communication.SendCommand(chanels, (byte)5, [(ushort)EQParam.L_VAL], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(chanels, (byte)MusicLeftParameterId.HighPassFrequency, [(ushort)EQParam.L_VAL], ReadWriteEnums.WriteCtl);
             }
         }
         private void LTypeChanged()
@@ -879,7 +879,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline == true)
             {
                 byte chanels = 0x00;
-                CommunicationFactory.communication.SendCommand(chanels, (byte)4, [(ushort)EQParam.LType], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(chanels, (byte)MusicLeftParameterId.HighPassType, [(ushort)EQParam.LType], ReadWriteEnums.WriteCtl);
             }
         }
 
