@@ -500,7 +500,7 @@ namespace BlankApp.ViewModels
 
                 // Gain is sent in 0.2 steps offset by 24, so -24 maps to 0. Example: a gain of 3.0
                 // gives (3.0 + 24) / 0.2 = 135.
-                ushort amdb = (ushort)Math.Round((EQParam.GFQT[PEQ_N].Gain + 24) / 0.2);
+                ushort gainValue = (ushort)Math.Round((EQParam.GFQT[PEQ_N].Gain + 24) / 0.2);
 
                 byte channels = 0x00;
                 if (MusicParameters.MusicStereoSync != 0)
@@ -511,12 +511,12 @@ namespace BlankApp.ViewModels
                 // +3 Q, +4 slope. Left or linked stereo starts at 10 and the right channel starts
                 // at 0. Example: band 4 (PEQ_N 3) gain is 12 + 15 = 27 on the left and 2 + 15 = 17
                 // on the right.
-                byte val = (byte)((byte)MusicLeftParameterId.MusicEQBand1Gain + (PEQ_N * 5));
+                byte parameterId = (byte)((byte)MusicLeftParameterId.MusicEQBand1Gain + (PEQ_N * 5));
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1Gain + (PEQ_N * 5));
+                    parameterId = (byte)((byte)MusicRightParameterId.MusicEQBand1Gain + (PEQ_N * 5));
                 }
-                CommunicationFactory.communication.SendCommand(channels, val, [amdb], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channels, parameterId, [gainValue], ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -531,7 +531,7 @@ namespace BlankApp.ViewModels
             PEQ_N = Convert.ToInt32(obj.ToString()) - 1;
             // Q is kept in 0.1 steps.
             EQParam.GFQT[PEQ_N].QValue = (float)(Math.Round(EQParam.GFQT[PEQ_N].QValue / 0.1) * 0.1);
-            byte val;
+            byte parameterId;
             // Types 0 and 1 store the knob value as Q. Every other type stores it as the slope
             // (SValue), capped at 2.
             if (EQParam.GFQT[PEQ_N].PEQ_T == 0 || EQParam.GFQT[PEQ_N].PEQ_T == 1)
@@ -546,10 +546,10 @@ namespace BlankApp.ViewModels
                     GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                     GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                 }
-                val = (byte)((byte)MusicLeftParameterId.MusicEQBand1PEQQ + PEQ_N * 5);
+                parameterId = (byte)((byte)MusicLeftParameterId.MusicEQBand1PEQQ + PEQ_N * 5);
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1PEQQ + PEQ_N * 5);
+                    parameterId = (byte)((byte)MusicRightParameterId.MusicEQBand1PEQQ + PEQ_N * 5);
                 }
             }
             else
@@ -568,10 +568,10 @@ namespace BlankApp.ViewModels
                     GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                     GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                 }
-                val = (byte)((byte)MusicLeftParameterId.MusicEQBand1SEQS + PEQ_N * 5);
+                parameterId = (byte)((byte)MusicLeftParameterId.MusicEQBand1SEQS + PEQ_N * 5);
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1SEQS + PEQ_N * 5);
+                    parameterId = (byte)((byte)MusicRightParameterId.MusicEQBand1SEQS + PEQ_N * 5);
                 }
             }
 
@@ -585,7 +585,7 @@ namespace BlankApp.ViewModels
                 {
                     channels = (byte)(MusicParameters.MusicStereoSync - 1);
                 }
-                CommunicationFactory.communication.SendCommand(channels, val, [qvalue], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channels, parameterId, [qvalue], ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -614,14 +614,14 @@ namespace BlankApp.ViewModels
                 {
                     channels = (byte)(MusicParameters.MusicStereoSync - 1);
                 }
-                byte val = (byte)((byte)MusicLeftParameterId.MusicEQBand1Frequency + (PEQ_N * 5));
+                byte parameterId = (byte)((byte)MusicLeftParameterId.MusicEQBand1Frequency + (PEQ_N * 5));
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1Frequency + (PEQ_N * 5));
+                    parameterId = (byte)((byte)MusicRightParameterId.MusicEQBand1Frequency + (PEQ_N * 5));
                 }
 
                 // Frequency is sent unscaled as an integer. Example: 1240 is sent as 1240.
-                CommunicationFactory.communication.SendCommand(channels, val, [(ushort)EQParam.GFQT[PEQ_N].Freq], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channels, parameterId, [(ushort)EQParam.GFQT[PEQ_N].Freq], ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -675,12 +675,12 @@ namespace BlankApp.ViewModels
                 {
                     channels = (byte)(MusicParameters.MusicStereoSync - 1);
                 }
-                byte val = (byte)((byte)MusicLeftParameterId.MusicEQBand1Type + (PEQ_N * 5));
+                byte parameterId = (byte)((byte)MusicLeftParameterId.MusicEQBand1Type + (PEQ_N * 5));
                 if (2 == MusicParameters.MusicStereoSync)
                 {
-                    val = (byte)((byte)MusicRightParameterId.MusicEQBand1Type + PEQ_N * 5);
+                    parameterId = (byte)((byte)MusicRightParameterId.MusicEQBand1Type + PEQ_N * 5);
                 }
-                CommunicationFactory.communication.SendCommand(channels, val, [(ushort)EQParam.GFQT[PEQ_N].PEQ_T], ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channels, parameterId, [(ushort)EQParam.GFQT[PEQ_N].PEQ_T], ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -697,8 +697,8 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline == true)
             {
                 byte chanels = 0x00;
-                byte val = (byte)MusicLeftParameterId.MusicBypass;
-                CommunicationFactory.communication.SendCommand(chanels, val, [(ushort)(EQParam.ByBass == true ? 1 : 0)], ReadWriteEnums.WriteCtl);
+                byte parameterId = (byte)MusicLeftParameterId.MusicBypass;
+                CommunicationFactory.communication.SendCommand(chanels, parameterId, [(ushort)(EQParam.ByBass == true ? 1 : 0)], ReadWriteEnums.WriteCtl);
             }
         }
 
