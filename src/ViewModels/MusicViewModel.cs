@@ -428,8 +428,8 @@ namespace BlankApp.ViewModels
                         {
                             EQParam.GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[i].QValue;
                         }
-                        EQParam.GFQT[i].Gain = (float)GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[i].Gain;
-                        EQParam.GFQT[i].Freq = (int)GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[i].Freq;
+                        EQParam.GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[i].Gain;
+                        EQParam.GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.L].GFQT[i].Freq;
                     }
                     break;
                 case 2:
@@ -444,8 +444,8 @@ namespace BlankApp.ViewModels
                         {
                             EQParam.GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[i].QValue;
                         }
-                        EQParam.GFQT[i].Gain = (float)GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[i].Gain;
-                        EQParam.GFQT[i].Freq = (int)GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[i].Freq;
+                        EQParam.GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[i].Gain;
+                        EQParam.GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.R].GFQT[i].Freq;
                     }
                     break;
                 default:
