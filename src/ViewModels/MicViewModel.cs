@@ -197,7 +197,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 // Device channel 4 is MIC2; MIC1 and the linked mode both use 3.
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.Phase;
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { MicrophoneParameters.Phase }, ReadWriteEnums.WriteCtl);
             }
@@ -578,7 +578,7 @@ namespace BlankApp.ViewModels
 
             if (!IsChanged) return;
             Aggregator.GetEvent<UpdateChatViewEvent>().Publish(EQParam.Name);
-            byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+            byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
             if (MicrophoneParameters.MicStereoSync != 0)
             {
                 AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
@@ -637,7 +637,7 @@ namespace BlankApp.ViewModels
             }
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index1 = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index1 = MicrophoneParameters.MicStereoSync == 2 ? (byte)EqualizerResetParameterId.MICB : (byte)EqualizerResetParameterId.MICA;
                 // One command on EqualizerReset, with the channel as its sub-id, covers all bands.
                 CommunicationFactory.communication.SendCommand(AudioChannels.EqualizerReset, index1, new ushort[] { 1 }, ReadWriteEnums.WriteCtl);
             }
@@ -781,7 +781,7 @@ namespace BlankApp.ViewModels
             }
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.STARTUP_LEVEL;
                 // The device value is the level plus 50, so -50 gives 0 and -20 gives 30.
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { (ushort)(MicrophoneParameters.LimiterStartupLevel + 50) }, ReadWriteEnums.WriteCtl);
@@ -802,7 +802,7 @@ namespace BlankApp.ViewModels
             }
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.START_ATTACK_TIME;
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { (MicrophoneParameters.LimiterStartTime) }, ReadWriteEnums.WriteCtl);
             }
@@ -824,7 +824,7 @@ namespace BlankApp.ViewModels
 
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.RELEAS_TIME;
                 ushort RealseTime = MicrophoneParameters.LimiterRealseTime;
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { RealseTime }, ReadWriteEnums.WriteCtl);
@@ -847,7 +847,7 @@ namespace BlankApp.ViewModels
 
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.COMPRESSION_RATIO;
                 // Sends the index of the nearest entry in ValuesTab.RadatTab, not the ratio
                 // itself.
@@ -872,7 +872,7 @@ namespace BlankApp.ViewModels
 
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.NoiseGateThresholdLevel;
                 // The threshold is offset by 90, so -90 gives 0 and -60 gives 30.
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { (ushort)(MicrophoneParameters.NoiseGateThresholdLevel + 90) }, ReadWriteEnums.WriteCtl);
@@ -895,7 +895,7 @@ namespace BlankApp.ViewModels
 
             if (CommunicationFactory.communication.IsOnline)//如果在线
             {
-                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.HowlingSuppression;
                 CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { (ushort)MicrophoneParameters.HowlingSuppression }, ReadWriteEnums.WriteCtl);
             }
@@ -924,7 +924,7 @@ namespace BlankApp.ViewModels
 
                 if (CommunicationFactory.communication.IsOnline)//如果在线
                 {
-                    byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)4 : (byte)3;
+                    byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                     byte subIndex = (byte)MICParameterId.MicInputGain;
                     // The device value counts 0.5 steps up from -10: -10 gives 0, 0 gives 20 and
                     // 6.5 gives 33.
