@@ -184,10 +184,10 @@ namespace BlankApp.ViewModels
 
             // MicrophoneParameters index 1 belongs to MIC2; index 0 serves MIC1 and the linked
             // mode.
-            int mind_m = MicrophoneParameters.MicStereoSync == 2 ? 1 : 0;
+            int micIndex = MicrophoneParameters.MicStereoSync == 2 ? 1 : 0;
             if (MicrophoneParameters.MicStereoSync != 0)
             {
-                GlobalParameter.Instance.MicrophoneParameters[mind_m].Phase = MicrophoneParameters.Phase;
+                GlobalParameter.Instance.MicrophoneParameters[micIndex].Phase = MicrophoneParameters.Phase;
             }
             else
             {
@@ -217,7 +217,7 @@ namespace BlankApp.ViewModels
             IsChanged = false;
             // The channel number is read from the menu name after its first three characters, so
             // "Mic2" gives 2. A shorter name, or one that is not numeric there, throws.
-            int index_m = int.Parse(obj.ModedulName.Substring(3));
+            int micNumber = int.Parse(obj.ModedulName.Substring(3));
             SpectrumOnOff = Properties.Settings.Default.SpectrumOnOff;
             // A running spectrum is pointed at this view's name.
             if (SpectrumOnOff)
@@ -230,8 +230,8 @@ namespace BlankApp.ViewModels
             MicrophoneParameters.MicStereoSync = GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync;
             if (MicrophoneParameters.MicStereoSync != 0)
             {
-                MicrophoneParameters.MicStereoSync = index_m;
-                GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync = index_m;
+                MicrophoneParameters.MicStereoSync = micNumber;
+                GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync = micNumber;
             }
             UpdateData();
             // The phase control is shown only when IsShowPhase equals 1.
@@ -365,8 +365,8 @@ namespace BlankApp.ViewModels
             {
                 if (MicrophoneParameters.MicStereoSync != 0)
                 {
-                    AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
+                    AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                 }
                 else
                 {
@@ -384,8 +384,8 @@ namespace BlankApp.ViewModels
                 }
                 if (MicrophoneParameters.MicStereoSync != 0)
                 {
-                    AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
+                    AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
                 }
                 else
                 {
@@ -410,8 +410,8 @@ namespace BlankApp.ViewModels
 
             if (MicrophoneParameters.MicStereoSync != 0)
             {
-                AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                GlobalParameter.Instance.AllEQParam[j].GFQT[PEQ_N].Freq = EQParam.GFQT[PEQ_N].Freq;
+                AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                GlobalParameter.Instance.AllEQParam[channel].GFQT[PEQ_N].Freq = EQParam.GFQT[PEQ_N].Freq;
             }
             else
             {
@@ -486,8 +486,8 @@ namespace BlankApp.ViewModels
 
             if (MicrophoneParameters.MicStereoSync != 0)
             {
-                AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                GlobalParameter.Instance.AllEQParam[j].H_VAL = EQParam.H_VAL;
+                AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                GlobalParameter.Instance.AllEQParam[channel].H_VAL = EQParam.H_VAL;
             }
             else
             {
@@ -534,8 +534,8 @@ namespace BlankApp.ViewModels
 
             if (MicrophoneParameters.MicStereoSync != 0)
             {
-                AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                GlobalParameter.Instance.AllEQParam[j].L_VAL = EQParam.L_VAL;
+                AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                GlobalParameter.Instance.AllEQParam[channel].L_VAL = EQParam.L_VAL;
             }
             else
             {
@@ -581,8 +581,8 @@ namespace BlankApp.ViewModels
             byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
             if (MicrophoneParameters.MicStereoSync != 0)
             {
-                AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                GlobalParameter.Instance.AllEQParam[j].ByBass = EQParam.ByBass;
+                AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                GlobalParameter.Instance.AllEQParam[channel].ByBass = EQParam.ByBass;
             }
             else
             {
@@ -612,12 +612,12 @@ namespace BlankApp.ViewModels
                 EQParam.GFQT[i].Freq = GlobalParameter.Instance.frequencies1[i];
                 if (MicrophoneParameters.MicStereoSync != 0)
                 {
-                    AudioChannels j = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[i].QValue = 1f;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[i].SValue = 1f;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[i].Gain = 0;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[i].PEQ_T = (int)GQFType.PEQ;
-                    GlobalParameter.Instance.AllEQParam[j].GFQT[i].Freq = GlobalParameter.Instance.frequencies1[i];
+                    AudioChannels channel = MicrophoneParameters.MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[i].QValue = 1f;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[i].SValue = 1f;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[i].Gain = 0;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[i].PEQ_T = (int)GQFType.PEQ;
+                    GlobalParameter.Instance.AllEQParam[channel].GFQT[i].Freq = GlobalParameter.Instance.frequencies1[i];
                 }
                 else
                 {
@@ -826,8 +826,7 @@ namespace BlankApp.ViewModels
             {
                 byte index = MicrophoneParameters.MicStereoSync == 2 ? (byte)AudioChannels.MIC2 : (byte)AudioChannels.MIC1;
                 byte subIndex = (byte)MICParameterId.RELEAS_TIME;
-                ushort RealseTime = MicrophoneParameters.LimiterRealseTime;
-                CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { RealseTime }, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { MicrophoneParameters.LimiterRealseTime }, ReadWriteEnums.WriteCtl);
             }
         }
         private void DynamicRatioChanged()
@@ -851,8 +850,8 @@ namespace BlankApp.ViewModels
                 byte subIndex = (byte)MICParameterId.COMPRESSION_RATIO;
                 // Sends the index of the nearest entry in ValuesTab.RadatTab, not the ratio
                 // itself.
-                ushort RealseTime = (ushort)GlobalParameter.Instance.FindClosestIndex(MicrophoneParameters.LimiterCompressionRatio, ValuesTab.RadatTab);
-                CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { RealseTime }, ReadWriteEnums.WriteCtl);
+                ushort ratioIndex = (ushort)GlobalParameter.Instance.FindClosestIndex(MicrophoneParameters.LimiterCompressionRatio, ValuesTab.RadatTab);
+                CommunicationFactory.communication.SendCommand(index, subIndex, new ushort[] { ratioIndex }, ReadWriteEnums.WriteCtl);
             }
         }
         private void NoiseGateThresholdLevelChanged()
