@@ -345,7 +345,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand(
-                    (byte)0,
+                    (byte)AudioChannels.MusicLeft,
                     MusicLeftParameterId.SingDanceSelection,
                     new ushort[] { (ushort)OutPutParameters.OutPutMode },
                     ReadWriteEnums.WriteCtl
@@ -362,7 +362,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 CommunicationFactory.communication.SendCommand(
-                    (byte)0,
+                    (byte)AudioChannels.MusicLeft,
                     MusicLeftParameterId.AutoManualSelection,
                     new ushort[] { (ushort)AutoOrManual },
                     ReadWriteEnums.WriteCtl
@@ -978,7 +978,7 @@ namespace BlankApp.ViewModels
                     // The device flag is the inverse of OutPutStereoSync: linked (0) is sent as 1,
                     // and any other value as 0.
                     CommunicationFactory.communication.SendCommand(
-                        (byte)0,
+                        (byte)AudioChannels.MusicLeft,
                         MusicLeftParameterId.MainOutputLRSync,
                         new ushort[] { (ushort)(OutPutParameters.OutPutStereoSync == 0 ? 1 : 0) },
                         ReadWriteEnums.WriteCtl
@@ -987,7 +987,7 @@ namespace BlankApp.ViewModels
                 else if (CurrentChannal == 2)
                 {
                     CommunicationFactory.communication.SendCommand(
-                        (byte)0,
+                        (byte)AudioChannels.MusicLeft,
                         MusicLeftParameterId.SurroundLRSync,
                         new ushort[] { (ushort)(OutPutParameters.OutPutStereoSync == 0 ? 1 : 0) },
                         ReadWriteEnums.WriteCtl
