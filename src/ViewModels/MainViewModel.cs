@@ -357,7 +357,7 @@ namespace BlankApp.ViewModels
         {
             UpdateData();
             // Any non-zero AutoOrManual enables the controls, and 0 disables them.
-            IsEnabled = AutoOrManual != 0 ? true : false;
+            IsEnabled = AutoOrManual != 0;
             GlobalParameter.Instance.MusicParameters.AutoOrManual = AutoOrManual;
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -510,7 +510,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 // Sent in tenths, so 1.4 is sent as 14.
-                ushort q = (ushort)(Math.Round((double)((float)((Math.Round(EQParam.GFQT[PEQ_N].QValue, 1))) * 10)));
+                ushort q = (ushort)(Math.Round((float)Math.Round(EQParam.GFQT[PEQ_N].QValue, 1) * 10));
                 CommunicationFactory.communication.SendCommand((byte)item[0], typeId, new ushort[] { q }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
@@ -945,7 +945,7 @@ namespace BlankApp.ViewModels
             // SubCenterChannalSettings is false.
             Settings.Default.IsLow = false;
             OutPutParameters.OutPutMode = GlobalParameter.Instance.MusicParameters.SingingOrDancingMode;
-            IsEnabled = GlobalParameter.Instance.MusicParameters.AutoOrManual != 0 ? true : false;
+            IsEnabled = GlobalParameter.Instance.MusicParameters.AutoOrManual != 0;
             AutoOrManual = GlobalParameter.Instance.MusicParameters.AutoOrManual;
             // Only main and surround have a stereo sync setting. Other outputs keep the previous
             // value, which GetListIndex ignores for two-entry rows.
@@ -1156,17 +1156,17 @@ namespace BlankApp.ViewModels
             // 1 picks the left side and any other value picks the right.
             if (OutPutParameters.OutPutStereoSync == 0 || channels[CurrentChannal - 1].Length <= 2)
             {
-                ints.Add((AudioChannels)((byte)channels[CurrentChannal - 1][mode]));
+                ints.Add((AudioChannels)channels[CurrentChannal - 1][mode]);
             }
             else
             {
                 int offset = OutPutParameters.OutPutStereoSync == 1 ? 0 : 2;
-                ints.Add((AudioChannels)((byte)channels[CurrentChannal - 1][mode + offset]));
+                ints.Add((AudioChannels)channels[CurrentChannal - 1][mode + offset]);
             }
             // Only linked stereo pages add the right channel as a second entry, so callers that
             // loop over the list write both sides.
             if (OutPutParameters.OutPutStereoSync == 0 && channels[CurrentChannal - 1].Length > 2)
-                ints.Add((AudioChannels)((byte)channels[CurrentChannal - 1][mode + 2]));
+                ints.Add((AudioChannels)channels[CurrentChannal - 1][mode + 2]);
             return ints;
         }
 
