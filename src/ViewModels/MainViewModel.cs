@@ -308,29 +308,29 @@ namespace BlankApp.ViewModels
         /// </summary>
         private void UpdateLevels(byte[] levels, int[] indices)
         {
-            for (int level = 0; level < indices.Length; level++)
+            for (int i = 0; i < indices.Length; i++)
             {
-                int index = indices[level];
-                int leftValue = -85;
+                int index = indices[i];
+                int meterLevel = -85;
                 // A zero byte skips the formula and stays at the -85 floor.
                 if (levels[index] != 0)
                 {
                     // Integer division halves the byte before the offset is applied: 140 gives -85
                     // + 70 = -15.
-                    var left = -85 + levels[index] / 2;
+                    var rawLevel = -85 + levels[index] / 2;
                     // Results below -60 show the -85 floor, results from -60 to -29 are raised to
                     // -28, and higher results pass through. Examples: byte 40 gives -65, shown as
                     // -85; byte 60 gives -55, shown as -28.
-                    leftValue = left >= -60 ? Math.Max(left, -28) : -85;
+                    meterLevel = rawLevel >= -60 ? Math.Max(rawLevel, -28) : -85;
                 }
 
-                if (level == 0)
+                if (i == 0)
                 {
-                    RightLevel = leftValue;
+                    RightLevel = meterLevel;
                 }
                 else
                 {
-                    LeftLevel = leftValue;
+                    LeftLevel = meterLevel;
                 }
             }
         }
@@ -1138,7 +1138,7 @@ namespace BlankApp.ViewModels
         /// </summary>
         public List<AudioChannels> GetListIndex()
         {
-            List<AudioChannels> ints = new();
+            List<AudioChannels> channelList = new();
             int[][] channels = new int[][]
             {
                 new int[] {(byte)AudioChannels.MainOutputLeftKaraoke,(byte)AudioChannels.MainOutputLeftDance,
@@ -1156,18 +1156,18 @@ namespace BlankApp.ViewModels
             // 1 picks the left side and any other value picks the right.
             if (OutPutParameters.OutPutStereoSync == 0 || channels[CurrentChannal - 1].Length <= 2)
             {
-                ints.Add((AudioChannels)channels[CurrentChannal - 1][mode]);
+                channelList.Add((AudioChannels)channels[CurrentChannal - 1][mode]);
             }
             else
             {
                 int offset = OutPutParameters.OutPutStereoSync == 1 ? 0 : 2;
-                ints.Add((AudioChannels)channels[CurrentChannal - 1][mode + offset]);
+                channelList.Add((AudioChannels)channels[CurrentChannal - 1][mode + offset]);
             }
             // Only linked stereo pages add the right channel as a second entry, so callers that
             // loop over the list write both sides.
             if (OutPutParameters.OutPutStereoSync == 0 && channels[CurrentChannal - 1].Length > 2)
-                ints.Add((AudioChannels)channels[CurrentChannal - 1][mode + 2]);
-            return ints;
+                channelList.Add((AudioChannels)channels[CurrentChannal - 1][mode + 2]);
+            return channelList;
         }
 
         /// <summary>
