@@ -471,7 +471,7 @@ namespace BlankApp.ViewModels
                 var channel = (byte)AudioChannels.DSEE;
                 // Each band owns a block of ten parameter ids: id = offset + band * 10. Gain is
                 // offset 4, so bands 0, 1 and 2 use ids 4, 14 and 24.
-                var id = (byte)(4 + (byte)(PEQ_N * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1Gain + (byte)(PEQ_N * 10));
                 ushort[] state = [ft];
                 CommunicationFactory.communication.SendCommand(channel, id, state, ReadWriteEnums.WriteCtl);
             }
@@ -492,7 +492,7 @@ namespace BlankApp.ViewModels
             if (EQParam.GFQT[PEQ_N].PEQ_T == 0 || EQParam.GFQT[PEQ_N].PEQ_T == 1)
             {
                 GlobalParameter.Instance.AllEQParam[AudioChannels.DSEE].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
-                id = (byte)(5 + (byte)(PEQ_N * 10));
+                id = (byte)((byte)DynamicEqualizerParameterId.Channel1PEQQ + (byte)(PEQ_N * 10));
             }
             else
             {
@@ -501,7 +501,7 @@ namespace BlankApp.ViewModels
                     EQParam.GFQT[PEQ_N].QValue = 2f;
                 }
                 GlobalParameter.Instance.AllEQParam[AudioChannels.DSEE].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
-                id = (byte)(6 + (byte)(PEQ_N * 10));
+                id = (byte)((byte)DynamicEqualizerParameterId.Channel1SEQS + (byte)(PEQ_N * 10));
             }
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -525,7 +525,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(3 + (byte)(PEQ_N * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1Freq + (byte)(PEQ_N * 10));
                 ushort[] state = [(ushort)EQParam.GFQT[PEQ_N].Freq];
                 CommunicationFactory.communication.SendCommand(channel, id, state, ReadWriteEnums.WriteCtl);
             }
@@ -553,7 +553,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(2 + (byte)(PEQ_N * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1WorkType + (byte)(PEQ_N * 10));
                 ushort[] state = [(ushort)EQParam.GFQT[PEQ_N].PEQ_T];
                 CommunicationFactory.communication.SendCommand(channel, id, state, ReadWriteEnums.WriteCtl);
             }
@@ -569,7 +569,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(1 + (byte)(n * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1StartupType + (byte)(n * 10));
                 // Enabled is sent as a 0/1 word under offset 1.
                 ushort[] state = [(ushort)DynamicEqualizationParameters[n].ChannelEnabled];
 
@@ -585,7 +585,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(10 + (byte)(n * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1DynamicRatio + (byte)(n * 10));
                 // The device takes the position of the nearest entry in ValuesTab.RadatTab, not
                 // the ratio itself.
                 var valueIndex = GlobalParameter.Instance.FindClosestIndex(DynamicEqualizationParameters[n].DynamicRatio, ValuesTab.RadatTab);
@@ -603,7 +603,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(9 + (byte)(n * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1ReleaseTime + (byte)(n * 10));
                 ushort value = DynamicEqualizationParameters[n].RealseTime;
                 ushort[] state = [value];
                 CommunicationFactory.communication.SendCommand(channel, id, state, ReadWriteEnums.WriteCtl);
@@ -618,7 +618,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(8 + (byte)(n * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1StartupTime + (byte)(n * 10));
                 // Start and release times are sent unchanged.
                 ushort value = DynamicEqualizationParameters[n].StartTime;
                 ushort[] state = [value];
@@ -634,7 +634,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 var channel = (byte)AudioChannels.DSEE;
-                var id = (byte)(7 + (byte)(n * 10));
+                var id = (byte)((byte)DynamicEqualizerParameterId.Channel1StartupLevel + (byte)(n * 10));
                 // Offset by 60 so the level goes out unsigned: -60 sends 0 and 0 sends 60.
                 ushort[] state = [(ushort)(DynamicEqualizationParameters[n].StartupLevel + 60)];
                 CommunicationFactory.communication.SendCommand(channel, id, state, ReadWriteEnums.WriteCtl);
