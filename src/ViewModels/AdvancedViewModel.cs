@@ -407,7 +407,7 @@ namespace BlankApp.ViewModels
             {
                 // The Bluetooth signal display goes to DisplayExtensions register 14. It is stored
                 // locally before the online check.
-                byte REGADD = 14;
+                byte REGADD = (byte)DisplayExtensionEnums.BluetoothSignalSwitch;
                 ushort[] Data = new ushort[1];
                 // Booleans are sent as 1 for on and 0 for off.
                 Data[0] = (ushort)(BluetoothSignalSwitch ? 1 : 0);
@@ -421,13 +421,13 @@ namespace BlankApp.ViewModels
             // finishes. The flag is restored at the end.
             if (!IsChanged) return;
             IsChanged = false;
-            byte REGADD = 13;
+            byte REGADD = (byte)DisplayExtensionEnums.MusicPriority;
             ushort messageValue = default;
             messageValue = MusicAutomaticPriority;
             GlobalParameter.Instance.DisplayExtensionParameters.MusicPriority = MusicAutomaticPriority;
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte byteAdd = 49;
+                byte byteAdd = (byte)AudioChannels.DisplayExtensions;
                 ushort[] Data = new ushort[1];
                 Data[0] = messageValue;
                 // This is written on channel 49, register 13, and is stored as MusicPriority.
@@ -449,18 +449,18 @@ namespace BlankApp.ViewModels
             {
                 case "Aux1":
                     GlobalParameter.Instance.DisplayExtensionParameters.Aux1 = Aux1;
-                    REGADD = 1;
+                    REGADD = (byte)DisplayExtensionEnums.Aux1;
                     messageValue = Aux1;
                     break;
                 case "Aux2":
                     GlobalParameter.Instance.DisplayExtensionParameters.Aux2 = Aux2;
-                    REGADD = 2;
+                    REGADD = (byte)DisplayExtensionEnums.Aux2;
                     messageValue = Aux2;
                     break;
             }
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte byteAdd = 49;
+                byte byteAdd = (byte)AudioChannels.DisplayExtensions;
                 ushort[] Data = new ushort[1];
                 Data[0] = messageValue;
                 CommunicationFactory.communication.SendCommand(byteAdd, REGADD, Data, ReadWriteEnums.WriteCtl);
@@ -484,7 +484,7 @@ namespace BlankApp.ViewModels
                 case "NoiseGateStartLevel":
                     // The noise gate is stored in MusicParameters and sent to the MusicLeft
                     // channel at register 95. It does not go to DisplayExtensions.
-                    REGADD = 95;
+                    REGADD = (byte)MusicLeftParameterId.NoiseGateStartLevel;
                     GlobalParameter.Instance.MusicParameters.NoiseGateStartLevel = NoiseGateStartLevel;
                     Data[0] = NoiseGateStartLevel;
                     if (CommunicationFactory.communication.IsOnline)
@@ -492,7 +492,7 @@ namespace BlankApp.ViewModels
                     break;
                 case "Sensitivity":
                     // Sensitivity goes to DisplayExtensions register 5.
-                    REGADD = 5;
+                    REGADD = (byte)DisplayExtensionEnums.Sensitivity;
                     GlobalParameter.Instance.DisplayExtensionParameters.Sensitivity = Sensitivity;
                     Data[0] = Sensitivity;
                     if (CommunicationFactory.communication.IsOnline)
@@ -517,7 +517,7 @@ namespace BlankApp.ViewModels
                 case "Microphone1IntoEffectVolume":
                     // Both microphones use register 4. Only the channel (MIC1 or MIC2) and the
                     // MicrophoneParameters index tell them apart.
-                    REGADD = 4;
+                    REGADD = (byte)MICParameterId.MicrophoneIntoEffectVolume;
                     GlobalParameter.Instance.MicrophoneParameters[0].MicrophoneIntoEffectVolume = Microphone1IntoEffectVolume;
                     Data[0] = Microphone1IntoEffectVolume;
                     if (CommunicationFactory.communication.IsOnline)
@@ -525,7 +525,7 @@ namespace BlankApp.ViewModels
 
                     break;
                 case "Microphone2IntoEffectVolume":
-                    REGADD = 4;
+                    REGADD = (byte)MICParameterId.MicrophoneIntoEffectVolume;
                     GlobalParameter.Instance.MicrophoneParameters[1].MicrophoneIntoEffectVolume = Microphone2IntoEffectVolume;
                     Data[0] = Microphone2IntoEffectVolume;
                     if (CommunicationFactory.communication.IsOnline)
@@ -550,27 +550,27 @@ namespace BlankApp.ViewModels
             switch (parameter)
             {
                 case "MusicInputAnalog1":
-                    REGADD = 6;
+                    REGADD = (byte)DisplayExtensionEnums.MusicInputAnalog1;
                     Data[0] = MusicInputAnalog1;
                     GlobalParameter.Instance.DisplayExtensionParameters.MusicInputAnalog1 = MusicInputAnalog1;
                     break;
                 case "MusicInputAnalog2":
-                    REGADD = 7;
+                    REGADD = (byte)DisplayExtensionEnums.MusicInputAnalog2;
                     Data[0] = MusicInputAnalog2;
                     GlobalParameter.Instance.DisplayExtensionParameters.MusicInputAnalog2 = MusicInputAnalog2;
                     break;
                 case "MusicInputOptical":
-                    REGADD = 8;
+                    REGADD = (byte)DisplayExtensionEnums.MusicInputOptical;
                     GlobalParameter.Instance.DisplayExtensionParameters.MusicInputOptical = MusicInputOptical;
                     Data[0] = MusicInputOptical;
                     break;
                 case "MusicInputBluetooth":
-                    REGADD = 9;
+                    REGADD = (byte)DisplayExtensionEnums.MusicInputBluetooth;
                     GlobalParameter.Instance.DisplayExtensionParameters.MusicInputBluetooth = MusicInputBluetooth;
                     Data[0] = MusicInputBluetooth;
                     break;
                 case "MusicInputUSB":
-                    REGADD = 10;
+                    REGADD = (byte)DisplayExtensionEnums.MusicInputUSB;
                     GlobalParameter.Instance.DisplayExtensionParameters.MusicInputUSB = MusicInputUSB;
                     Data[0] = MusicInputUSB;
                     break;
@@ -596,7 +596,7 @@ namespace BlankApp.ViewModels
                     {
                         // Mode following the input goes to DisplayExtensions register 4, sent as 1
                         // or 0.
-                        byte REGADD = 4;
+                        byte REGADD = (byte)DisplayExtensionEnums.ModeFollowMusicInput;
                         ushort[] Data = new ushort[1];
                         Data[0] = (ushort)(ModeFollowMusicInput ? 1 : 0);
                         CommunicationFactory.communication.SendCommand(AudioChannels.DisplayExtensions, REGADD, Data, ReadWriteEnums.WriteCtl);
@@ -608,7 +608,7 @@ namespace BlankApp.ViewModels
                     {
                         // The infrared remote enable goes to DisplayExtensions register 11 and is
                         // stored as IRRemoteEnable.
-                        byte REGADD = 11;
+                        byte REGADD = (byte)DisplayExtensionEnums.IRRemoteEnable;
                         ushort[] Data = new ushort[1];
                         Data[0] = (ushort)(IRRemoteControl ? 1 : 0);
                         CommunicationFactory.communication.SendCommand(AudioChannels.DisplayExtensions, REGADD, Data, ReadWriteEnums.WriteCtl);
