@@ -335,12 +335,12 @@ namespace BlankApp.ViewModels
                     {
                         Data[x] = 32;
                     }
-                    byteAdd = 48;
-                    REGADD = 30;
-                    // The value named REGADD goes in the first argument and byteAdd in the second.
+                    byteAdd = (byte)AudioChannels.DeviceSettings;
+                    REGADD = (byte)DeviceSettingsParameterId.BluetoothName;
+                    // The value named byteAdd goes in the first argument and REGADD in the second.
                     // Elsewhere in this class the first argument is the channel and the second is
                     // the register.
-                    CommunicationFactory.communication.SendCommand(REGADD, byteAdd, Data, ReadWriteEnums.WriteCtl);
+                    CommunicationFactory.communication.SendCommand(byteAdd, REGADD, Data, ReadWriteEnums.WriteCtl);
                 }
             });
             SwitchChangedCommand = new Prism.Commands.DelegateCommand<object>(SwitchChanged);
@@ -422,8 +422,7 @@ namespace BlankApp.ViewModels
             if (!IsChanged) return;
             IsChanged = false;
             byte REGADD = (byte)DisplayExtensionEnums.MusicPriority;
-            ushort messageValue = default;
-            messageValue = MusicAutomaticPriority;
+            ushort messageValue = MusicAutomaticPriority;
             GlobalParameter.Instance.DisplayExtensionParameters.MusicPriority = MusicAutomaticPriority;
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -443,8 +442,8 @@ namespace BlankApp.ViewModels
             // obj must not be null, because ToString is called on it directly. The Aux1 setting
             // goes to register 1 and Aux2 to register 2, both on channel 49.
             string str = obj.ToString();
-            byte REGADD = (byte)0;
-            ushort messageValue = (ushort)0;
+            byte REGADD = 0;
+            ushort messageValue = 0;
             switch (str)
             {
                 case "Aux1":
