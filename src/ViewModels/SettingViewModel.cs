@@ -1185,46 +1185,46 @@ namespace BlankApp.ViewModels
         {
             SendRoutePacket();
             // 发送所有通道数据
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)0], 4, AudioChannels.MusicLeft);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)1], 3, AudioChannels.MusicRight);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)2], 2, AudioChannels.DynamicEqualizer);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)3], 5, AudioChannels.MIC1);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)4], 5, AudioChannels.MIC2);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)5], 2, AudioChannels.ECHOA);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)6], 2, AudioChannels.ECHOB);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)7], 2, AudioChannels.REVERB);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)8], 3, AudioChannels.MainOutputLeftKaraoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)9], 3, AudioChannels.MainOutputLeftDance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)10], 3, AudioChannels.MainOutputRightKaraoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)11], 3, AudioChannels.MainOutputRightDance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)12], 3, AudioChannels.SurroundLeftKaraoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)13], 3, AudioChannels.SurroundLeftDance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)14], 3, AudioChannels.SurroundRightKaraoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)15], 3, AudioChannels.SurroundRightDance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)16], 3, AudioChannels.CenterKaraoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)17], 3, AudioChannels.CenterDance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)18], 3, AudioChannels.SubwooferKaraoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)19], 3, AudioChannels.SubwooferDance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)20], 2, AudioChannels.RecordingScoring);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)21], 2, AudioChannels.LowMidHighBoost);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)22], 2, AudioChannels.MusicHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)23], 2, AudioChannels.MICAHidden);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)24], 2, AudioChannels.MICBHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MusicLeft], 4, AudioChannels.MusicLeft);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MusicRight], 3, AudioChannels.MusicRight);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.DynamicEqualizer], 2, AudioChannels.DynamicEqualizer);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MIC1], 5, AudioChannels.MIC1);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MIC2], 5, AudioChannels.MIC2);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.ECHOA], 2, AudioChannels.ECHOA);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.ECHOB], 2, AudioChannels.ECHOB);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.REVERB], 2, AudioChannels.REVERB);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MainOutputLeftKaraoke], 3, AudioChannels.MainOutputLeftKaraoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MainOutputLeftDance], 3, AudioChannels.MainOutputLeftDance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MainOutputRightKaraoke], 3, AudioChannels.MainOutputRightKaraoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MainOutputRightDance], 3, AudioChannels.MainOutputRightDance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.SurroundLeftKaraoke], 3, AudioChannels.SurroundLeftKaraoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.SurroundLeftDance], 3, AudioChannels.SurroundLeftDance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.SurroundRightKaraoke], 3, AudioChannels.SurroundRightKaraoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.SurroundRightDance], 3, AudioChannels.SurroundRightDance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.CenterKaraoke], 3, AudioChannels.CenterKaraoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.CenterDance], 3, AudioChannels.CenterDance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.SubwooferKaraoke], 3, AudioChannels.SubwooferKaraoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.SubwooferDance], 3, AudioChannels.SubwooferDance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.RecordingScoring], 2, AudioChannels.RecordingScoring);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.LowMidHighBoost], 2, AudioChannels.LowMidHighBoost);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MusicHidden], 2, AudioChannels.MusicHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MICAHidden], 2, AudioChannels.MICAHidden);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.MICBHidden], 2, AudioChannels.MICBHidden);
 
             // Indices 25 to 31 and 36 to 48 are not part of this run. Entries 25 and 49 follow
             // separately below.
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)32], 3, AudioChannels.Aux1Karaoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)33], 3, AudioChannels.Aux1Dance);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)34], 3, AudioChannels.Aux2Karaoke);
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)35], 3, AudioChannels.Aux2Dance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.Aux1Karaoke], 3, AudioChannels.Aux1Karaoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.Aux1Dance], 3, AudioChannels.Aux1Dance);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.Aux2Karaoke], 3, AudioChannels.Aux2Karaoke);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.Aux2Dance], 3, AudioChannels.Aux2Dance);
             //分开发送
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)49], 1, AudioChannels.DisplayExtensions);
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.DisplayExtensions], 1, AudioChannels.DisplayExtensions);
 
             // VolumeSettings and DisplayExtensions go last. Only these two buffers are emptied
             // afterwards; the other channels keep their bytes.
-            SendMessage(GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)25], 1, AudioChannels.VolumeSettings);
-            GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)25].Clear();
-            GlobalParameter.Instance.ChannelData[(AudioChannels)(byte)49].Clear();
+            SendMessage(GlobalParameter.Instance.ChannelData[AudioChannels.VolumeSettings], 1, AudioChannels.VolumeSettings);
+            GlobalParameter.Instance.ChannelData[AudioChannels.VolumeSettings].Clear();
+            GlobalParameter.Instance.ChannelData[AudioChannels.DisplayExtensions].Clear();
             // 发送命令数据
             ushort[] data = { 25, 0 };
             CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, SystemEnums.LoadDeviceDataToPC, data, ReadWriteEnums.ReadCtl);
@@ -1787,7 +1787,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             IsChanged = false;
-            var Groupchannel = (AudioChannels)(byte)(238);
+            var Groupchannel = AudioChannels.MicLowMidHighBoost;
             byte commandIdOne = (byte)(21);
             int chindex = Convert.ToInt32(num.ToString()) - 1;
             MicEQParam.GFQT[chindex].Gain = (float)(Math.Round(MicEQParam.GFQT[chindex].Gain / 0.2) * 0.2);
@@ -1827,7 +1827,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             IsChanged = false;
-            var Groupchannel = (AudioChannels)(byte)(238);
+            var Groupchannel = AudioChannels.MicLowMidHighBoost;
             byte commandIdOne = (byte)(21);
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             MicEQParam.GFQT[chindex].QValue = (float)(Math.Round(MicEQParam.GFQT[chindex].QValue / 0.1) * 0.1);
@@ -1864,7 +1864,7 @@ namespace BlankApp.ViewModels
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             var byteIndexTwo = (byte)(17 + (byte)(chindex * 5));
-            var Groupchannel = (AudioChannels)(byte)(238);
+            var Groupchannel = AudioChannels.MicLowMidHighBoost;
             byte commandIdOne = (byte)(21);
 
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].Freq = MicEQParam.GFQT[chindex].Freq;
@@ -1887,7 +1887,7 @@ namespace BlankApp.ViewModels
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             var byteIndexTwo = (byte)(16 + (byte)(chindex * 5));
-            var Groupchannel = (AudioChannels)(byte)(238);
+            var Groupchannel = AudioChannels.MicLowMidHighBoost;
             byte commandIdOne = (byte)(21);
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MicEQParam.GFQT[chindex].PEQ_T;
             if (MicEQParam.GFQT[chindex].PEQ_T == 3 || MicEQParam.GFQT[chindex].PEQ_T == 2)
@@ -2266,11 +2266,11 @@ namespace BlankApp.ViewModels
         {
             for (int i = 0; i < 15; i++)
             {
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(1)].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(0)].GFQT[i].QValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(1)].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(0)].GFQT[i].SValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(1)].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(0)].GFQT[i].Gain;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(1)].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(0)].GFQT[i].PEQ_T;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(1)].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(0)].GFQT[i].Freq;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MusicRight].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.MusicLeft].GFQT[i].QValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MusicRight].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[AudioChannels.MusicLeft].GFQT[i].SValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MusicRight].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.MusicLeft].GFQT[i].Gain;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MusicRight].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[AudioChannels.MusicLeft].GFQT[i].PEQ_T;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MusicRight].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.MusicLeft].GFQT[i].Freq;
 
             }
 
@@ -2284,31 +2284,31 @@ namespace BlankApp.ViewModels
         {
             for (int i = 0; i < 10; i++)
             {
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].GFQT[i].QValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].GFQT[i].SValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].GFQT[i].Gain;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].GFQT[i].PEQ_T;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].GFQT[i].Freq;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].GFQT[i].QValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].GFQT[i].SValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].GFQT[i].Gain;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].GFQT[i].PEQ_T;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].GFQT[i].Freq;
 
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].GFQT[i].QValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].GFQT[i].SValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].GFQT[i].Gain;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].GFQT[i].PEQ_T;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].GFQT[i].Freq;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].GFQT[i].QValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].GFQT[i].SValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].GFQT[i].Gain;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].GFQT[i].PEQ_T;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].GFQT[i].Freq;
             }
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].H_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].H_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].HType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].HType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].L_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].L_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].LType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].LType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(10)].ByBass = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(8)].ByBass;
-            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(8)], GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(10)]);
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].H_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].H_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].HType = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].HType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].L_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].L_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].LType = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].LType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightKaraoke].ByBass = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftKaraoke].ByBass;
+            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[AudioChannels.MainOutputLeftKaraoke], GlobalParameter.Instance.OutPutParameters[AudioChannels.MainOutputRightKaraoke]);
 
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].H_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].H_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].HType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].HType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].L_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].L_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].LType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].LType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(11)].ByBass = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(9)].ByBass;
-            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(9)], GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(11)]);
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].H_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].H_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].HType = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].HType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].L_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].L_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].LType = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].LType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputRightDance].ByBass = GlobalParameter.Instance.AllEQParam[AudioChannels.MainOutputLeftDance].ByBass;
+            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[AudioChannels.MainOutputLeftDance], GlobalParameter.Instance.OutPutParameters[AudioChannels.MainOutputRightDance]);
 
         }
 
@@ -2319,32 +2319,32 @@ namespace BlankApp.ViewModels
         {
             for (int i = 0; i < 10; i++)
             {
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].GFQT[i].QValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].GFQT[i].SValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].GFQT[i].Gain;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].GFQT[i].PEQ_T;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].GFQT[i].Freq;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].GFQT[i].QValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].GFQT[i].SValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].GFQT[i].Gain;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].GFQT[i].PEQ_T;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].GFQT[i].Freq;
 
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].GFQT[i].QValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].GFQT[i].SValue;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].GFQT[i].Gain;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].GFQT[i].PEQ_T;
-                GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].GFQT[i].Freq;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].GFQT[i].QValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].GFQT[i].SValue;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].GFQT[i].Gain;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].GFQT[i].PEQ_T;
+                GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].GFQT[i].Freq;
             }
 
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].H_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].H_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].HType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].HType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].L_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].L_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].LType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].LType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(14)].ByBass = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(12)].ByBass;
-            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(12)], GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(14)]);
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].H_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].H_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].HType = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].HType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].L_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].L_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].LType = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].LType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightKaraoke].ByBass = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftKaraoke].ByBass;
+            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[AudioChannels.SurroundLeftKaraoke], GlobalParameter.Instance.OutPutParameters[AudioChannels.SurroundRightKaraoke]);
 
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].H_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].H_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].HType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].HType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].L_VAL = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].L_VAL;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].LType = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].LType;
-            GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(15)].ByBass = GlobalParameter.Instance.AllEQParam[(AudioChannels)(byte)(13)].ByBass;
-            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(13)], GlobalParameter.Instance.OutPutParameters[(AudioChannels)(byte)(15)]);
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].H_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].H_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].HType = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].HType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].L_VAL = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].L_VAL;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].LType = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].LType;
+            GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundRightDance].ByBass = GlobalParameter.Instance.AllEQParam[AudioChannels.SurroundLeftDance].ByBass;
+            GlobalParameter.Instance.CopyPropertiesIgnoringAttribute<OutPutModel>(GlobalParameter.Instance.OutPutParameters[AudioChannels.SurroundLeftDance], GlobalParameter.Instance.OutPutParameters[AudioChannels.SurroundRightDance]);
 
         }
         /// <summary>
