@@ -351,7 +351,7 @@ namespace BlankApp.ViewModels
                 GlobalParameter.Instance.CenterRouteVolumeSettings = CenterRouteVolumeSettings;
                 if (CommunicationFactory.communication.IsOnline)
                 {
-                    byte id = 25;
+                    byte id = (byte)SystemEnums.CenterRouteVolumeSettings;
                     ushort[] sendData = { (ushort)CenterRouteVolumeSettings };
                     CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, id, sendData, ReadWriteEnums.WriteCtl);
                 }
@@ -361,7 +361,7 @@ namespace BlankApp.ViewModels
                 GlobalParameter.Instance.SubRouteVolumeSettings = SubRouteVolumeSettings;
                 if (CommunicationFactory.communication.IsOnline)
                 {
-                    byte id = 24;
+                    byte id = (byte)SystemEnums.SubRouteVolumeSettings;
                     ushort[] sendData = { (ushort)SubRouteVolumeSettings };
                     CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, id, sendData, ReadWriteEnums.WriteCtl);
                 }
@@ -385,7 +385,7 @@ namespace BlankApp.ViewModels
             GlobalParameter.Instance.SubCenterChannalSettings = SubCenterChannalSettings;
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte id = 23;
+                byte id = (byte)SystemEnums.SubCenterChannalSettings;
                 ushort[] sendData = { (ushort)(SubCenterChannalSettings ? 1 : 0) };
                 CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, id, sendData, ReadWriteEnums.WriteCtl);
             }
@@ -859,8 +859,8 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
-            byte type = 92;
-            byte Channel = 0;
+            byte type = (byte)MusicLeftParameterId.MusicToMainOutputHighPassFrequency;
+            byte Channel = (byte)AudioChannels.MusicLeft;
             GlobalParameter.Instance.MusicParameters.MusictoMainOutputHigh_PassCutoffFrequency = MusictoMainOutputHigh_PassCutoffFrequency;
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -878,8 +878,8 @@ namespace BlankApp.ViewModels
             {
                 return;
             }
-            byte type = 91;
-            byte Channel = 0;
+            byte type = (byte)MusicLeftParameterId.MusicToMainOutputHighPassType;
+            byte Channel = (byte)AudioChannels.MusicLeft;
             GlobalParameter.Instance.MusicParameters.MusictoMainOutputHigh_PassType = MusictoMainOutputHigh_PassType;
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -911,7 +911,7 @@ namespace BlankApp.ViewModels
                         SysVolumeParameters.MusicVolume = SysVolumeParameters.MusicMaxVolume;
                     }
                     GlobalParameter.Instance.SysVolumeParameters.MusicVolume = SysVolumeParameters.MusicVolume;
-                    commandIdType= 1;
+                    commandIdType= (byte)VolumeSettingsParameterId.MusicVolume;
                     volume = SysVolumeParameters.MusicVolume;
                     break;
 
@@ -921,7 +921,7 @@ namespace BlankApp.ViewModels
                         SysVolumeParameters.MicrophoneVolume = SysVolumeParameters.MicrophoneMaxVolume;
                     }
                     GlobalParameter.Instance.SysVolumeParameters.MicrophoneVolume = SysVolumeParameters.MicrophoneVolume;
-                    commandIdType= 0;
+                    commandIdType= (byte)VolumeSettingsParameterId.MicrophoneVolume;
                     volume = SysVolumeParameters.MicrophoneVolume;
                     break;
                 case "Effect":
@@ -930,13 +930,13 @@ namespace BlankApp.ViewModels
                         SysVolumeParameters.SoundEffectVolume = SysVolumeParameters.SoundEffectMaxVolume;
                     }
                     GlobalParameter.Instance.SysVolumeParameters.SoundEffectVolume = SysVolumeParameters.SoundEffectVolume;
-                    commandIdType= 2;
+                    commandIdType= (byte)VolumeSettingsParameterId.EffectsVolume;
                     volume = SysVolumeParameters.SoundEffectVolume;
                     break;
             }
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte id = 25;
+                byte id = (byte)AudioChannels.VolumeSettings;
                 ushort[] sendData = { volume };
                 CommunicationFactory.communication.SendCommand(id, commandIdType, sendData, ReadWriteEnums.WriteCtl);
             }
@@ -1237,13 +1237,13 @@ namespace BlankApp.ViewModels
         /// </summary>
         private void SendRoutePacket()
         {
-            byte type = 23;
+            byte type = (byte)SystemEnums.SubCenterChannalSettings;
             ushort[] data = { (ushort)(GlobalParameter.Instance.SubCenterChannalSettings ? 1 : 0) };
             CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, type, data, ReadWriteEnums.WriteCtl);
-            type = 25;
+            type = (byte)SystemEnums.CenterRouteVolumeSettings;
             data = new ushort[] { (ushort)GlobalParameter.Instance.CenterRouteVolumeSettings };
             CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, type, data, ReadWriteEnums.WriteCtl);
-            type = 24;
+            type = (byte)SystemEnums.SubRouteVolumeSettings;
             data = new ushort[] { (ushort)GlobalParameter.Instance.SubRouteVolumeSettings };
             CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, type, data, ReadWriteEnums.WriteCtl);
 
@@ -1391,8 +1391,8 @@ namespace BlankApp.ViewModels
                     {
                         data[i + 2] = 32;
                     }
-                    byte type = 1;
-                    byte channel = 30;
+                    byte type = (byte)SystemEnums.SaveDeviceMode;
+                    byte channel = (byte)AudioChannels.DeviceSettings;
                     CommunicationFactory.communication.SendCommand(channel, type, data, ReadWriteEnums.WriteCtl);
                 }
             }
@@ -2132,7 +2132,7 @@ namespace BlankApp.ViewModels
                         SysVolumeParameters.MusicVolume = SysVolumeParameters.MusicMaxVolume;
                     }
                     GlobalParameter.Instance.SysVolumeParameters.MusicMaxVolume = SysVolumeParameters.MusicMaxVolume;
-                    commandIdType= 4;
+                    commandIdType= (byte)VolumeSettingsParameterId.MaxMusicVolume;
                     Volume = SysVolumeParameters.MusicMaxVolume;
                     break;
                 case "Mic":
@@ -2145,7 +2145,7 @@ namespace BlankApp.ViewModels
                         SysVolumeParameters.MicrophoneVolume = SysVolumeParameters.MicrophoneMaxVolume;
                     }
                     GlobalParameter.Instance.SysVolumeParameters.MicrophoneMaxVolume = SysVolumeParameters.MicrophoneMaxVolume;
-                    commandIdType= 3;
+                    commandIdType= (byte)VolumeSettingsParameterId.MaxMicrophoneVolume;
                     Volume = SysVolumeParameters.MicrophoneMaxVolume;
 
                     break;
@@ -2160,13 +2160,13 @@ namespace BlankApp.ViewModels
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.SoundEffectMaxVolume = SysVolumeParameters.SoundEffectMaxVolume;
-                    commandIdType= 5;
+                    commandIdType= (byte)VolumeSettingsParameterId.MaxEffectsVolume;
                     Volume = SysVolumeParameters.SoundEffectMaxVolume;
                     break;
             }
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte id = 25;
+                byte id = (byte)AudioChannels.VolumeSettings;
                 ushort[] sendData = { Volume };
                 CommunicationFactory.communication.SendCommand(id, commandIdType, sendData, ReadWriteEnums.WriteCtl);
             }
@@ -2195,7 +2195,7 @@ namespace BlankApp.ViewModels
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.MusicStartupVolume = SysVolumeParameters.MusicStartupVolume;
-                    commandIdType= 7;
+                    commandIdType= (byte)VolumeSettingsParameterId.MusicStartupVolume;
                     Volume = SysVolumeParameters.MusicStartupVolume;
                     break;
 
@@ -2206,7 +2206,7 @@ namespace BlankApp.ViewModels
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.MicrophoneStartupVolume = SysVolumeParameters.MicrophoneStartupVolume;
-                    commandIdType= 6;
+                    commandIdType= (byte)VolumeSettingsParameterId.MicrophoneStartupVolume;
                     Volume = SysVolumeParameters.MicrophoneStartupVolume;
                     break;
                 case "Effect":
@@ -2217,13 +2217,13 @@ namespace BlankApp.ViewModels
                     }
 
                     GlobalParameter.Instance.SysVolumeParameters.SoundEffectStartupVolume = SysVolumeParameters.SoundEffectStartupVolume;
-                    commandIdType= 8;
+                    commandIdType= (byte)VolumeSettingsParameterId.EffectsStartupVolume;
                     Volume = SysVolumeParameters.SoundEffectStartupVolume;
                     break;
             }
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte id = 25;
+                byte id = (byte)AudioChannels.VolumeSettings;
                 ushort[] sendData = { Volume };
                 CommunicationFactory.communication.SendCommand(id, commandIdType, sendData, ReadWriteEnums.WriteCtl);
             }
@@ -2250,7 +2250,7 @@ namespace BlankApp.ViewModels
             }
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte id = 9;
+                byte id = (byte)VolumeSettingsParameterId.IndependentModeVolume;
                 ushort[] sendData = { SysVolumeParameters.ModeVolumeIndependent };
                 CommunicationFactory.communication.SendCommand(AudioChannels.VolumeSettings, id, sendData, ReadWriteEnums.WriteCtl);
             }
