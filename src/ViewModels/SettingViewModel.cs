@@ -1609,7 +1609,7 @@ namespace BlankApp.ViewModels
             MusicEQParam.GFQT[chindex].Gain = (float)(Math.Round(MusicEQParam.GFQT[chindex].Gain / 0.2) * 0.2);
             // Music band command ids come in groups of five per band: type +1, frequency +2, gain
             // +3, Q +4, slope +5. Band 0 gain is therefore id 3, and band 1 gain is id 8.
-            var type = (byte)(3 + (byte)(chindex * 5));
+            var type = (byte)((byte)LowMidHighBoostParameterId.MusicEQ_Band1_Gain + (byte)(chindex * 5));
             // Clamping after the snap makes the limited value the one that is stored and sent.
             SetMusicGainLimit(chindex);
             if (MusicEQParam.GFQT[chindex].Gain > 0f)
@@ -1655,7 +1655,7 @@ namespace BlankApp.ViewModels
             if (MusicEQParam.GFQT[chindex].PEQ_T == 0 || MusicEQParam.GFQT[chindex].PEQ_T == 1)
             {
                 GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].QValue = MusicEQParam.GFQT[chindex].QValue;
-                type = (byte)(4 + (byte)(chindex * 5));
+                type = (byte)((byte)LowMidHighBoostParameterId.MusicEQ_Band1_PEQQ + (byte)(chindex * 5));
 
             }
             else
@@ -1665,7 +1665,7 @@ namespace BlankApp.ViewModels
                     MusicEQParam.GFQT[chindex].QValue = 2f;
                 }
                 GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].SValue = MusicEQParam.GFQT[chindex].QValue;
-                type = (byte)(5 + (byte)(chindex * 5));
+                type = (byte)((byte)LowMidHighBoostParameterId.MusicEQ_Band1_SEQ_S + (byte)(chindex * 5));
             }
 
             if (CommunicationFactory.communication.IsOnline)
@@ -1690,7 +1690,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
-            var type = (byte)(2 + (byte)(chindex * 5));
+            var type = (byte)((byte)LowMidHighBoostParameterId.MusicEQ_Band1_Freq + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.LowMidHighBoost;
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].Freq = MusicEQParam.GFQT[chindex].Freq;
 
@@ -1714,7 +1714,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
-            var type = (byte)(1 + (byte)(chindex * 5));
+            var type = (byte)((byte)LowMidHighBoostParameterId.MusicEQ_Band1_Type + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.LowMidHighBoost;
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MusicEQParam.GFQT[chindex].PEQ_T;
 
@@ -1788,7 +1788,7 @@ namespace BlankApp.ViewModels
             }
             IsChanged = false;
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)(21);
+            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
             int chindex = Convert.ToInt32(num.ToString()) - 1;
             MicEQParam.GFQT[chindex].Gain = (float)(Math.Round(MicEQParam.GFQT[chindex].Gain / 0.2) * 0.2);
             SetMicGainLimit(chindex);
@@ -1802,7 +1802,7 @@ namespace BlankApp.ViewModels
                 MicEQParam.GFQT[chindex].HideHeight = Math.Abs(MicEQParam.GFQT[chindex].Gain) / 24* 70.66666666666667;
                 MicEQParam.GFQT[chindex].TopHideHeight = 0;
             }
-            var byteIndexTwo = (byte)(18 + (byte)(chindex * 5));
+            var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Gain + (byte)(chindex * 5));
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].Gain = MicEQParam.GFQT[chindex].Gain;
 
             if (CommunicationFactory.communication.IsOnline)
@@ -1828,14 +1828,14 @@ namespace BlankApp.ViewModels
             }
             IsChanged = false;
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)(21);
+            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             MicEQParam.GFQT[chindex].QValue = (float)(Math.Round(MicEQParam.GFQT[chindex].QValue / 0.1) * 0.1);
             byte byteIndexTwo;
             if (MicEQParam.GFQT[chindex].PEQ_T == 0 || MicEQParam.GFQT[chindex].PEQ_T == 1)
             {
                 GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].QValue = MicEQParam.GFQT[chindex].QValue;
-                byteIndexTwo = (byte)(19 + (byte)(chindex * 5));
+                byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_PEQQ + (byte)(chindex * 5));
             }
             else
             {
@@ -1844,7 +1844,7 @@ namespace BlankApp.ViewModels
                     MicEQParam.GFQT[chindex].QValue = 2f;
                 }
                 GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].SValue = MicEQParam.GFQT[chindex].QValue;
-                byteIndexTwo = (byte)(20 + (byte)(chindex * 5));
+                byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_SEQ_S + (byte)(chindex * 5));
             }
             if (CommunicationFactory.communication.IsOnline)
             {
@@ -1863,9 +1863,9 @@ namespace BlankApp.ViewModels
                 return;
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
-            var byteIndexTwo = (byte)(17 + (byte)(chindex * 5));
+            var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Freq + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)(21);
+            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
 
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].Freq = MicEQParam.GFQT[chindex].Freq;
             if (CommunicationFactory.communication.IsOnline)
@@ -1886,9 +1886,9 @@ namespace BlankApp.ViewModels
                 return;
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
-            var byteIndexTwo = (byte)(16 + (byte)(chindex * 5));
+            var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Type + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)(21);
+            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MicEQParam.GFQT[chindex].PEQ_T;
             if (MicEQParam.GFQT[chindex].PEQ_T == 3 || MicEQParam.GFQT[chindex].PEQ_T == 2)
             {
@@ -1923,7 +1923,7 @@ namespace BlankApp.ViewModels
                 case "Low":
                     BassMidHighBoostParameters.MicLowBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MicLowBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicLowBoostMaxAttenuation = BassMidHighBoostParameters.MicLowBoostMaxAttenuation;
-                    byteIndexTwo = 38;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicLowBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicLowBoostMaxAttenuation / 0.2));
 
                     SetMicGainLimit(0);
@@ -1931,7 +1931,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MicMidBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MicMidBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicMidBoostMaxAttenuation = BassMidHighBoostParameters.MicMidBoostMaxAttenuation;
-                    byteIndexTwo = 40;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicMidBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicMidBoostMaxAttenuation / 0.2));
 
                     SetMicGainLimit(1);
@@ -1939,7 +1939,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MicHighBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MicHighBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicHighBoostMaxAttenuation = BassMidHighBoostParameters.MicHighBoostMaxAttenuation;
-                    byteIndexTwo = 42;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicHighBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicHighBoostMaxAttenuation / 0.2));
                     SetMicGainLimit(2);
                     break;
@@ -1973,7 +1973,7 @@ namespace BlankApp.ViewModels
                 case "Low":
                     BassMidHighBoostParameters.MicLowBoostMaxGain = Math.Round(BassMidHighBoostParameters.MicLowBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicLowBoostMaxGain = BassMidHighBoostParameters.MicLowBoostMaxGain;
-                    byteIndexTwo = 37;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicLowBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicLowBoostMaxGain / 0.2));
 
                     SetMicGainLimit(0);
@@ -1981,7 +1981,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MicMidBoostMaxGain = Math.Round(BassMidHighBoostParameters.MicMidBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicMidBoostMaxGain = BassMidHighBoostParameters.MicMidBoostMaxGain;
-                    byteIndexTwo = 39;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicMidBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicMidBoostMaxGain / 0.2));
 
                     SetMicGainLimit(1);
@@ -1989,7 +1989,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MicHighBoostMaxGain = Math.Round(BassMidHighBoostParameters.MicHighBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicHighBoostMaxGain = BassMidHighBoostParameters.MicHighBoostMaxGain;
-                    byteIndexTwo = 41;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicHighBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicHighBoostMaxGain / 0.2));
                     SetMicGainLimit(2);
                     break;
@@ -2022,7 +2022,7 @@ namespace BlankApp.ViewModels
                 case "Low":
                     BassMidHighBoostParameters.MusicLowBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicLowBoostMaxAttenuation = BassMidHighBoostParameters.MusicLowBoostMaxAttenuation;
-                    byteIndexTwo = 32;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicLowBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxAttenuation / 0.2));
 
                     SetMusicGainLimit(0);
@@ -2030,7 +2030,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MusicMidBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicMidBoostMaxAttenuation = BassMidHighBoostParameters.MusicMidBoostMaxAttenuation;
-                    byteIndexTwo = 34;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicMidBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxAttenuation / 0.2));
 
                     SetMusicGainLimit(1);
@@ -2038,7 +2038,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MusicHighBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicHighBoostMaxAttenuation = BassMidHighBoostParameters.MusicHighBoostMaxAttenuation;
-                    byteIndexTwo = 36;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicHighBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxAttenuation / 0.2));
                     SetMusicGainLimit(2);
                     break;
@@ -2073,7 +2073,7 @@ namespace BlankApp.ViewModels
                 case "Low":
                     BassMidHighBoostParameters.MusicLowBoostMaxGain = Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicLowBoostMaxGain = BassMidHighBoostParameters.MusicLowBoostMaxGain;
-                    byteIndexTwo = 31;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicLowBoostMaxGain;
                     // Limit code is 120 + dB / 0.2, the same zero point as band gain, so +6 dB
                     // gives 150 and -6 dB gives 90.
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxGain / 0.2));
@@ -2083,7 +2083,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MusicMidBoostMaxGain = Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicMidBoostMaxGain = BassMidHighBoostParameters.MusicMidBoostMaxGain;
-                    byteIndexTwo = 33;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicMidBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxGain / 0.2));
 
                     SetMusicGainLimit(1);
@@ -2091,7 +2091,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MusicHighBoostMaxGain = Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicHighBoostMaxGain = BassMidHighBoostParameters.MusicHighBoostMaxGain;
-                    byteIndexTwo = 35;
+                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicHighBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxGain / 0.2));
                     SetMusicGainLimit(2);
                     break;
