@@ -1472,11 +1472,11 @@ namespace BlankApp.ViewModels
             GlobalParameter.Instance.PassWord = PanelLockNewPassWord;
             if (CommunicationFactory.communication.IsOnline)
             {
-                byte type = 30;
-                byte channel = 5;
+                byte channel = (byte)AudioChannels.DeviceSettings;
+                byte type = (byte)SystemEnums.PanelLockPassword;
                 // One ushort per UTF-16 character, so 1234 becomes 49, 50, 51, 52.
                 ushort[] data = PanelLockNewPassWord.Select(c => (ushort)c).ToArray();
-                CommunicationFactory.communication.SendCommand(type, channel, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, type, data, ReadWriteEnums.WriteCtl);
 
                 var passWordSuccess = NLogConfig.Lang == 0 ? "修改密码成功" : "Password modification successful.";
                 var success = NLogConfig.Lang == 0 ? "成功" : "success";
