@@ -421,8 +421,7 @@ namespace BlankApp.ViewModels
                                 {
                                     if (item != null)
                                     {
-                                        FileModel model = item;
-                                        if (model.FileName == fileName)
+                                        if (item.FileName == fileName)
                                         {
 
                                             var warning = NLogConfig.Lang == 0 ? "当前存在相同名称，是否覆盖当前数据？" : "Current data with the same name exists. Do you want to overwrite the current data?";
@@ -1279,9 +1278,9 @@ namespace BlankApp.ViewModels
 
             for (int i = 0; i < num; i++)
             {
-                int mm = bytes.Count;
+                int count = bytes.Count;
                 int startIndex = i * dataSize;
-                int remainingCount = mm - startIndex;
+                int remainingCount = count - startIndex;
 
                 // A chunk with exactly 50 values left still goes out as a full 52-slot packet.
                 // Once remainingCount drops to 0 or below, the remaining passes of the loop send
@@ -1671,8 +1670,8 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 // Sent in tenths, so 1.4 goes out as 14.
-                ushort Gain = (ushort)Math.Round(Math.Round(MusicEQParam.GFQT[chindex].QValue, 1) * 10);
-                ushort[] data = { Gain };
+                ushort q = (ushort)Math.Round(Math.Round(MusicEQParam.GFQT[chindex].QValue, 1) * 10);
+                ushort[] data = { q };
                 CommunicationFactory.communication.SendCommand(Groupchannel, type, data, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
@@ -1848,8 +1847,8 @@ namespace BlankApp.ViewModels
             }
             if (CommunicationFactory.communication.IsOnline)
             {
-                ushort Gain = (ushort)Math.Round(Math.Round(MicEQParam.GFQT[chindex].QValue, 1) * 10);
-                ushort[] data = { Gain };
+                ushort q = (ushort)Math.Round(Math.Round(MicEQParam.GFQT[chindex].QValue, 1) * 10);
+                ushort[] data = { q };
                 CommunicationFactory.communication.SendCommand(commandIdOne, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
