@@ -198,8 +198,8 @@ namespace BlankApp.ViewModels
             ModeComboxChangedCommand = new DelegateCommand(ModeComboxChanged);
             SelectedCellsChangedCommand = new DelegateCommand<object>(SelectedCellsChanged);
 
-            MusicEQParam = GlobalParameter.Instance.CreateEQParam((byte)3, GlobalParameter.Instance.frequencies, (byte)2, (byte)2);
-            MicEQParam = GlobalParameter.Instance.CreateEQParam((byte)3, GlobalParameter.Instance.frequencies, (byte)2, (byte)2);
+            MusicEQParam = GlobalParameter.Instance.CreateEQParam(3, GlobalParameter.Instance.frequencies, 2, 2);
+            MicEQParam = GlobalParameter.Instance.CreateEQParam(3, GlobalParameter.Instance.frequencies, 2, 2);
             SysVolumeParameters = new SysVolumeModel();
 
             BassMidHighBoostParameters = new BassMidHighBoostModel();
@@ -2379,7 +2379,7 @@ namespace BlankApp.ViewModels
 
                 if (CommunicationFactory.communication.IsOnline)
                 {
-                    byte id = 3;
+                    byte id = (byte)SystemEnums.IsShowSync;
                     // The device takes the inverse value: independent sends 0 and linked sends 1.
                     ushort[] sendData = { (ushort)(LRIndependent ? 0 : 1) };
                     CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, id, sendData, ReadWriteEnums.WriteCtl);
