@@ -882,7 +882,7 @@ namespace BlankApp.ViewModels
                 CommunicationFactory.communication!.SendCommand(AudioChannels.DeviceSettings, (byte)SystemEnums.HideLoadDeviceMode, dataValue, ReadWriteEnums.WriteCtl);
 
                 //发送读取命令
-                ushort[] data = { 22, //Music
+                ushort[] data = { (ushort)AudioChannels.MusicHidden, //Music
                 0};//从头读取
                 // Sent after the mode switch, so the data read back belongs to the mode just
                 // selected.
@@ -1139,7 +1139,7 @@ namespace BlankApp.ViewModels
             PEQ_N = Convert.ToInt32(num.ToString()) - 1;
             // Each band owns five consecutive setting ids: base + 1 type, + 2 frequency, + 3 gain,
             // + 4 Q, + 5 S. The gain of band 3 (PEQ_N 2) is 3 + 10 = 13.
-            byte Moduleselect = (byte)(3 + (byte)((PEQ_N) * 5));
+            byte Moduleselect = (byte)((byte)HiddenChannelParameterId.EQ_Ban1_Gain + (byte)((PEQ_N) * 5));
             // HideMode 1 edits MIC A and 2 edits MIC B. Any other value falls back to the music
             // channel, and the same mapping is used in every handler.
             AudioChannels moduleEnums = AudioChannels.MusicHidden;
@@ -1189,7 +1189,7 @@ namespace BlankApp.ViewModels
             {
                 GlobalParameter.Instance.AllEQParam[moduleEnums].GFQT[PEQ_N].QValue = EQParam.GFQT[PEQ_N].QValue;
                 
-                Moduleselect = (byte)(4 + (byte)((PEQ_N) * 5));
+                Moduleselect = (byte)((byte)HiddenChannelParameterId.EQ_Ban1_PEQQ_Value + (byte)((PEQ_N) * 5));
                 
             }
             else
@@ -1200,7 +1200,7 @@ namespace BlankApp.ViewModels
                 }
                 GlobalParameter.Instance.AllEQParam[moduleEnums].GFQT[PEQ_N].SValue = EQParam.GFQT[PEQ_N].QValue;
 
-                Moduleselect = (byte)(5 + (byte)((PEQ_N) * 5));
+                Moduleselect = (byte)((byte)HiddenChannelParameterId.EQ_Ban1_SEQS_Value + (byte)((PEQ_N) * 5));
                 
             }
             
@@ -1221,7 +1221,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             PEQ_N = Convert.ToInt32(obj.ToString()) - 1;
-            byte Moduleselect = (byte)(2 + (byte)((PEQ_N) * 5));
+            byte Moduleselect = (byte)((byte)HiddenChannelParameterId.EQ_Ban1_Freq + (byte)((PEQ_N) * 5));
             AudioChannels moduleEnums = AudioChannels.MusicHidden;
             if(HideMode==1)
             {
@@ -1249,7 +1249,7 @@ namespace BlankApp.ViewModels
             }
             PEQ_N = Convert.ToInt32(obj.ToString()) - 1;
 
-            byte Moduleselect = (byte)(1 + (byte)((PEQ_N) * 5));
+            byte Moduleselect = (byte)((byte)HiddenChannelParameterId.EQ_Ban1_Type + (byte)((PEQ_N) * 5));
             AudioChannels moduleEnums = AudioChannels.MusicHidden;
             if (HideMode == 1)
             {

@@ -1225,7 +1225,7 @@ namespace BlankApp.ViewModels
             GlobalParameter.Instance.ChannelData[AudioChannels.VolumeSettings].Clear();
             GlobalParameter.Instance.ChannelData[AudioChannels.DisplayExtensions].Clear();
             // 发送命令数据
-            ushort[] data = { 25, 0 };
+            ushort[] data = { (ushort)AudioChannels.VolumeSettings, 0 };
             CommunicationFactory.communication.SendCommand(AudioChannels.DeviceSettings, SystemEnums.LoadDeviceDataToPC, data, ReadWriteEnums.ReadCtl);
         }
 
