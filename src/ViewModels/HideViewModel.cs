@@ -327,12 +327,11 @@ namespace BlankApp.ViewModels
                             {
                                 continue;
                             }
-                            foreach (var data1 in DataGridItemSource)
+                            foreach (var row in DataGridItemSource)
                             {
-                                    if (data1 is not null)
+                                    if (row is not null)
                                     {
-                                       var str1= data1;
-                                            if (str1.FileName == str)
+                                            if (row.FileName == str)
                                             {
                                                 var showMsg = NLogConfig.Lang == 0 ? "当前存在相同名称，是否覆盖当前数据？" : "Current data with the same name exists. Do you want to overwrite the current data?";
                                                 var warn = NLogConfig.Lang == 0 ? "警告！！！" : "Warning";
@@ -547,8 +546,8 @@ namespace BlankApp.ViewModels
             }
             var showMSG = NLogConfig.Lang == 0 ? "是否加载" + string.Join(",", saveModes) + "数据?" :"Are you sure you want to Load  "+ string.Join(",", saveModes) + "?";
             var wara = NLogConfig.Lang == 0 ? "提示！" : "Info";
-            var result1 = MaterialMessageBox.ShowWithCancel(showMSG, wara, false);
-            if (result1 == MessageBoxResult.OK)
+            var result = MaterialMessageBox.ShowWithCancel(showMSG, wara, false);
+            if (result == MessageBoxResult.OK)
             {
                 try
                 {
@@ -666,34 +665,34 @@ namespace BlankApp.ViewModels
                 int allcount = bytes.Count;
                 // Start of this slice in the byte list. For pass 2 this is 100, and the header
                 // offset becomes 50 because two bytes make one word.
-                int data = i * SendCount;
-                int item = allcount - data;
+                int startIndex = i * SendCount;
+                int remainingCount = allcount - startIndex;
                 ushort[] byteData;
                 // A full slice goes out when at least 50 entries remain. The else branch sends a
                 // shorter tail, and nothing is sent once the list is used up.
-                if (item >= SendCount)
+                if (remainingCount >= SendCount)
                 {
                     //**帧数修改+2  
                     byteData = new ushort[SendCount + 2];
                     byteData[0] = (byte)moduleEnums;
                     //偏移量
-                    byteData[1] = (ushort)(data / 2);
+                    byteData[1] = (ushort)(startIndex / 2);
                     for (int j = 0; j < SendCount; j++)
                     {
-                        byteData[j + 2] = bytes[data + j];
+                        byteData[j + 2] = bytes[startIndex + j];
                     }
                     CommunicationFactory.communication!.SendCommand(AudioChannels.DeviceSettings, (byte)SystemEnums.DownPCDataToDevice, byteData, ReadWriteEnums.WriteCtl);
                 }
-                else if (item > 0)
+                else if (remainingCount > 0)
                 {
                     //**帧数修改+2  
-                    byteData = new ushort[item + 2];
+                    byteData = new ushort[remainingCount + 2];
                     byteData[0] = (byte)moduleEnums;
                     //偏移量
-                    byteData[1] = (ushort)(data / 2);
-                    for (int j = 0; j < item; j++)
+                    byteData[1] = (ushort)(startIndex / 2);
+                    for (int j = 0; j < remainingCount; j++)
                     {
-                        byteData[j + 2] = bytes[data + j];
+                        byteData[j + 2] = bytes[startIndex + j];
                     }
                     CommunicationFactory.communication!.SendCommand(AudioChannels.DeviceSettings, (byte)SystemEnums.DownPCDataToDevice, byteData, ReadWriteEnums.WriteCtl);
                 }
@@ -719,8 +718,8 @@ namespace BlankApp.ViewModels
                 var data = loadData.Select(item => item.FileName).ToList();
                 var showMsg = NLogConfig.Lang == 0 ? "是否删除" + string.Join(",", data) + "数据?" : "Are you sure you want to delete the data for " + string.Join(",", data) + "?";
                 var warn = NLogConfig.Lang == 0 ? "提示！" : "Info";
-                var result2 = MaterialMessageBox.ShowWithCancel(showMsg, warn, false);
-                if (result2 == MessageBoxResult.OK)
+                var result = MaterialMessageBox.ShowWithCancel(showMsg, warn, false);
+                if (result == MessageBoxResult.OK)
                 {
                     foreach (var item in loadData)
                     {
@@ -967,7 +966,6 @@ namespace BlankApp.ViewModels
             {
                 HideModeItemSource[i] = $"{i + 1}-" + GlobalParameter.Instance.HideModeItemSource[i];
             }
-            var num = DataGridItemSource.Count;
             ModeIndex = GlobalParameter.Instance.CurrentHideMode;
             ModeName = GlobalParameter.Instance.HideModeItemSource[ModeIndex];
             HideModeChanged();
