@@ -458,8 +458,7 @@ namespace BlankApp.ViewModels
                 }
                 else
                 {
-                    var i = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
-                    list.Add(i);
+                    list.Add(GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft);
                 }
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -478,8 +477,7 @@ namespace BlankApp.ViewModels
                 }
                 else
                 {
-                    var i = GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                    list.Add(i);
+                    list.Add(GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1);
                 }
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -647,7 +645,7 @@ namespace BlankApp.ViewModels
                 {
                     // The paste is skipped when the copied source's numeric value equals the value
                     // picked here from the sync mode.
-                    if ((byte)(GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? 1 : 0) != (byte)GlobalParameter.Instance.OutputCopyToEQ)
+                    if ((GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft) != GlobalParameter.Instance.OutputCopyToEQ)
                     {
                         if (GlobalParameter.Instance.MusicParameters.MusicStereoSync == 0)
                         {
@@ -656,17 +654,16 @@ namespace BlankApp.ViewModels
                         }
                         else
                         {
-                            var i = GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft;
-                            list.Add(i);
+                            list.Add(GlobalParameter.Instance.MusicParameters.MusicStereoSync == 2 ? AudioChannels.MusicRight : AudioChannels.MusicLeft);
                         }
-                        amountOfRequiredCopiedEQ = 8 * 3 - 9;
+                        amountOfRequiredCopiedEQ = 15;
                     }
                 }
                 else if (MenuModel.ModedulName.Contains("Mic"))
                 {
                     // The paste is skipped when the copied source's numeric value equals the value
                     // picked here from the sync mode.
-                    if ((GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 2 ? 4 : 3) != (byte)GlobalParameter.Instance.OutputCopyToEQ)
+                    if ((GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1) != GlobalParameter.Instance.OutputCopyToEQ)
                     {
                         if (GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 0)
                         {
@@ -675,8 +672,7 @@ namespace BlankApp.ViewModels
                         }
                         else
                         {
-                            var i = GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1;
-                            list.Add(i);
+                            list.Add(GlobalParameter.Instance.MicrophoneParameters[0].MicStereoSync == 2 ? AudioChannels.MIC2 : AudioChannels.MIC1);
                         }
                         amountOfRequiredCopiedEQ = 20;
                     }
@@ -705,7 +701,7 @@ namespace BlankApp.ViewModels
         {
             // 复制滤波器参数
 
-            int numberToDrawPoints = (int)(Math.Min(GlobalParameter.Instance.AllEQParam[sourceIndex].AmountOfDot, GlobalParameter.Instance.AllEQParam[SourceToCopy].AmountOfDot));
+            int numberToDrawPoints = Math.Min(GlobalParameter.Instance.AllEQParam[sourceIndex].AmountOfDot, GlobalParameter.Instance.AllEQParam[SourceToCopy].AmountOfDot);
             for (int i = 0; i < numberToDrawPoints; i++)
             {
                 GlobalParameter.Instance.AllEQParam[sourceIndex].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].Freq;
@@ -794,8 +790,7 @@ namespace BlankApp.ViewModels
         /// </summary>
         private void NavigationToNextModeul(string name)
         {
-            var m = MenuModels.FirstOrDefault(t => t.ModedulName == name);
-            MenuModel = m;
+            MenuModel = MenuModels.FirstOrDefault(t => t.ModedulName == name);
         }
 
         /// <summary>
