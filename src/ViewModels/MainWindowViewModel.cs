@@ -492,19 +492,18 @@ namespace BlankApp.ViewModels
         /// Writes one imported AudioFile into the live parameters of one channel. Fields at -100 or
         /// below count as absent and keep their stored value.
         /// </summary>
-        private void CopyEQDataFromVOS(AudioChannels sourceIndex, AudioFile audioFile, bool IsHasPolar)
+        private void CopyEQDataFromVOS(AudioChannels index, AudioFile audioFile, bool IsHasPolar)
         {
             // 复制滤波器参数
-            AudioChannels index = sourceIndex;
             var model = GlobalParameter.Instance.AllEQParam[index];
             if ((byte)index > (byte)AudioChannels.MIC2)
             {
-                var aonutParam = GlobalParameter.Instance.OutPutParameters[sourceIndex];
+                var outputParam = GlobalParameter.Instance.OutPutParameters[index];
                 if (audioFile.delay >= 0)
                 {
                     // Delay is stored in tenths, so 12.34 rounds to 12.3 and is stored as 123. A
                     // negative delay keeps the stored value.
-                    aonutParam.Delay = (ushort)(Math.Round(audioFile.delay, 1) * 10);
+                    outputParam.Delay = (ushort)(Math.Round(audioFile.delay, 1) * 10);
                 }
                 if (audioFile.gain > -100)
                 {
@@ -512,7 +511,7 @@ namespace BlankApp.ViewModels
                     // 10^(gain/20)) / 2. At 0 dB this gives 50. At -6 dB, 10^-0.3 is about 0.501,
                     // which rounds to 50 and is stored as 25.
                     if (index == AudioChannels.SubwooferKaraoke || index == AudioChannels.SubwooferDance)
-                        aonutParam.MusicVolume = (ushort)(Math.Round(100 * Math.Pow(10, (audioFile.gain / 20))) / 2);
+                        outputParam.MusicVolume = (ushort)(Math.Round(100 * Math.Pow(10, (audioFile.gain / 20))) / 2);
                 }
                 // Phases change only when the root JSON had a "polar" property. polar false sets
                 // all five to 1, and true sets them to 0.
@@ -520,19 +519,19 @@ namespace BlankApp.ViewModels
                 {
                     if (!audioFile.polar)
                     {
-                        aonutParam.EchoAPhase = 1;
-                        aonutParam.EchoBPhase = 1;
-                        aonutParam.MusicPhase = 1;
-                        aonutParam.DirectSoundPhase = 1;
-                        aonutParam.ReverbPhase = 1;
+                        outputParam.EchoAPhase = 1;
+                        outputParam.EchoBPhase = 1;
+                        outputParam.MusicPhase = 1;
+                        outputParam.DirectSoundPhase = 1;
+                        outputParam.ReverbPhase = 1;
                     }
                     else
                     {
-                        aonutParam.EchoAPhase = 0;
-                        aonutParam.EchoBPhase = 0;
-                        aonutParam.MusicPhase = 0;
-                        aonutParam.DirectSoundPhase = 0;
-                        aonutParam.ReverbPhase = 0;
+                        outputParam.EchoAPhase = 0;
+                        outputParam.EchoBPhase = 0;
+                        outputParam.MusicPhase = 0;
+                        outputParam.DirectSoundPhase = 0;
+                        outputParam.ReverbPhase = 0;
                     }
                 }
             }
@@ -693,24 +692,24 @@ namespace BlankApp.ViewModels
             PasteEQEnabled = false;
         }
         /// <summary>
-        /// sourceIndex is the channel written to and SourceToCopy the one read from. Only the first
+        /// targetIndex is the channel written to and SourceToCopy the one read from. Only the first
         /// min(AmountOfDot) bands and the bypass flag are copied. Bands past that, and LType,
         /// L_VAL, HType and H_VAL, keep their old values.
         /// </summary>
-        private void CopyEQData(int EqNum, AudioChannels sourceIndex, AudioChannels SourceToCopy)
+        private void CopyEQData(int EqNum, AudioChannels targetIndex, AudioChannels SourceToCopy)
         {
             // 复制滤波器参数
 
-            int numberToDrawPoints = Math.Min(GlobalParameter.Instance.AllEQParam[sourceIndex].AmountOfDot, GlobalParameter.Instance.AllEQParam[SourceToCopy].AmountOfDot);
+            int numberToDrawPoints = Math.Min(GlobalParameter.Instance.AllEQParam[targetIndex].AmountOfDot, GlobalParameter.Instance.AllEQParam[SourceToCopy].AmountOfDot);
             for (int i = 0; i < numberToDrawPoints; i++)
             {
-                GlobalParameter.Instance.AllEQParam[sourceIndex].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].Freq;
-                GlobalParameter.Instance.AllEQParam[sourceIndex].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].Gain;
-                GlobalParameter.Instance.AllEQParam[sourceIndex].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].PEQ_T;
-                GlobalParameter.Instance.AllEQParam[sourceIndex].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].SValue;
-                GlobalParameter.Instance.AllEQParam[sourceIndex].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].QValue;
+                GlobalParameter.Instance.AllEQParam[targetIndex].GFQT[i].Freq = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].Freq;
+                GlobalParameter.Instance.AllEQParam[targetIndex].GFQT[i].Gain = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].Gain;
+                GlobalParameter.Instance.AllEQParam[targetIndex].GFQT[i].PEQ_T = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].PEQ_T;
+                GlobalParameter.Instance.AllEQParam[targetIndex].GFQT[i].SValue = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].SValue;
+                GlobalParameter.Instance.AllEQParam[targetIndex].GFQT[i].QValue = GlobalParameter.Instance.AllEQParam[SourceToCopy].GFQT[i].QValue;
             }
-            GlobalParameter.Instance.AllEQParam[sourceIndex].ByBass = GlobalParameter.Instance.AllEQParam[SourceToCopy].ByBass;
+            GlobalParameter.Instance.AllEQParam[targetIndex].ByBass = GlobalParameter.Instance.AllEQParam[SourceToCopy].ByBass;
         }
         /// <summary>
         /// Select runs first, so MenuModel is already the clicked entry when paste is checked
