@@ -1787,7 +1787,7 @@ namespace BlankApp.ViewModels
             }
             IsChanged = false;
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
+            byte channel = (byte)AudioChannels.LowMidHighBoost;
             int chindex = Convert.ToInt32(num.ToString()) - 1;
             MicEQParam.GFQT[chindex].Gain = (float)(Math.Round(MicEQParam.GFQT[chindex].Gain / 0.2) * 0.2);
             SetMicGainLimit(chindex);
@@ -1809,7 +1809,7 @@ namespace BlankApp.ViewModels
                 // Same gain code as the music bands: (dB + 24) / 0.2.
                 ushort Gain = (ushort)Math.Round((MicEQParam.GFQT[chindex].Gain + 24) / 0.2);
                 ushort[] data = { Gain };
-                CommunicationFactory.communication.SendCommand(commandIdOne, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -1827,7 +1827,7 @@ namespace BlankApp.ViewModels
             }
             IsChanged = false;
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
+            byte channel = (byte)AudioChannels.LowMidHighBoost;
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             MicEQParam.GFQT[chindex].QValue = (float)(Math.Round(MicEQParam.GFQT[chindex].QValue / 0.1) * 0.1);
             byte byteIndexTwo;
@@ -1849,7 +1849,7 @@ namespace BlankApp.ViewModels
             {
                 ushort q = (ushort)Math.Round(Math.Round(MicEQParam.GFQT[chindex].QValue, 1) * 10);
                 ushort[] data = { q };
-                CommunicationFactory.communication.SendCommand(commandIdOne, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -1864,13 +1864,13 @@ namespace BlankApp.ViewModels
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Freq + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
+            byte channel = (byte)AudioChannels.LowMidHighBoost;
 
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].Freq = MicEQParam.GFQT[chindex].Freq;
             if (CommunicationFactory.communication.IsOnline)
             {
                 ushort[] data = { (ushort)MicEQParam.GFQT[chindex].Freq };
-                CommunicationFactory.communication.SendCommand(commandIdOne, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -1887,7 +1887,7 @@ namespace BlankApp.ViewModels
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Type + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
-            byte commandIdOne = (byte)AudioChannels.LowMidHighBoost;
+            byte channel = (byte)AudioChannels.LowMidHighBoost;
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MicEQParam.GFQT[chindex].PEQ_T;
             if (MicEQParam.GFQT[chindex].PEQ_T == 3 || MicEQParam.GFQT[chindex].PEQ_T == 2)
             {
@@ -1900,7 +1900,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 ushort[] data = { (ushort)MicEQParam.GFQT[chindex].PEQ_T };
-                CommunicationFactory.communication.SendCommand(commandIdOne, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
             }
         }
         /// <summary>
