@@ -1801,7 +1801,7 @@ namespace BlankApp.ViewModels
                 MicEQParam.GFQT[chindex].HideHeight = Math.Abs(MicEQParam.GFQT[chindex].Gain) / 24* 70.66666666666667;
                 MicEQParam.GFQT[chindex].TopHideHeight = 0;
             }
-            var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Gain + (byte)(chindex * 5));
+            var type = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Gain + (byte)(chindex * 5));
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].Gain = MicEQParam.GFQT[chindex].Gain;
 
             if (CommunicationFactory.communication.IsOnline)
@@ -1809,7 +1809,7 @@ namespace BlankApp.ViewModels
                 // Same gain code as the music bands: (dB + 24) / 0.2.
                 ushort Gain = (ushort)Math.Round((MicEQParam.GFQT[chindex].Gain + 24) / 0.2);
                 ushort[] data = { Gain };
-                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, type, data, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -1830,11 +1830,11 @@ namespace BlankApp.ViewModels
             byte channel = (byte)AudioChannels.LowMidHighBoost;
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
             MicEQParam.GFQT[chindex].QValue = (float)(Math.Round(MicEQParam.GFQT[chindex].QValue / 0.1) * 0.1);
-            byte byteIndexTwo;
+            byte type;
             if (MicEQParam.GFQT[chindex].PEQ_T == 0 || MicEQParam.GFQT[chindex].PEQ_T == 1)
             {
                 GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].QValue = MicEQParam.GFQT[chindex].QValue;
-                byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_PEQQ + (byte)(chindex * 5));
+                type = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_PEQQ + (byte)(chindex * 5));
             }
             else
             {
@@ -1843,13 +1843,13 @@ namespace BlankApp.ViewModels
                     MicEQParam.GFQT[chindex].QValue = 2f;
                 }
                 GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].SValue = MicEQParam.GFQT[chindex].QValue;
-                byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_SEQ_S + (byte)(chindex * 5));
+                type = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_SEQ_S + (byte)(chindex * 5));
             }
             if (CommunicationFactory.communication.IsOnline)
             {
                 ushort q = (ushort)Math.Round(Math.Round(MicEQParam.GFQT[chindex].QValue, 1) * 10);
                 ushort[] data = { q };
-                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, type, data, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
         }
@@ -1862,7 +1862,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
-            var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Freq + (byte)(chindex * 5));
+            var type = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Freq + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
             byte channel = (byte)AudioChannels.LowMidHighBoost;
 
@@ -1870,7 +1870,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 ushort[] data = { (ushort)MicEQParam.GFQT[chindex].Freq };
-                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, type, data, ReadWriteEnums.WriteCtl);
             }
         }
 
@@ -1885,7 +1885,7 @@ namespace BlankApp.ViewModels
                 return;
             }
             int chindex = Convert.ToInt32(obj.ToString()) - 1;
-            var byteIndexTwo = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Type + (byte)(chindex * 5));
+            var type = (byte)((byte)LowMidHighBoostParameterId.MICEQ_Band1_Type + (byte)(chindex * 5));
             var Groupchannel = AudioChannels.MicLowMidHighBoost;
             byte channel = (byte)AudioChannels.LowMidHighBoost;
             GlobalParameter.Instance.AllEQParam[Groupchannel].GFQT[chindex].PEQ_T = MicEQParam.GFQT[chindex].PEQ_T;
@@ -1900,7 +1900,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 ushort[] data = { (ushort)MicEQParam.GFQT[chindex].PEQ_T };
-                CommunicationFactory.communication.SendCommand(channel, byteIndexTwo, data, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(channel, type, data, ReadWriteEnums.WriteCtl);
             }
         }
         /// <summary>
@@ -1915,14 +1915,14 @@ namespace BlankApp.ViewModels
             }
 
             var name = obj.ToString();
-            byte byteIndexTwo = 0;
+            byte type = 0;
             ushort gain = 0;
             switch (name)
             {
                 case "Low":
                     BassMidHighBoostParameters.MicLowBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MicLowBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicLowBoostMaxAttenuation = BassMidHighBoostParameters.MicLowBoostMaxAttenuation;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicLowBoostMaxAttenuation;
+                    type = (byte)LowMidHighBoostParameterId.MicLowBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicLowBoostMaxAttenuation / 0.2));
 
                     SetMicGainLimit(0);
@@ -1930,7 +1930,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MicMidBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MicMidBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicMidBoostMaxAttenuation = BassMidHighBoostParameters.MicMidBoostMaxAttenuation;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicMidBoostMaxAttenuation;
+                    type = (byte)LowMidHighBoostParameterId.MicMidBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicMidBoostMaxAttenuation / 0.2));
 
                     SetMicGainLimit(1);
@@ -1938,7 +1938,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MicHighBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MicHighBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicHighBoostMaxAttenuation = BassMidHighBoostParameters.MicHighBoostMaxAttenuation;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicHighBoostMaxAttenuation;
+                    type = (byte)LowMidHighBoostParameterId.MicHighBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicHighBoostMaxAttenuation / 0.2));
                     SetMicGainLimit(2);
                     break;
@@ -1947,7 +1947,7 @@ namespace BlankApp.ViewModels
             {
                 byte id = (byte)AudioChannels.LowMidHighBoost;
                 ushort[] sendData = { gain };
-                CommunicationFactory.communication.SendCommand(id, byteIndexTwo, sendData, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(id, type, sendData, ReadWriteEnums.WriteCtl);
             }
 
         }
@@ -1965,14 +1965,14 @@ namespace BlankApp.ViewModels
             }
 
             var name = obj.ToString();
-            byte byteIndexTwo = 0;
+            byte type = 0;
             ushort gain = 0;
             switch (name)
             {
                 case "Low":
                     BassMidHighBoostParameters.MicLowBoostMaxGain = Math.Round(BassMidHighBoostParameters.MicLowBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicLowBoostMaxGain = BassMidHighBoostParameters.MicLowBoostMaxGain;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicLowBoostMaxGain;
+                    type = (byte)LowMidHighBoostParameterId.MicLowBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicLowBoostMaxGain / 0.2));
 
                     SetMicGainLimit(0);
@@ -1980,7 +1980,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MicMidBoostMaxGain = Math.Round(BassMidHighBoostParameters.MicMidBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicMidBoostMaxGain = BassMidHighBoostParameters.MicMidBoostMaxGain;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicMidBoostMaxGain;
+                    type = (byte)LowMidHighBoostParameterId.MicMidBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicMidBoostMaxGain / 0.2));
 
                     SetMicGainLimit(1);
@@ -1988,7 +1988,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MicHighBoostMaxGain = Math.Round(BassMidHighBoostParameters.MicHighBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MicHighBoostMaxGain = BassMidHighBoostParameters.MicHighBoostMaxGain;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MicHighBoostMaxGain;
+                    type = (byte)LowMidHighBoostParameterId.MicHighBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MicHighBoostMaxGain / 0.2));
                     SetMicGainLimit(2);
                     break;
@@ -1997,7 +1997,7 @@ namespace BlankApp.ViewModels
             {
                 byte id = (byte)AudioChannels.LowMidHighBoost;
                 ushort[] sendData = { gain };
-                CommunicationFactory.communication.SendCommand(id, byteIndexTwo, sendData, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(id, type, sendData, ReadWriteEnums.WriteCtl);
             }
 
         }
@@ -2014,14 +2014,14 @@ namespace BlankApp.ViewModels
             }
 
             var name = obj.ToString();
-            byte byteIndexTwo = 0;
+            byte type = 0;
             ushort gain = 0;
             switch (name)
             {
                 case "Low":
                     BassMidHighBoostParameters.MusicLowBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicLowBoostMaxAttenuation = BassMidHighBoostParameters.MusicLowBoostMaxAttenuation;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicLowBoostMaxAttenuation;
+                    type = (byte)LowMidHighBoostParameterId.MusicLowBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxAttenuation / 0.2));
 
                     SetMusicGainLimit(0);
@@ -2029,7 +2029,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MusicMidBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicMidBoostMaxAttenuation = BassMidHighBoostParameters.MusicMidBoostMaxAttenuation;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicMidBoostMaxAttenuation;
+                    type = (byte)LowMidHighBoostParameterId.MusicMidBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxAttenuation / 0.2));
 
                     SetMusicGainLimit(1);
@@ -2037,7 +2037,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MusicHighBoostMaxAttenuation = Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxAttenuation / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicHighBoostMaxAttenuation = BassMidHighBoostParameters.MusicHighBoostMaxAttenuation;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicHighBoostMaxAttenuation;
+                    type = (byte)LowMidHighBoostParameterId.MusicHighBoostMaxAttenuation;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxAttenuation / 0.2));
                     SetMusicGainLimit(2);
                     break;
@@ -2046,7 +2046,7 @@ namespace BlankApp.ViewModels
             {
                 byte id = (byte)AudioChannels.LowMidHighBoost;
                 ushort[] sendData = { gain };
-                CommunicationFactory.communication.SendCommand(id, byteIndexTwo, sendData, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(id, type, sendData, ReadWriteEnums.WriteCtl);
             }
 
         }
@@ -2065,14 +2065,14 @@ namespace BlankApp.ViewModels
             }
 
             var name = obj.ToString();
-            byte byteIndexTwo = 0;
+            byte type = 0;
             ushort gain = 0;
             switch (name)
             {
                 case "Low":
                     BassMidHighBoostParameters.MusicLowBoostMaxGain = Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicLowBoostMaxGain = BassMidHighBoostParameters.MusicLowBoostMaxGain;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicLowBoostMaxGain;
+                    type = (byte)LowMidHighBoostParameterId.MusicLowBoostMaxGain;
                     // Limit code is 120 + dB / 0.2, the same zero point as band gain, so +6 dB
                     // gives 150 and -6 dB gives 90.
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicLowBoostMaxGain / 0.2));
@@ -2082,7 +2082,7 @@ namespace BlankApp.ViewModels
                 case "Mid":
                     BassMidHighBoostParameters.MusicMidBoostMaxGain = Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicMidBoostMaxGain = BassMidHighBoostParameters.MusicMidBoostMaxGain;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicMidBoostMaxGain;
+                    type = (byte)LowMidHighBoostParameterId.MusicMidBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicMidBoostMaxGain / 0.2));
 
                     SetMusicGainLimit(1);
@@ -2090,7 +2090,7 @@ namespace BlankApp.ViewModels
                 case "High":
                     BassMidHighBoostParameters.MusicHighBoostMaxGain = Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxGain / 0.2) * 0.2;
                     GlobalParameter.Instance.BassMidHighBoostParameters.MusicHighBoostMaxGain = BassMidHighBoostParameters.MusicHighBoostMaxGain;
-                    byteIndexTwo = (byte)LowMidHighBoostParameterId.MusicHighBoostMaxGain;
+                    type = (byte)LowMidHighBoostParameterId.MusicHighBoostMaxGain;
                     gain = (ushort)(120 + Math.Round(BassMidHighBoostParameters.MusicHighBoostMaxGain / 0.2));
                     SetMusicGainLimit(2);
                     break;
@@ -2099,7 +2099,7 @@ namespace BlankApp.ViewModels
             {
                 byte id = (byte)AudioChannels.LowMidHighBoost;
                 ushort[] sendData = { gain };
-                CommunicationFactory.communication.SendCommand(id, byteIndexTwo, sendData, ReadWriteEnums.WriteCtl);
+                CommunicationFactory.communication.SendCommand(id, type, sendData, ReadWriteEnums.WriteCtl);
             }
 
         }
