@@ -337,9 +337,6 @@ namespace BlankApp.ViewModels
                     }
                     byteAdd = (byte)AudioChannels.DeviceSettings;
                     REGADD = (byte)DeviceSettingsParameterId.BluetoothName;
-                    // The value named byteAdd goes in the first argument and REGADD in the second.
-                    // Elsewhere in this class the first argument is the channel and the second is
-                    // the register.
                     CommunicationFactory.communication.SendCommand(byteAdd, REGADD, Data, ReadWriteEnums.WriteCtl);
                 }
             });
