@@ -510,7 +510,7 @@ namespace BlankApp.ViewModels
             if (CommunicationFactory.communication.IsOnline)
             {
                 // Sent in tenths, so 1.4 is sent as 14.
-                ushort q = (ushort)(Math.Round((float)Math.Round(EQParam.GFQT[PEQ_N].QValue, 1) * 10));
+                ushort q = (ushort)(Math.Round((double)((float)((Math.Round(EQParam.GFQT[PEQ_N].QValue, 1))) * 10)));
                 CommunicationFactory.communication.SendCommand((byte)item[0], typeId, new ushort[] { q }, ReadWriteEnums.WriteCtl);
             }
             IsChanged = true;
